@@ -1,0 +1,26 @@
+using UnityEngine;
+using UnityEngine.UI;
+using DG.Tweening;
+using BL.MD;
+using Brameren.Net.Http;
+using Brameren.ServerDataManages.Http;
+using Ionic.Zlib;
+using BL.API;
+using Brameren.Extensions;
+using Brameren.Localize;
+
+/// <summary>
+/// Empty component; Start and Update do nothing.
+/// </summary>
+public class InputButton : MonoBehaviour
+{
+    // Use this for initialization
+    void Start () {
+		
+	}
+	
+	// Update is called once per frame
+	void Update () {
+		
+	}
+}
