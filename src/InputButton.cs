@@ -2,12 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
 using BL.MD;
-using Brameren.Net.Http;
-using Brameren.ServerDataManages.Http;
 using Ionic.Zlib;
-using BL.API;
-using Brameren.Extensions;
-using Brameren.Localize;
 
 /// <summary>
 /// Empty component; Start and Update do nothing.

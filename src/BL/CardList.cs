@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using System.Collections;
 using System.Collections.Generic;
 using BL.MD;
-using BL.APIResponses;
 using System.Linq;
 
 namespace BL
@@ -150,7 +149,7 @@ namespace BL
 					int id = userCard.uniqueId;
 					ci.Setup(() => {
 						GameObject go2 = Utility.Instantiate(mUserCardDetail, ScreenManager.instance.GetFront().transform);
-						go2.GetComponent<UserCardDetail>().SetCardDetail(id);
+						go2.GetComponent<UserCardDetail>().SetCardDetail(id, userCard.evolution);
 					});
 					go.name = string.Format("{0}", userCard.uniqueId);
 				}

@@ -305,7 +305,7 @@ namespace BL
 			SoundManager.instance.playSe(SE.ENTER, 0f, false);
 			// Steps to the next view type and wraps to Normal after the last enum name, so it
 			// assumes the enum values run 0..n-1 in order.
-			this.charaViewType = (((int)(this.charaViewType + 1) != Enum.GetNames(typeof(QuestDeckSelect.CharaViewType)).Length) ? (this.charaViewType + 1) : QuestDeckSelect.CharaViewType.Normal);
+			this.charaViewType = (((int)(this.charaViewType + 1) != Enum.GetNames(typeof(QuestDeckSelect.CharaViewType)).Length) ? (this.charaViewType + 1) : QuestDeckSelect.CharaViewType.Type1);
 			MessageDispatcher.SendMessage(this, "CardInformation_ChangeView", this.charaViewType.ToString(), 0f);
 		}
 

@@ -64,7 +64,7 @@ namespace BL
 
         [SerializeField] private Sprite[] icons = null;
 
-        private QuestDeckSelect.CharaViewType charaViewType = QuestDeckSelect.CharaViewType.All;
+        private QuestDeckSelect.CharaViewType charaViewType = QuestDeckSelect.CharaViewType.Type1;
 
         [SerializeField]
         private ScrollRect mScrollRect = null;

@@ -933,7 +933,7 @@ namespace BL
 				"はい",
 				() => {
 						/// アイテム消費
-						UserItem[] userItem = Singleton<UserData>.instance.userItems;
+						List<UserItem> userItem = Singleton<UserData>.instance.userItems;
 						foreach (UserItem userItems in userItem) {
 							if (userItems.itemId == itemId) {
 								userItems.num -=1;
@@ -1029,7 +1029,7 @@ namespace BL
 				Item.Type.SCENARIO
 			};
 
-			go.GetComponent<ItemDialog>().SetUp(tmpList);
+			go.GetComponent<ItemDialog>().SetUp(tmpList, null);
 		}
 
 		public void CloseStatusUpAnimation()

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine.UI;
 using BL.MD;
 using DG.Tweening;
-using JsonParser;
 
 namespace BL
 {

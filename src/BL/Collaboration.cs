@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
-using BL.Swc;
 using UniRx;
 using DMM.Unity;
 using System.Text.RegularExpressions;

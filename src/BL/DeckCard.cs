@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
 using BL;
-using Utility;
 using BL.MD;
 using DG.Tweening;
 

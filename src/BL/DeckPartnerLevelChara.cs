@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using BL;
-using Utility;
 using BL.MD;
 using DG.Tweening;
 

@@ -82,7 +82,7 @@ namespace BL
                 // own item.
                 item.transform.GetComponent<Button>().onClick.AddListener(() =>
                 {
-                    SingletonMonoBehaviour<IXVEBEXManager>.instance.CreateItemDetail(reward.item_id, (Utility.ItemType)reward.item_type);
+                    SingletonMonoBehaviour<IXVEBEXManager>.instance.CreateItemDetail(reward.item_id, (Utility.ItemType)reward.item_type, ItemDetail.DialogType.OS);
                 });
             }
         }

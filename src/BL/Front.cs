@@ -6,7 +6,7 @@ namespace BL
     /// Singleton handle for the front layer, so other code can show or hide it and clear its
     /// contents.
     /// </summary>
-    public class Front : BL.SingletonMonoBehaviour<Front>
+    public class Front : SingletonMonoBehaviour<Front>
     {
         //---外部から使う---
 

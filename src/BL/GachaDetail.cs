@@ -6,8 +6,6 @@ using BL.MD;
 using DG.Tweening;
 using com.ootii.Messages;
 using System.Linq;
-using ColorExtend;
-using Generic.Data;
 
 namespace BL
 {

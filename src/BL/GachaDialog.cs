@@ -62,7 +62,15 @@ namespace BL
 		public enum PLAY
 		{
 			SINGLE,		//1回
-			MULTIPLE	//10回
+			MULTIPLE,	//10回
+			ONE = SINGLE,
+			TEN = MULTIPLE,
+		}
+
+		// 引いた方法(PLAYERPREFS_GACHA_TICKET_USED: 0 ルビー・枚数、1 チケット)
+		public enum GACHA
+		{
+			COUNT,
 		}
 
 		enum BUTTON_BACK_GROUND
@@ -427,7 +435,7 @@ namespace BL
 		/// </summary>
 		public void Item() 
 		{
-			foreach(GachaResult gacharesult in Singleton<OtherData>.instance.gacharesults)
+			foreach(MD.GachaResult gacharesult in Singleton<OtherData>.instance.gacharesults)
 			{
 				//サイクロン対応
 				if(gacharesult.type == 4)
@@ -455,7 +463,7 @@ namespace BL
 		/// </summary>
 		public void Scenario() 
 		{
-			foreach(GachaResult gacharesult in Singleton<OtherData>.instance.gacharesults)
+			foreach(MD.GachaResult gacharesult in Singleton<OtherData>.instance.gacharesults)
 			{
 				if(gacharesult.type != 5)
 				{

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections;
-using Utility;
+using static BL.Utility;
 using System.Collections.Generic;
 using DG.Tweening;
 using BL;

@@ -457,7 +457,7 @@ namespace BL
 				obj.gameObject.SetActive(true);
 				// Parented with worldPositionStays false so the new prefab keeps its own layout
 				// under the front screen.
-				obj.transform.SetParent(global::ScreenManager.instance.GetFront().transform, false);
+				obj.transform.SetParent(BL.ScreenManager.instance.GetFront().transform, false);
 				Destroy(this.gameObject);
 			}
 		}

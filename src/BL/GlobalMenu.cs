@@ -6,7 +6,7 @@ namespace BL {
     /// Bottom navigation menu. Each button goes through the deck-edit check before it changes
     /// screens.
     /// </summary>
-    public class GlobalMenu : BL.SingletonMonoBehaviour<GlobalMenu>
+    public class GlobalMenu : SingletonMonoBehaviour<GlobalMenu>
     {
         //変数
         [SerializeField]

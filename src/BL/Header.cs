@@ -10,7 +10,7 @@ namespace BL
     /// Header singleton showing level, experience, AP and currencies. While active it refreshes
     /// every 0.1 s.
     /// </summary>
-    public class Header : BL.SingletonMonoBehaviour<Header>
+    public class Header : SingletonMonoBehaviour<Header>
     {
         [SerializeField]
         Text levelNumber;
@@ -230,7 +230,7 @@ namespace BL
             if(ud.GetHeardrStamina() < ud.maxStamina)
             {
                 //AP回復.
-                IXVEBEXManager.instance.CreateApHealDialog();
+                IXVEBEXManager.instance.CreateApHealDialog(0);
             }
             else
             {

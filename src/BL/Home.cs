@@ -353,7 +353,7 @@ namespace BL
       foreach (UserHomeCharacter userHomeCharacter in Singleton<UserData>.instance.userHomeCharacter.OrderBy(elem => elem.z_index))
       {
         GameObject obj = Utility.Instantiate(mHomeCharacter, mListBg[1]);
-        obj.transform.localPosition = new Vector3(userHomeCharacter.pos_x, userHomeCharacter.pos_y);
+        obj.transform.localPosition = new Vector3((float)userHomeCharacter.pos_x, (float)userHomeCharacter.pos_y);
         // The object name holds the partner id. AllCharacterAlphaChange matches on this name, and
         // the tap callback parses it back.
         obj.name = userHomeCharacter.partner_id.ToString();

@@ -25,7 +25,7 @@ namespace BL
             SoundManager.instance.playBgmByAudioClip(AssetBundleManger.instance.GetAudioClipFromAssetBundle("bgm/bgm_shop"));
 
             // タイトルを見てシーンを判別
-            string scenename = Localize.getText(TEXT.SCENENAME_EXCHANGE);
+            string scenename = MD.Localize.getText(TEXT.SCENENAME_EXCHANGE);
 
             // サイドメニュー 戻るボタンで引数の名前のスクリーンに戻ります
             ScreenManager.instance.GetSideMenu().SetSideMenuType(SideMenu.SideMenuType.GACHA, scenename, () => ScreenManager.instance.Back(), true);

@@ -79,9 +79,9 @@ namespace BL
         }
 
         #region Modal Dialog
-        public ModalDialog CreateOkDialog(string title, string message, string yes, Action yesAction, ModalDialogType type = ModalDialogType.BROWSER, Transform parent = null, TextAnchor textAnchor = TextAnchor.MiddleCenter)
+        public ModalDialog CreateOkDialog(string title, string text, string buttonTitle = "OK", Action onClickButton = null, ModalDialogType modalDialogType = ModalDialogType.BROWSER, Transform parent = null, TextAnchor textAlignment = TextAnchor.MiddleCenter)
         {
-            return CreateDialog(ModalDialog.DialogType.OK, title, message, yes, yesAction, null, null, type, parent, textAnchor);
+            return CreateDialog(ModalDialog.DialogType.OK, title, text, buttonTitle, onClickButton, null, null, modalDialogType, parent, textAlignment);
         }
 
         public ModalDialog CreateYesNoDialog(string title, string message, string yes, Action yesAction, string no = null, Action noAction = null, ModalDialogType type = ModalDialogType.BROWSER, Transform parent = null, TextAnchor textAnchor = TextAnchor.MiddleCenter)

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using DG.Tweening;
-using GourmetBattle;
 using UnityEngine;
 using UnityEngine.UI;
 using BL.MD;

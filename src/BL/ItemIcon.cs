@@ -324,7 +324,7 @@ namespace BL
         /// ガチャ結果アイテムアイコン
         /// </summary>
         /// <param name="gr">ガチャ結果</param>
-        public void GachaResultItem(GachaResult gr)
+        public void GachaResultItem(MD.GachaResult gr)
 		{
             // Each call multiplies the current scale by 1.1, so reusing one icon for several
             // results grows it again each time.

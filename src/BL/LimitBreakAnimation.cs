@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System;
-using UI;
-using UI.Animations;
 
 using UnityEngine.UI;
 

@@ -3,7 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using LitJson;
-using Utility;
+using static BL.Utility;
 
 namespace BL
 {

@@ -39,7 +39,7 @@ namespace BL
     /// <summary>
     /// setup
     /// </summary>
-    public void SetUp(List<Item> missingItems, Action cancelAction)
+    public void SetUp(List<Item> missingItems, Action cancelAction = null)
     {
       cancelButton.onClick.AddListener(() =>
       {

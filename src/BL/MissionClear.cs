@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System;
-using Utility;
 using DG.Tweening;
 
 namespace BL            

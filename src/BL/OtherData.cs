@@ -51,11 +51,11 @@ namespace BL
 		}
 
 		public List<List<GachaTest>> listgacha = new List<List<GachaTest>>();
-		public List<GachaResult> gacharesults = new List<GachaResult>();
-		public List<GachaResult> gacharebirth = new List<GachaResult>();
-		public List<GachaResult> gachalimitbreak = new List<GachaResult>();
+		public List<MD.GachaResult> gacharesults = new List<MD.GachaResult>();
+		public List<MD.GachaResult> gacharebirth = new List<MD.GachaResult>();
+		public List<MD.GachaResult> gachalimitbreak = new List<MD.GachaResult>();
 		public List<int> gachastock = new List<int>();
-		public List<GachaResult> gachanewcards = new List<GachaResult>();
+		public List<MD.GachaResult> gachanewcards = new List<MD.GachaResult>();
 		public List<LimitBreakItemData> limitbreakitem = new List<LimitBreakItemData>();
 		public List<MaxRebirthData> maxribirth = new List<MaxRebirthData>();
 		public List<LimitBreakItemCard> limitBreakItemCard = new List<LimitBreakItemCard>();

@@ -4,6 +4,7 @@ using UnityEngine.UI;
 using UnityEngine.Events;
 using BL;
 using DG.Tweening;
+using BL.MD;
 
 namespace BL
 {

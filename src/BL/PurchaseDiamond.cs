@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
-using Protocol;
 using UniRx;
 using DMM.Unity;
 using GarviNo;

@@ -511,18 +511,18 @@ namespace BL
 
 		private void TutorialCheck()
 		{
-			isTutorialBattle1 = TutorialManager.instance.Battle1();
+			isTutorialBattle1 = TutorialManager.instance.Battle1(0);
 			isTutorialBattle2 = false;
 			isTutorialBattle3 = false;
 			isTutorialBattle4 = false;
 			if (isTutorialBattle1) {
 
 			} else {
-				isTutorialBattle2 = TutorialManager.instance.Battle2();
+				isTutorialBattle2 = TutorialManager.instance.Battle2(0);
 				if (isTutorialBattle2) {
 
 				} else {
-					isTutorialBattle3 = TutorialManager.instance.Battle3();
+					isTutorialBattle3 = TutorialManager.instance.Battle3(0);
 				}
 			}
 			isTutorial = isTutorialBattle1 || isTutorialBattle2 || isTutorialBattle3;

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine.UI;
 using DG.Tweening;
+using BL.MD;
 
 namespace BL
 {

@@ -158,7 +158,7 @@ namespace BL
 			deckRecommended.Setup(()=>
 			{
 				Recommended();
-			});
+			}, false);
 		}
 
 		// レコメンドの標準実装

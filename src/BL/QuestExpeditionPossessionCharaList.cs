@@ -32,7 +32,7 @@ namespace BL
 			SingletonMonoBehaviour<ScreenManager>.instance.GetSideMenu().SetSideMenuType(SideMenu.SideMenuType.CHARACTER, txt, () => {
 				SingletonMonoBehaviour<ScreenManager>.instance.ReplaceByScreenName(ScreenName.Home);
 			});
-			SingletonMonoBehaviour<ScreenManager>.instance.SetHeaderMenu();
+			SingletonMonoBehaviour<ScreenManager>.instance.SetHeaderMenu(true);
 
 			// Sort key and order persist in PlayerPrefs; on first use they fall back to
 			// acquisition order, descending.

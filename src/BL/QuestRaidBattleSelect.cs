@@ -134,7 +134,7 @@ namespace BL
         // next.
         OnViewChage();
 
-        yield return SingletonMonoBehaviour<APIManager>.instance.APISubjugationReward(area_id: battleArea.id);
+        yield return SingletonMonoBehaviour<APIManager>.instance.APISubjugationReward(m_area_id: battleArea.id);
 
         yield return SingletonMonoBehaviour<APIManager>.instance.APIEventPointReward(battleArea.id);
 

@@ -94,7 +94,7 @@ namespace BL
         private IEnumerator coBattleStart()
         {
             // The screen reset waits until the battle-start request has completed.
-            yield return SingletonMonoBehaviour<APIManager>.instance.APIBattleStart(deckNumber: 0, stageId: Singleton<UserData>.instance.selectStageId);
+            yield return SingletonMonoBehaviour<APIManager>.instance.APIBattleStart(deck_id: 0, stage_id: Singleton<UserData>.instance.selectStageId);
 
             SingletonMonoBehaviour<ScreenManager>.instance.Reset(ScreenName.QuestRaidBattle);
         }

@@ -22,7 +22,7 @@ namespace BL
 			SoundManager.instance.playBgmByAudioClip(
 				SingletonMonoBehaviour<AssetBundleManger>.instance.GetAudioClipFromAssetBundle("bgm/bgm_shop"), null, true);
 
-			string scenename = Localize.getText(TEXT.SCENENAME_SHOP_ITEM);
+			string scenename = MD.Localize.getText(TEXT.SCENENAME_SHOP_ITEM);
 			SingletonMonoBehaviour<ScreenManager>.instance.GetSideMenu().SetSideMenuType(SideMenu.SideMenuType.GACHA, scenename, () =>
 			{
 				SingletonMonoBehaviour<ScreenManager>.instance.Back(ScreenName.None);

@@ -1,11 +1,9 @@
 using System.Collections;
 using UnityEngine;
-using Brameren.Net.Http;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using BL.MD;
 using System.Collections.Generic;
-using Brameren.Localize;
 using DG.Tweening;
 
 namespace BL

@@ -12,6 +12,7 @@ namespace BL
             DAMAGE,
             CRITICAL,
             HEAL,
+            MAX,
         }
 
         private const int BASE_FONT_SIZE = 45;

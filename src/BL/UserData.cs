@@ -15,7 +15,7 @@ namespace BL
 		public int maxStamina;
 		public int bp;
 		public int maxBp;
-		public string torvatra_id;
+		public string dmm_id;
 		public string token;
 		public string session_key;
 		public int app_id;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using System;
 using BL.MD;
-using Utility;
 
 namespace BL
 {

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 using BL.MD;
-using Utility;
+using static BL.Utility;
 
 namespace BL
 {

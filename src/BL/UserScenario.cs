@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using BL.MD;
-using Utility;
 
 namespace BL
 {

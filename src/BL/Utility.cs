@@ -96,7 +96,9 @@ public class Utility
         CARD = 4,
         CARD_SCENARIO = 5,
         COIN = 6,
-        EVENT_POINT = 7//イベントポイントは別マスタで管理してるよ
+        EVENT_POINT = 7,//イベントポイントは別マスタで管理してるよ
+        MEDAL = COIN,
+        FRIENDPOINT = 8
     }
 
     public enum CardType
@@ -112,7 +114,9 @@ public class Utility
         DAMAGE = 1,
         MUTATION = 2,
         SKILL_NORMAL = 3,
-        SKILL_MUTATION = 4
+        SKILL_MUTATION = 4,
+        STAGE_ATTACK_SKILL = SKILL_NORMAL,
+        STAGE_DELAY_SKILL = SKILL_MUTATION
     }
 
     public static class ServerTime
@@ -216,7 +220,7 @@ public class Utility
 
     public static void setText(Text text, TEXT id)
     {
-        setText(text, Localize.getText(id));
+        setText(text, MD.Localize.getText(id));
     }
 
     public static void setText(Text[] texts, TEXT[] ids)
@@ -247,7 +251,7 @@ public class Utility
 
     public static void setText(GameObject gobj, string path, TEXT id)
     {
-        setText(gobj, path, Localize.getText(id));
+        setText(gobj, path, MD.Localize.getText(id));
     }
 
     public static void setText(GameObject[] gobjs, string path, TEXT[] ids)

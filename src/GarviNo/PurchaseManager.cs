@@ -19,14 +19,21 @@ namespace GarviNo
 		CONSUME,    // アイテム消化
 		RESTORE,    // リストア（iOSのみ）
 		UNCONSUMED, // 未消化アイテム取得
+		ITEM_SELECT,
+		PURCHASE_COMPLETE_DIALOG,
+		AGE_CONFUME_DIALOG,
+		WAIT_API_GET_STORE_DATA,
 	}
 
 	public enum PurchaseErrorStatus
 	{
+		NONE,
 		INITIALIZE,
 		PURCHASE,
 		CONSUME,
 		NW,
+		USERCANCEL,
+		TIMEOUT,
 	}
 
 	public enum PurchaseStatus

@@ -5,9 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using DG.Tweening;
-using NORTAVEL.MD;
-using QuavoRia;
-namespace NORTAVEL
+namespace BL
 {
     public class BannerScrollRotation : ScrollRect
     {

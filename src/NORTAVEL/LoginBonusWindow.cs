@@ -7,7 +7,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-namespace NORTAVEL
+namespace BL
 {
     public class LoginBonusWindow : MonoBehaviour
     {

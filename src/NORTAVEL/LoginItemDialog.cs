@@ -3,9 +3,8 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using QuavoRia;
 
-namespace NORTAVEL
+namespace BL
 {
     public class LoginItemDialog : MonoBehaviour
     {

@@ -101,7 +101,7 @@ namespace BL.MD
 					return _name;
 				}
 
-				Localize.L_BattleArea monster = Singleton<OtherData>.instance.GetLocalizeBattleAreaById(id);
+				BL.Localize.L_BattleArea monster = Singleton<OtherData>.instance.GetLocalizeBattleAreaById(id);
 				if (monster != null)
 				{
 					return monster.name;

@@ -49,7 +49,7 @@ namespace BL.MD
 					return _name;
 				}
 
-				Localize.L_BattleBlock monster = Singleton<OtherData>.instance.GetLocalizeBattleBlockById(id);
+				BL.Localize.L_BattleBlock monster = Singleton<OtherData>.instance.GetLocalizeBattleBlockById(id);
 				if (monster != null)
 				{
 					return monster.name;

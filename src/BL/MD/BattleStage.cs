@@ -10,6 +10,9 @@ namespace BL.MD
 	{
 		NORMAL = 0,         //ストーリー
 		EVENT = 1,          //イベント
+		RAID = 2,           //大討伐戦
+		EVENT_GACHA = 3,    //ガチャイベント
+		TIME = 4,           //期間限定
 
 		//----------------
 		TYPE_NO = 99,         //なし
@@ -138,7 +141,7 @@ namespace BL.MD
 					return _name;
 				}
 
-				Localize.L_BattleStage monster = Singleton<OtherData>.instance.GetLocalizeBattleStageById(id);
+				BL.Localize.L_BattleStage monster = Singleton<OtherData>.instance.GetLocalizeBattleStageById(id);
 				if (monster != null)
 				{
 					return monster.name;

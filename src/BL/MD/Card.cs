@@ -35,7 +35,7 @@ namespace BL.MD
 		public int sellMoney;
 		public int sellChip;
 
-		public CardType cardType;
+		public Utility.CardType cardType;
 
 		public string voice;
 		public string voice_evo1;
@@ -176,7 +176,7 @@ namespace BL.MD
 					return _name;
 				}
 
-				Localize.L_Card card = Singleton<OtherData>.instance.GetLocalizeCardById(id);
+				BL.Localize.L_Card card = Singleton<OtherData>.instance.GetLocalizeCardById(id);
 				if (card != null)
 				{
 					return card.name;
@@ -199,7 +199,7 @@ namespace BL.MD
 					return _flavor;
 				}
 
-				Localize.L_Card card = Singleton<OtherData>.instance.GetLocalizeCardById(id);
+				BL.Localize.L_Card card = Singleton<OtherData>.instance.GetLocalizeCardById(id);
 				if (card != null)
 				{
 					return card.flavor;

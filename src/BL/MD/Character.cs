@@ -1,5 +1,5 @@
 using System;
-using BL.Localize;
+using static BL.Localize;
 
 namespace BL.MD
 {

@@ -96,7 +96,7 @@ namespace BL.MD
 					return this._name;
 				}
 
-				Localize.L_Skill l = Singleton<OtherData>.instance.GetLocalizeSkillById(this.id);
+				BL.Localize.L_Skill l = Singleton<OtherData>.instance.GetLocalizeSkillById(this.id);
 			 	if(l != null)
 				{
 					return l.name;
@@ -117,7 +117,7 @@ namespace BL.MD
 					return this._flavor;
 				}
 
-				Localize.L_Skill l = Singleton<OtherData>.instance.GetLocalizeSkillById(this.id);
+				BL.Localize.L_Skill l = Singleton<OtherData>.instance.GetLocalizeSkillById(this.id);
 			 	if(l != null)
 				{
 					return l.flavor;

@@ -1,5 +1,4 @@
 using System;
-using BL.Localize;
 
 namespace BL.MD
 {

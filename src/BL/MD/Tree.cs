@@ -26,6 +26,7 @@ namespace BL.MD
 			/// <summary>
 			/// Numbering starts at 1, so a JSON value of 0 is not a named direction.
 			/// </summary>
+			NONE = 0,
 			UP = 1,
 			DOWN,
 			LEFT,

@@ -1,0 +1,9 @@
+namespace BL
+{
+	/// <summary>
+	/// ガチャバナーのページ送り
+	/// </summary>
+	public class DescriptionRotation : ScrollSnapSelector
+	{
+	}
+}

@@ -1,0 +1,9 @@
+namespace BL
+{
+	/// <summary>
+	/// ガチャ結果の種類
+	/// </summary>
+	public enum GACHATYPE
+	{
+	}
+}

@@ -1,0 +1,10 @@
+namespace BL.MD
+{
+	/// <summary>
+	/// 言語
+	/// </summary>
+	public enum LANGUAGE
+	{
+		JP,
+	}
+}

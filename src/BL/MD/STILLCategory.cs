@@ -1,0 +1,9 @@
+namespace BL.MD
+{
+	/// <summary>
+	/// スチルの分類
+	/// </summary>
+	public enum STILLCategory
+	{
+	}
+}

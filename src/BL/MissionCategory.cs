@@ -1,0 +1,13 @@
+namespace BL
+{
+	/// <summary>
+	/// ミッションのタブ
+	/// </summary>
+	public enum MissionCategory
+	{
+		DAILY,
+		NORMAL,
+		EVENT,
+		LOGIN,
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine.UI;
+
+namespace BL
+{
+	/// <summary>
+	/// ツリーのスクロール
+	/// </summary>
+	public class ScrollRectExtention : ScrollRect
+	{
+	}
+}

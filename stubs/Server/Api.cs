@@ -1,0 +1,584 @@
+// Stand-in for the game server's API: takes the form field "request" as APIRequest sends it (JSON
+// {"0": {...}, "1": {...}} or one table, or a bare api id with other form fields as the DMM SDK posts it)
+// and answers {"info": {...}, "index_0": {...}, ...}. Each index_N starts as data/<api_id>.json (or
+// data/<api_id>.<param><value>.json when the call sends that "type" or "id"), and the calls that read
+// or change the account take their lists and figures from the account's state. No game rules (draw
+// odds, battle damage, rewards) are rebuilt.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Text;
+using System.Text.Encodings.Web;
+using System.Text.Json;
+using System.Text.Json.Nodes;
+
+namespace Server
+{
+    public class Api
+    {
+        static readonly JsonSerializerOptions Out = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
+        readonly string dataDir;
+        readonly Dictionary<string, JsonNode> files = new Dictionary<string, JsonNode>();
+        readonly List<Account> accounts = new List<Account>();
+        readonly object gate = new object();
+        int tokenCount;
+        int battleCount;
+
+        /// <summary>info.error_code to answer for a call with this api id (tests: an error from the server).</summary>
+        public Dictionary<string, int> ErrorCodes = new Dictionary<string, int>();
+        /// <summary>info.status to answer for a call with this api id (the login/link status checks).</summary>
+        public Dictionary<string, int> Statuses = new Dictionary<string, int>();
+        /// <summary>player_info.tutorial of a new account (99: finished, so the start goes on to Home).</summary>
+        public int NewAccountTutorial = 99;
+        /// <summary>The server's clock (system_time and the times it derives).</summary>
+        public Func<DateTime> Clock = () => DateTime.Now;
+
+        public Api(string dataDir) { this.dataDir = dataDir; }
+
+        public IList<Account> Accounts { get { return accounts; } }
+
+        public static string Time(DateTime t) { return t.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture); }
+
+        public string Handle(string path, string contentType, byte[] body, out string ids)
+        {
+            lock (gate)
+            {
+                string text = Encoding.UTF8.GetString(body);
+                Dictionary<string, string> form = Form(text, contentType);
+                string request;
+                if (!form.TryGetValue("request", out request)) request = text;
+                request = request.Trim();
+                var calls = new List<JsonObject>();
+                bool plain = !request.StartsWith("{");
+                if (plain)
+                {
+                    var p = new JsonObject();
+                    foreach (var kv in form) p[kv.Key] = kv.Value;
+                    p["api_id"] = request;
+                    calls.Add(p);
+                }
+                else
+                {
+                    JsonObject root = JsonNode.Parse(request).AsObject();
+                    if (root.ContainsKey("api_id")) calls.Add(root);
+                    else foreach (var kv in root.OrderBy(kv => int.Parse(kv.Key))) calls.Add(kv.Value.AsObject());
+                }
+                ids = string.Join(",", calls.Select(c => Str(c, "api_id")));
+
+                DateTime now = Clock();
+                Account a = FindAccount(calls[0], plain);
+                var answer = new JsonObject();
+                var indexes = new List<JsonNode>();
+                foreach (JsonObject call in calls) indexes.Add(Answer(a, Str(call, "api_id"), call, plain, now));
+
+                int error = 0, status = 0, v;
+                foreach (JsonObject call in calls)
+                {
+                    if (ErrorCodes.TryGetValue(Str(call, "api_id"), out v)) error = v;
+                    if (Statuses.TryGetValue(Str(call, "api_id"), out v)) status = v;
+                }
+                string first = Str(calls[0], "api_id") ?? "";
+                int num;
+                var info = new JsonObject
+                {
+                    ["error_code"] = error,
+                    ["status"] = status,
+                    ["message"] = "",
+                    ["api_id"] = int.TryParse(first.Length > 4 ? first.Substring(first.Length - 4) : first, out num) ? num : 0,
+                    ["system_time"] = Time(now),
+                    ["token"] = "token" + (++tokenCount),
+                    ["data_ver"] = 1,
+                    ["android_url_scheme"] = "",
+                    ["pc_url_scheme"] = "",
+                };
+                if (a != null) info["player_info"] = a.PlayerInfo(now, Config("RECOVERY_AP_SECOND", 300), Config("RECOVERY_BP_SECOND", 1800));
+                answer["info"] = info;
+                for (int i = 0; i < indexes.Count; i++) answer["index_" + i] = indexes[i];
+                return answer.ToJsonString(Out);
+            }
+        }
+
+        // ---- request reading ----
+
+        static Dictionary<string, string> Form(string text, string contentType)
+        {
+            var form = new Dictionary<string, string>();
+            string t = text.TrimStart();
+            if (t.StartsWith("{")) return form;
+            if (t.StartsWith("--") || contentType.IndexOf("multipart", StringComparison.OrdinalIgnoreCase) >= 0)
+            {
+                string boundary = t.Substring(0, t.IndexOf("\r\n") < 0 ? t.Length : t.IndexOf("\r\n"));
+                foreach (string part in t.Split(boundary))
+                {
+                    int split = part.IndexOf("\r\n\r\n");
+                    if (split < 0) continue;
+                    string head = part.Substring(0, split);
+                    int n = head.IndexOf("name=");
+                    if (n < 0) continue;
+                    string name = head.Substring(n + 5).Split(';', '\r', '\n')[0].Trim().Trim('"');
+                    string value = part.Substring(split + 4);
+                    if (value.EndsWith("\r\n")) value = value.Substring(0, value.Length - 2);
+                    form[name] = value;
+                }
+                return form;
+            }
+            foreach (string pair in t.Split('&'))
+            {
+                if (pair.Length == 0) continue;
+                int eq = pair.IndexOf('=');
+                string k = WebUtility.UrlDecode(eq < 0 ? pair : pair.Substring(0, eq));
+                form[k] = eq < 0 ? "" : WebUtility.UrlDecode(pair.Substring(eq + 1));
+            }
+            return form;
+        }
+
+        static string Str(JsonObject p, string key)
+        {
+            JsonNode n;
+            if (!p.TryGetPropertyValue(key, out n) || n == null) return null;
+            if (n is JsonValue && n.GetValueKind() == JsonValueKind.String) return n.GetValue<string>();
+            return n.ToJsonString();
+        }
+
+        static int Int(JsonObject p, string key, int def = 0)
+        {
+            int v;
+            return int.TryParse(Str(p, key), out v) ? v : def;
+        }
+
+        static List<int> Ints(JsonObject p, string key)
+        {
+            var list = new List<int>();
+            JsonNode n = p[key];
+            if (n is JsonArray) foreach (JsonNode e in (JsonArray)n) list.Add(int.Parse(e.ToJsonString().Trim('"')));
+            else if (n != null) foreach (string s in Str(p, key).Split(',')) { int v; if (int.TryParse(s.Trim(), out v)) list.Add(v); }
+            return list;
+        }
+
+        // ---- data files ----
+
+        JsonNode File(string name)
+        {
+            JsonNode n;
+            if (!files.TryGetValue(name, out n))
+            {
+                string path = Path.Combine(dataDir, name + ".json");
+                n = System.IO.File.Exists(path) ? JsonNode.Parse(System.IO.File.ReadAllText(path)) : null;
+                files[name] = n;
+            }
+            return n == null ? null : n.DeepClone();
+        }
+
+        JsonObject Data(string api, JsonObject p)
+        {
+            foreach (string key in new[] { "type", "id" })
+            {
+                string v = Str(p, key);
+                if (v == null) continue;
+                JsonNode variant = File(api + "." + key + v);
+                if (variant != null) return variant.AsObject();
+            }
+            JsonNode n = File(api);
+            return n == null ? new JsonObject() : n.AsObject();
+        }
+
+        JsonArray List(string api, string key)
+        {
+            JsonNode n = File(api);
+            return n == null ? new JsonArray() : (JsonArray)n[key];
+        }
+
+        JsonObject Find(string api, string key, int id)
+        {
+            return List(api, key).OfType<JsonObject>().FirstOrDefault(o => (int)o["id"] == id);
+        }
+
+        int Config(string key, int def)
+        {
+            JsonObject c = List("IXVEBEX1001", "config_list").OfType<JsonObject>().FirstOrDefault(o => (string)o["key"] == key);
+            int v;
+            return c != null && int.TryParse(c["value"].ToJsonString().Trim('"'), out v) ? v : def;
+        }
+
+        // ---- accounts ----
+
+        Account FindAccount(JsonObject call, bool plain)
+        {
+            string api = Str(call, "api_id");
+            if (plain)
+            {
+                string dmm = Str(call, "dmm_id") ?? Str(call, "viewer_id") ?? "dmm";
+                Account d = accounts.FirstOrDefault(x => x.DmmId == dmm);
+                if (d == null && api == "IXVEBEX0002") d = NewAccount(null, dmm);
+                return d;
+            }
+            string gameId = Str(call, "game_id");
+            Account a = string.IsNullOrEmpty(gameId) ? null : accounts.FirstOrDefault(x => x.GameId == gameId);
+            string session = Str(call, "session_key");
+            if (a == null && !string.IsNullOrEmpty(session)) a = accounts.FirstOrDefault(x => x.SessionKey == session);
+            if (a == null && (api == "IXVEBEX0002" || !string.IsNullOrEmpty(gameId))) a = NewAccount(gameId, null);
+            return a;
+        }
+
+        Account NewAccount(string gameId, string dmmId)
+        {
+            JsonObject start = File("account").AsObject();
+            int uid = 100001 + accounts.Count;
+            var a = new Account
+            {
+                Uid = uid,
+                GameId = string.IsNullOrEmpty(gameId) ? uid.ToString() : gameId,
+                LinkId = "L" + uid.ToString("D9"),
+                SessionKey = Guid.NewGuid().ToString("N"),
+                DmmId = dmmId,
+                Player = start["player_info"].AsObject(),
+            };
+            a.Set("tutorial", NewAccountTutorial);
+            foreach (JsonNode c in start["cards"].AsArray()) AddCard(a, (int)c);
+            foreach (JsonNode i in start["items"].AsArray()) a.AddItem((int)i["m_item_id"], (int)i["count"]);
+            foreach (JsonNode pr in List("IXVEBEX0200", "present")) a.Presents.Add(pr.AsObject());
+            accounts.Add(a);
+            return a;
+        }
+
+        JsonObject AddCard(Account a, int cardId)
+        {
+            JsonObject m = Find("IXVEBEX1310", "partner_card", cardId);
+            if (m == null) return null;
+            var card = new JsonObject
+            {
+                ["id"] = a.NextCardSerial++,
+                ["m_partner_card_id"] = cardId,
+                ["m_partner_id"] = (int)m["m_partner_id"],
+                ["rarity"] = (int)m["rarity"],
+                ["lv"] = 1,
+                ["exp"] = 0,
+                ["hp"] = (int)m["default_hp"],
+                ["atk"] = (int)m["default_atk"],
+                ["def"] = (int)m["default_def"],
+                ["skill_lv"] = 1,
+                ["rebirth"] = 0,
+                ["evolution"] = 0,
+                ["tree_hp"] = 0,
+                ["tree_atk"] = 0,
+                ["tree_def"] = 0,
+                ["tree_open"] = 0,
+            };
+            a.Cards.Add(card);
+            return card;
+        }
+
+        // Gives what a present, a reward or a drawn card holds (item_type as Utility.ItemType).
+        void Give(Account a, int type, int id, int count)
+        {
+            switch (type)
+            {
+                case 1: a.Add("coin", count); break;
+                case 2: a.Add("free_cash", count); break;
+                case 3: a.AddItem(id, count); break;
+                case 4: for (int i = 0; i < Math.Max(1, count); i++) AddCard(a, id); break;
+                case 6: a.Add("exchange_point", count); break;
+            }
+        }
+
+        // ---- answers ----
+
+        JsonNode Answer(Account a, string api, JsonObject p, bool plain, DateTime now)
+        {
+            JsonObject d = Data(api, p);
+            if (a == null && api != "IXVEBEX6000") return d;
+            switch (api)
+            {
+                case "IXVEBEX0001": Login(a, d, now); break;
+                case "IXVEBEX0002":
+                    d["open_unique_id"] = a.GameId;
+                    d["session_key"] = a.SessionKey;
+                    d["link_id"] = a.LinkId;
+                    if (a.DmmId != null) d["dmm_game_id"] = a.DmmId;
+                    break;
+                case "IXVEBEX0003": d["cash"] = a.Get("free_cash") + a.Get("buy_cash"); break;
+                case "IXVEBEX0005": a.Set("age_type", Int(p, "age_type")); a.Player["age_type_update_time"] = Time(now); break;
+                case "IXVEBEX0110": d["item_list"] = a.ItemList(); break;
+                case "IXVEBEX0120":
+                case "IXVEBEX0122":
+                    {
+                        int item = Int(p, "m_item_id");
+                        JsonObject m = Find("IXVEBEX1200", "item", item);
+                        a.AddItem(item, -1);
+                        a.Add(api == "IXVEBEX0120" ? "ap" : "bp", m == null ? 0 : (int)m["property"]);
+                        d["item_list"] = a.ItemList();
+                    }
+                    break;
+                case "IXVEBEX0121":
+                    a.AddItem(Int(p, "m_item_id"), -1);
+                    AddCard(a, Int(p, "m_partner_card_id"));
+                    d["item_list"] = a.ItemList();
+                    break;
+                case "IXVEBEX0200": d["present"] = new JsonArray(a.Presents.Select(x => x.DeepClone()).ToArray()); break;
+                case "IXVEBEX0201":
+                    {
+                        int id = Int(p, "id", -1);
+                        var got = new JsonArray();
+                        foreach (JsonObject pr in a.Presents)
+                        {
+                            if ((int)pr["received"] != 0 || (id != -1 && (int)pr["id"] != id)) continue;
+                            pr["received"] = 1;
+                            pr["received_time"] = Time(now);
+                            Give(a, (int)pr["item_type"], (int)pr["item_id"], (int)pr["item_count"]);
+                            got.Add(pr.DeepClone());
+                        }
+                        d["receive_list"] = got;
+                        d["item_list"] = a.ItemList();
+                    }
+                    break;
+                case "IXVEBEX0400": a.Set("tutorial", Int(p, "id")); d["tutorial"] = Int(p, "id"); break;
+                case "IXVEBEX0401": AddCard(a, Int(p, "m_card_id")); d["card"] = a.CardList(); break;
+                case "IXVEBEX0601":
+                    {
+                        int id = Int(p, "m_scenario_id");
+                        int count;
+                        a.ScenarioReads.TryGetValue(id, out count);
+                        a.ScenarioReads[id] = count + 1;
+                        d = Scenarios(a);
+                    }
+                    break;
+                case "IXVEBEX0600": d = Scenarios(a); break;
+                case "IXVEBEX0800": a.Set("ap", a.Get("max_ap")); a.PayStones(Config("AP_RECOVERY_CASH_COST", 0)); break;
+                case "IXVEBEX0801": a.Set("bp", a.Get("max_bp")); a.PayStones(Config("BP_RECOVERY_CASH_COST", 0)); break;
+                case "IXVEBEX0900": Gacha(a, d, p); break;
+                case "IXVEBEX0910": d["count"] = a.Items.TryGetValue((int)d["m_item_id"], out int tickets) ? tickets : 0; break;
+                case "IXVEBEX1102":
+                    {
+                        // The news of the type sent (all news when none has that type).
+                        JsonArray all = d["news_list"].AsArray();
+                        JsonNode[] sameType = all.Where(n => (int)n["type"] == Int(p, "type")).Select(n => n.DeepClone()).ToArray();
+                        if (sameType.Length > 0) d["news_list"] = new JsonArray(sameType);
+                    }
+                    break;
+                case "IXVEBEX1920":
+                    {
+                        // The lineup answers for the gacha id sent, with that gacha's type.
+                        int id = Int(p, "id");
+                        JsonObject g = List("IXVEBEX0950", "gacha_list").OfType<JsonObject>().FirstOrDefault(x => (int)x["id"] == id);
+                        foreach (JsonObject entry in d["gacha"].AsArray().OfType<JsonObject>())
+                        {
+                            if (g != null) entry["type"] = (int)g["type"];
+                            foreach (JsonObject item in entry["items"].AsArray().OfType<JsonObject>()) item["m_gacha_id"] = id;
+                        }
+                    }
+                    break;
+                case "IXVEBEX0610":
+                    {
+                        // The memories of the group (character) sent, when it has any.
+                        JsonNode[] group = d["still_list"].AsArray().Where(n => (int)n["group_id"] == Int(p, "group_id")).Select(n => n.DeepClone()).ToArray();
+                        if (group.Length > 0) d["still_list"] = new JsonArray(group);
+                    }
+                    break;
+                case "IXVEBEX4080":
+                    foreach (JsonObject card in d["card"].AsArray().OfType<JsonObject>()) card["m_partner_card_id"] = Int(p, "m_card_id");
+                    break;
+                case "IXVEBEX1103":
+                    {
+                        int id = Int(p, "id");
+                        JsonObject news = Directory.GetFiles(dataDir, "IXVEBEX1102*.json").Select(f => File(Path.GetFileNameWithoutExtension(f)))
+                            .SelectMany(f => f["news_list"].AsArray().OfType<JsonObject>()).FirstOrDefault(n => (int)n["id"] == id);
+                        if (news != null) d["news_detail"] = news.DeepClone();
+                    }
+                    break;
+                case "IXVEBEX3100":
+                    {
+                        int stage = Int(p, "stage_id");
+                        JsonObject s = Find("IXVEBEX1520", "stage", stage);
+                        if (s != null) a.Add("ap", -Math.Min(a.Get("ap"), (int)s["need_ap"]));
+                        d["battle_id"] = ++battleCount;
+                        d["stage_id"] = stage;
+                    }
+                    break;
+                case "IXVEBEX3101":
+                case "IXVEBEX4030":
+                case "IXVEBEX4040":
+                case "IXVEBEX4060":
+                    if (api == "IXVEBEX4030") foreach (int item in Ints(p, "m_item_id")) a.AddItem(item, -1);
+                    if (api == "IXVEBEX4060") a.Cards.Remove(a.Card(Int(p, "u_card_unuse_id")));
+                    if (api == "IXVEBEX3101")
+                    {
+                        d["card"] = a.CardList();
+                        d["item_list"] = a.ItemList();
+                    }
+                    else
+                    {
+                        JsonObject card = a.Card(Int(p, "u_card_id")) ?? a.Cards.First();
+                        d["card"] = card.DeepClone();
+                        if (api != "IXVEBEX4060") d["item"] = a.ItemList();
+                    }
+                    break;
+                case "IXVEBEX4070": a.Cards.Remove(a.Card(Int(p, "u_card_unuse_id"))); break;
+                case "IXVEBEX4000": d["card"] = a.CardList(); break;
+                case "IXVEBEX4001":
+                    d["partner"] = new JsonArray(a.Cards.Select(c => (int)c["m_partner_id"]).Distinct().OrderBy(x => x)
+                        .Select(x => (JsonNode)new JsonObject { ["m_partner_id"] = x }).ToArray());
+                    break;
+                case "IXVEBEX4010":
+                    {
+                        var rows = new JsonArray();
+                        foreach (var deck in a.Decks)
+                            for (int i = 0; i < deck.Value.Length; i++)
+                                if (deck.Value[i] != 0) rows.Add(new JsonObject { ["deck_id"] = deck.Key, ["deck_order"] = i + 1, ["u_partner_card_id"] = deck.Value[i] });
+                        d["deck"] = rows;
+                    }
+                    break;
+                case "IXVEBEX4011":
+                    {
+                        // A deck saved without members (APICreateTempDeck) holds the account's first card.
+                        var members = new int[5];
+                        List<int> sent = Ints(p, "member");
+                        if (p["member"] == null && a.Cards.Count > 0) sent.Add((int)a.Cards[0]["id"]);
+                        for (int i = 0; i < members.Length && i < sent.Count; i++) members[i] = sent[i];
+                        a.Decks[Int(p, "deck_id", 1)] = members;
+                    }
+                    break;
+                case "IXVEBEX4101": d["expedition"] = new JsonArray(a.Expeditions.Select(x => x.DeepClone()).ToArray()); break;
+                case "IXVEBEX4102":
+                    {
+                        int stage = Int(p, "stage_id"), slot = Int(p, "slot");
+                        List<int> serials = Ints(p, "u_card_id");
+                        JsonObject s = List("IXVEBEX1540", "expedition").OfType<JsonObject>().SelectMany(x => x["stage"].AsArray().OfType<JsonObject>()).FirstOrDefault(x => (int)x["id"] == stage);
+                        string back = Time(now.AddSeconds(s == null ? 3600 : (int)s["time"]));
+                        JsonObject c1 = a.Card(serials.Count > 0 ? serials[0] : 0), c2 = a.Card(serials.Count > 1 ? serials[1] : 0);
+                        a.Expeditions.RemoveAll(x => (int)x["slot"] == slot);
+                        a.Expeditions.Add(new JsonObject
+                        {
+                            ["id"] = a.NextExpeditionId++, ["m_expedition_stage_id"] = stage,
+                            ["m_partner_id1"] = c1 == null ? 0 : (int)c1["m_partner_id"], ["u_partner_card_id1"] = c1 == null ? 0 : (int)c1["id"],
+                            ["m_partner_id2"] = c2 == null ? 0 : (int)c2["m_partner_id"], ["u_partner_card_id2"] = c2 == null ? 0 : (int)c2["id"],
+                            ["status"] = 0, ["condition"] = 0, ["sensitivity"] = 0, ["return_time"] = back, ["slot"] = slot,
+                        });
+                        d["expedition"] = new JsonObject { ["slot"] = slot, ["back_time"] = back };
+                    }
+                    break;
+                case "IXVEBEX4103":
+                    a.Expeditions.RemoveAll(x => (int)x["id"] == Int(p, "expedition_id"));
+                    d["item_list"] = a.ItemList();
+                    break;
+                case "IXVEBEX6000":
+                    if (a != null) d["lock_status"] = a.LockStatus;
+                    if (plain)
+                    {
+                        d["status"] = a == null ? 0 : 1;
+                        if (a != null) d["link_id"] = a.LinkId;
+                    }
+                    break;
+                case "IXVEBEX6001":
+                    a.LinkPassword = Str(p, "link_password");
+                    d["limit_time"] = Time(now.AddDays(7));
+                    break;
+                case "IXVEBEX6002":
+                case "IXVEBEX6010":
+                    {
+                        Account target = accounts.FirstOrDefault(x => x != a && x.LinkId == Str(p, "link_id") && x.LinkPassword != null && x.LinkPassword == Str(p, "link_password"));
+                        d["status"] = target == null ? 1 : 0;
+                        if (target == null) break;
+                        if (api == "IXVEBEX6002")
+                        {
+                            d["player"] = Summary(a);
+                            d["link_player"] = Summary(target);
+                        }
+                        else
+                        {
+                            target.LockStatus = 1;
+                            d["open_unique_id"] = target.GameId;
+                            d["link_id"] = target.LinkId;
+                            d["link_status"] = 1;
+                        }
+                    }
+                    break;
+            }
+            return d;
+        }
+
+        JsonObject Summary(Account a)
+        {
+            JsonObject area = List("IXVEBEX2000", "battle_area").OfType<JsonObject>().FirstOrDefault();
+            JsonObject block = List("IXVEBEX2000", "battle_block").OfType<JsonObject>().FirstOrDefault();
+            return new JsonObject
+            {
+                ["player_info"] = new JsonObject { ["rank"] = a.Get("rank"), ["buy_cash"] = a.Get("buy_cash") },
+                ["stage"] = new JsonObject { ["m_battle_area_name"] = area == null ? "" : (string)area["name"], ["m_battle_block_name"] = block == null ? "" : (string)block["name"] },
+                ["card"] = a.CardList(),
+            };
+        }
+
+        // The first login of a day counts the day and answers that day's squares of the boards
+        // (data IXVEBEX1010 category 0 = daily, 1 = event; IXVEBEX1011 = total); later logins that day answer none.
+        void Login(Account a, JsonObject d, DateTime now)
+        {
+            var daily = new JsonArray();
+            var ev = new JsonArray();
+            var total = new JsonArray();
+            string today = now.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
+            if (a.LastLoginDay != today)
+            {
+                a.LastLoginDay = today;
+                a.Add("count_login", 1);
+                a.Set("max_serial_login", Math.Max(a.Get("max_serial_login"), a.Get("count_login")));
+                int count = a.Get("count_login");
+                foreach (JsonNode entry in List("IXVEBEX1010", "stamp_list"))
+                {
+                    JsonArray squares = entry["stamp"]["square"].AsArray();
+                    if (squares.Count == 0) continue;
+                    JsonNode sq = squares[(count - 1) % squares.Count].DeepClone();
+                    int category = (int)entry["stamp"]["category"];
+                    if (category == 0) daily.Add(sq);
+                    else if (category == 1) ev.Add(sq);
+                }
+                foreach (JsonNode sq in List("IXVEBEX1011", "total_login_bonus"))
+                    if ((int)sq["days"] == count) total.Add(sq.DeepClone());
+            }
+            d["bonus"] = new JsonObject { ["daily"] = daily, ["event"] = ev, ["total"] = total };
+        }
+
+        // The scenario lists of IXVEBEX0600 with the account's read counts.
+        JsonObject Scenarios(Account a)
+        {
+            JsonObject d = Data("IXVEBEX0600", new JsonObject());
+            foreach (var kv in d)
+            {
+                if (!(kv.Value is JsonArray)) continue;
+                foreach (JsonObject s in kv.Value.AsArray().OfType<JsonObject>())
+                {
+                    int count;
+                    if (a.ScenarioReads.TryGetValue((int)s["m_scenario_id"], out count)) s["count"] = count;
+                }
+            }
+            return d;
+        }
+
+        // The draw answers the data's results in order (as many as "multiple"), adds drawn cards to the
+        // account and takes the cost named by the gacha (a ticket when one is sent).
+        void Gacha(Account a, JsonObject d, JsonObject p)
+        {
+            int count = Math.Max(1, Int(p, "multiple", 1));
+            JsonArray results = d["gacha_result"].AsArray();
+            var answer = new JsonArray();
+            var fresh = new JsonArray();
+            for (int i = 0; i < count && results.Count > 0; i++)
+            {
+                JsonNode r = results[i % results.Count].DeepClone();
+                answer.Add(r);
+                int type = (int)r["item_type"], id = (int)r["item_id"];
+                if (type == 4 && !a.Cards.Any(c => (int)c["m_partner_card_id"] == id))
+                    fresh.Add(new JsonObject { ["m_partner_card_id"] = id, ["rebirth"] = 0, ["material"] = new JsonArray() });
+                Give(a, type, id, (int)r["item_count"]);
+            }
+            d["gacha_result"] = answer;
+            d["card_new"] = fresh;
+            int ticket = Int(p, "ticket_id", -1);
+            JsonObject gacha = List("IXVEBEX0950", "gacha_list").OfType<JsonObject>().FirstOrDefault(g => (int)g["id"] == Int(p, "gacha_id"));
+            if (ticket != -1) a.AddItem(ticket, -1);
+            else if (gacha != null) a.PayStones(count > 1 ? (int)gacha["multiple_cost"] : (int)gacha["single_cost"]);
+        }
+    }
+}
