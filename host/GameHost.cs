@@ -15,7 +15,7 @@ using UnityEngine.UI;
 
 namespace Host
 {
-    public class GameHost
+    public partial class GameHost
     {
         public static string ServerUrl = Environment.GetEnvironmentVariable("GAME_SERVER_URL") ?? "http://127.0.0.1:8080/";
         public static bool Dmm = Environment.GetEnvironmentVariable("GAME_BUILD") == "dmm";
@@ -28,46 +28,45 @@ namespace Host
         };
 
         /// <summary>
-        /// What the scene and the prefabs hold where a field's type says less than its use: "Class.field" gets a
-        /// template carrying these components (a prefab that the game instantiates and then asks for them).
+        /// What the prefabs and scenes held beyond what the fill rule gives (list entries, settings): per game type,
+        /// an action run on each component of that type in the scenes and prefab templates that the host builds.
+        /// The Holds.*.cs files add theirs with Hold (static fields of this partial class).
         /// </summary>
-        static readonly Dictionary<string, Type[]> Templates = new Dictionary<string, Type[]>
-        {
-            { "Title.mModalTermOfServiceDialog", new[] { typeof(ModalTermOfServiceDialog) } },
-        };
+        static Dictionary<Type, List<Action<Component>>> holds;
 
-        /// <summary>The same for objects of the scene or prefab itself: "Class.field" gets a child carrying these components.</summary>
-        static readonly Dictionary<string, Type[]> Children = new Dictionary<string, Type[]>
+        static bool Hold<T>(Action<T> action) where T : Component
         {
-            { "Title.mTitleAnimation", new[] { typeof(Animator) } },
-        };
+            if (holds == null) holds = new Dictionary<Type, List<Action<Component>>>();
+            if (!holds.ContainsKey(typeof(T))) holds[typeof(T)] = new List<Action<Component>>();
+            holds[typeof(T)].Add(c => action((T)c));
+            return true;
+        }
 
-        /// <summary>Sets the fields of Holds on every component below root, then fills the rest (Engine.Fill).</summary>
-        static void Prepare(GameObject root)
+        /// <summary>Fills root (Engine.Fill), then runs the holds on it and on the prefab templates its fields point to.</summary>
+        static void Prepare(GameObject root, HashSet<GameObject> seen = null)
         {
-            foreach (var component in root.GetComponentsInChildren<MonoBehaviour>(true))
+            seen = seen ?? new HashSet<GameObject>(Engine.Roots);
+            seen.Add(root);
+            Engine.Fill(root);
+            foreach (var component in root.GetComponentsInChildren<MonoBehaviour>(true).Where(c => c.GetType().Assembly == GameAssembly).ToArray())
+            {
+                List<Action<Component>> actions;
+                if (holds != null && holds.TryGetValue(component.GetType(), out actions)) actions.ForEach(a => a(component));
                 foreach (var field in component.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
                 {
-                    Type[] types;
-                    string key = field.DeclaringType.Name + "." + field.Name;
-                    if (field.GetValue(component) as UnityEngine.Object != null) continue;
-                    GameObject held = null;
-                    if (Templates.TryGetValue(key, out types)) held = Engine.Template(field.Name, types);
-                    else if (Children.TryGetValue(key, out types))
-                    {
-                        held = new GameObject(field.Name, types);
-                        held.transform.SetParent(component.transform, false);
-                    }
-                    if (held == null) continue;
-                    Engine.Fill(held);
-                    field.SetValue(component, field.FieldType == typeof(GameObject) ? (object)held : held.GetComponent(field.FieldType));
+                    var target = field.GetValue(component);
+                    var go = target is GameObject ? (GameObject)target : target is Component ? ((Component)target).gameObject : null;
+                    if (go != null && go.transform.parent == null && !seen.Contains(go)) Prepare(go, seen);
                 }
-            Engine.Fill(root);
+            }
         }
 
         public void Boot()
         {
             Define.isStore = !Dmm;
+            var members = Engine.Template("BannerChara", typeof(BannerChara));
+            members.GetComponent<BannerChara>().BannerCharactersList = Enumerable.Range(0, 4).Select(i => Engine.Template("Member" + i)).ToList();
+            Engine.RegisterResource("Prefabs/BannerChara", members);
             Engine.RegisterScene("Splash", BuildSplash);
             Engine.RegisterScene("Start", BuildStart);
             UnityEngine.SceneManagement.SceneManager.LoadScene("Splash");
@@ -89,7 +88,7 @@ namespace Host
             Set(api, "MasterURL", url + "exec");
             var abm = new GameObject("AssetBundleManger").AddComponent<AssetBundleManger>();
             Set(abm, "MasterURL", url + "AssetBundle");
-            foreach (var type in new[] { typeof(IXVEBEXManager), typeof(SoundManager), typeof(TutorialManager), typeof(ResourceManager), typeof(UniversalMenu), typeof(Utage.customAB), typeof(GarviNo.PurchaseManager) })
+            foreach (var type in new[] { typeof(IXVEBEXManager), typeof(SoundManager), typeof(TutorialManager), typeof(ResourceManager), typeof(Utage.customAB), typeof(GarviNo.PurchaseManager) })
                 new GameObject(type.Name).AddComponent(type);
             var header = new GameObject("Header").AddComponent<Header>();
             header.gameObject.SetActive(false);
@@ -163,12 +162,12 @@ namespace Host
             if (!t.gameObject.activeInHierarchy || !Interesting(t)) return;
             var line = new StringBuilder(new string(' ', depth * 2) + t.name);
             foreach (var own in t.GetComponents<MonoBehaviour>().Where(c => c.GetType().Assembly == GameAssembly)) line.Append(" <" + own.GetType().Name + ">");
-            var text = t.GetComponent<Text>();
+            var text = t.GetComponents<Text>().FirstOrDefault();
             if (text != null && !string.IsNullOrEmpty(text.text)) line.Append(" \"" + text.text.Replace("\n", "\\n") + "\"");
-            if (t.GetComponent<Button>() != null) line.Append(" [button]");
-            var toggle = t.GetComponent<Toggle>();
+            if (t.GetComponents<Button>().FirstOrDefault() != null) line.Append(" [button]");
+            var toggle = t.GetComponents<Toggle>().FirstOrDefault();
             if (toggle != null) line.Append(toggle.isOn ? " [toggle on]" : " [toggle off]");
-            var input = t.GetComponent<InputField>();
+            var input = t.GetComponents<InputField>().FirstOrDefault();
             if (input != null) line.Append(" [input \"" + input.text + "\"]");
             sb.AppendLine(line.ToString());
             for (int i = 0; i < t.childCount; i++) Show(t.GetChild(i), depth + 1, sb);
@@ -176,8 +175,8 @@ namespace Host
 
         static bool Interesting(Transform t)
         {
-            var text = t.GetComponent<Text>();
-            if ((text != null && !string.IsNullOrEmpty(text.text)) || t.GetComponent<Selectable>() != null) return true;
+            var text = t.GetComponents<Text>().FirstOrDefault();
+            if ((text != null && !string.IsNullOrEmpty(text.text)) || t.GetComponents<Selectable>().FirstOrDefault() != null) return true;
             if (t.GetComponents<MonoBehaviour>().Any(c => c.GetType().Assembly == GameAssembly && c.GetType().GetMethods().Any(m => m.DeclaringType == c.GetType() && m.Name.StartsWith("On")))) return true;
             for (int i = 0; i < t.childCount; i++)
                 if (t.GetChild(i).gameObject.activeInHierarchy && Interesting(t.GetChild(i))) return true;

@@ -17,6 +17,9 @@
 //     Material, TextAsset, Font, ...): a blank object of that type named after the field;
 //   - strings become "", arrays and List<T> of serializable types become empty, [Serializable] classes a
 //     new instance, as Unity's loader leaves them; elements already in lists are filled likewise.
+// A GameObject that the fill rule makes (or a prefab placeholder) stands for an object whose other components
+// are unknown: asking it for a component (GetComponent) that it lacks adds that component, filled, as the
+// prefab would have held it; its clones keep that rule.
 // The objects created are filled in turn (fields of a filled child's components, etc.) down to depth 4,
 // each object once. Fill is called by the host's scene builders and by Resources.Load / AssetBundle
 // LoadAsset of component prefabs; runtime AddComponent fills nothing. Fields of the engine's own UI

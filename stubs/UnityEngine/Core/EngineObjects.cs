@@ -126,6 +126,7 @@ namespace UnityEngine
         static GameObject CloneObject(GameObject src, Dictionary<Object, Object> map, List<(Component, Component)> pairs)
         {
             var dst = new GameObject(src.m_Name);
+            dst.m_Blank = src.m_Blank;
             dst.m_ActiveSelf = src.m_ActiveSelf;
             dst.tag = src.tag;
             dst.layer = src.layer;
@@ -244,13 +245,16 @@ namespace UnityEngine
             if (ft == typeof(GameObject))
             {
                 s_FillCount++;
-                return prefab ? NewTemplate(name) : NewChild(place, name);
+                var blank = prefab ? NewTemplate(name) : NewChild(place, name);
+                blank.m_Blank = true;
+                return blank;
             }
             if (typeof(Component).IsAssignableFrom(ft))
             {
                 if (ft.IsAbstract || ft == typeof(Component) || ft == typeof(Behaviour) || ft == typeof(MonoBehaviour)) return null;
                 s_FillCount++;
                 var go = prefab ? NewTemplate(name) : NewChild(place, name);
+                go.m_Blank = true;
                 var comp = typeof(Transform).IsAssignableFrom(ft) ? go.m_Transform : go.AddComponent(ft);
                 FillGameObject(go, depth + 1, visited);
                 return comp;
@@ -279,11 +283,17 @@ namespace UnityEngine
         /// <summary>A placeholder asset of the given type named after its path (prefabs become filled templates).</summary>
         internal static Object Placeholder(Type type, string name)
         {
-            if (type == typeof(GameObject) || type == typeof(Object)) return NewTemplate(name);
+            if (type == typeof(GameObject) || type == typeof(Object))
+            {
+                var blank = NewTemplate(name);
+                blank.m_Blank = true;
+                return blank;
+            }
             if (typeof(Component).IsAssignableFrom(type))
             {
                 if (type.IsAbstract) return null;
                 var go = NewTemplate(name);
+                go.m_Blank = true;
                 var c = typeof(Transform).IsAssignableFrom(type) ? go.m_Transform : go.AddComponent(type);
                 FillHierarchy(go);
                 return c;

@@ -16,6 +16,7 @@ namespace UnityEngine
         internal bool m_ActiveSelf = true;
         internal bool m_Asset;          // root of a template outside the scene (prefab / placeholder)
         internal bool m_DontDestroy;
+        internal bool m_Blank;          // made by the fill rule: other components come on demand
         internal bool m_BeingDestroyed;
 
         public GameObject() : this("New Game Object") { }
@@ -89,7 +90,15 @@ namespace UnityEngine
         public Component GetComponent(Type type)
         {
             foreach (var c in m_Components) if (Is(c, type)) return c;
-            return null;
+            if (!m_Blank || type.IsAbstract || type.IsInterface || !typeof(Component).IsAssignableFrom(type) || typeof(Transform).IsAssignableFrom(type)) return null;
+            Engine.BeginBatch();
+            try
+            {
+                var added = AddComponent(type);
+                Engine.Fill(this);
+                return added;
+            }
+            finally { Engine.EndBatch(); }
         }
         public T[] GetComponents<T>() => m_Components.Where(c => Is(c, typeof(T))).Cast<T>().ToArray();
         public Component[] GetComponents(Type type) => m_Components.Where(c => Is(c, type)).ToArray();

@@ -1,0 +1,56 @@
+// One game for a test: the server stand-in on a free loopback port, the host's own scenes and commands, and a
+// data folder of its own (pass one in to start again on what an earlier session saved).
+using System;
+using System.IO;
+using Host;
+using Server;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+    public sealed class GameSession : IDisposable
+    {
+        public readonly GameServer Server;
+        public readonly GameHost Host = new GameHost();
+        public readonly string DataDir;
+
+        public GameSession(bool dmm = false, string dataDir = null, GameServer server = null)
+        {
+            Server = server ?? new GameServer { Log = TextWriter.Null };
+            if (server == null) Server.Start(0);
+            DataDir = dataDir ?? Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+            Engine.Reset();
+            Engine.DataPath = DataDir;
+            GameHost.ServerUrl = Server.BaseUrl;
+            GameHost.Dmm = dmm;
+            Host.Boot();
+        }
+
+        /// <summary>Carries out typed commands, one a line, and returns what they printed.</summary>
+        public string Do(params string[] lines)
+        {
+            var output = new StringWriter();
+            foreach (var line in lines) Host.Execute(line, output);
+            return output.ToString();
+        }
+
+        public string Show() { return Host.Show(); }
+
+        /// <summary>A first store start, from the title through the data-link question (No) and the login bonus to Home.</summary>
+        public GameSession ToHome()
+        {
+            Do("tap ModalTermOfServiceDialog.OnClickYes", "click yesButton", "click fillButton", "click noButton");
+            for (int i = 0; i < 8 && !Show().Contains("<Home>"); i++) Do("wait 5", "click buttonclose", "click button");
+            return this;
+        }
+
+        public void Dispose()
+        {
+            Engine.Reset();
+            Server.Stop();
+        }
+    }
+}
