@@ -17,7 +17,7 @@ using System.Text.Json.Nodes;
 
 namespace Server
 {
-    public class Api
+    public partial class Api
     {
         static readonly JsonSerializerOptions Out = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
         readonly string dataDir;
@@ -37,6 +37,19 @@ namespace Server
         public Func<DateTime> Clock = () => DateTime.Now;
 
         public Api(string dataDir) { this.dataDir = dataDir; }
+
+        /// <summary>
+        /// Answers by api id kept beside the switch below (the Api.*.cs files add theirs with Handles, from static
+        /// fields): handler(api, account, answer index_N to fill, request parameters, now).
+        /// </summary>
+        static Dictionary<string, Action<Api, Account, JsonObject, JsonObject, DateTime>> handlers;
+
+        static bool Handles(string api, Action<Api, Account, JsonObject, JsonObject, DateTime> handler)
+        {
+            if (handlers == null) handlers = new Dictionary<string, Action<Api, Account, JsonObject, JsonObject, DateTime>>();
+            handlers[api] = handler;
+            return true;
+        }
 
         public IList<Account> Accounts { get { return accounts; } }
 
@@ -290,6 +303,8 @@ namespace Server
         {
             JsonObject d = Data(api, p);
             if (a == null && api != "IXVEBEX6000") return d;
+            Action<Api, Account, JsonObject, JsonObject, DateTime> handler;
+            if (handlers != null && handlers.TryGetValue(api, out handler)) { handler(this, a, d, p, now); return d; }
             switch (api)
             {
                 case "IXVEBEX0001": Login(a, d, now); break;
