@@ -46,6 +46,12 @@ public class Loading : MonoBehaviour
 		}
 	}
 	
+	void OnEnable()
+	{
+		// The rotation stops with the object, so it starts again each time the indicator is shown.
+		StartCoroutine(indicatorRotation());
+	}
+
 	public void EndView()
 	{
 		Debug.Log ("EndView");

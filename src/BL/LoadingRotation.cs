@@ -108,10 +108,14 @@ namespace BL
             if (minSwipeDistX == 0) minSwipeDistX = 50;
 
             StartCoroutine(RhombusnowUpdate());
+            StartCoroutine(Auto());
         }
         IEnumerator RhombusnowUpdate()
         {
+            // Waits one frame so the layout has placed the rhombus markers before their positions
+            // are read.
             yield return null;
+            rhombusnow.transform.position = mRhombuses.GetChild(0).position;
         }
         private IEnumerator Auto(float delay = 5f)
         {

@@ -147,6 +147,7 @@ namespace BL
             }
             yield return StartCoroutine(AssetBundleManger.instance.ResourceDownLoad());
             if (Define.IsStore() == false) {
+                DmmDataCheck();
                 ScreenManager.instance.loadingIndicator.StartView(Loading.IndicatorType.Center, true);
 				while (isFinishJsData == false) {
 					yield return null;

@@ -354,6 +354,7 @@ namespace BL
                     {
                         imagenext.SetActive(true);
                         FadeNextIcon();
+                        StartCoroutine(UpdownNextIcon());
                     });
                     _s.Play();
                 });

@@ -16,11 +16,13 @@ namespace Game.Tests
         public readonly GameServer Server;
         public readonly GameHost Host = new GameHost();
         public readonly string DataDir;
+        readonly bool ownsServer;
 
         public GameSession(bool dmm = false, string dataDir = null, GameServer server = null)
         {
             Server = server ?? new GameServer { Log = TextWriter.Null };
-            if (server == null) Server.Start(0);
+            ownsServer = server == null;
+            if (ownsServer) Server.Start(0);
             DataDir = dataDir ?? Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
             Engine.Reset();
             Engine.DataPath = DataDir;
@@ -39,10 +41,12 @@ namespace Game.Tests
 
         public string Show() { return Host.Show(); }
 
-        /// <summary>A first store start, from the title through the data-link question (No) and the login bonus to Home.</summary>
+        /// <summary>From the title (terms of service on a first store start, the data-link question answered No) through the login bonus to Home.</summary>
         public GameSession ToHome()
         {
-            Do("tap ModalTermOfServiceDialog.OnClickYes", "click yesButton", "click fillButton", "click noButton");
+            if (Show().Contains("<ModalTermOfServiceDialog>")) Do("tap ModalTermOfServiceDialog.OnClickYes", "click yesButton");
+            Do("click fillButton");
+            if (Show().Contains("noButton")) Do("click noButton");
             for (int i = 0; i < 8 && !Show().Contains("<Home>"); i++) Do("wait 5", "click buttonclose", "click button");
             return this;
         }
@@ -50,7 +54,7 @@ namespace Game.Tests
         public void Dispose()
         {
             Engine.Reset();
-            Server.Stop();
+            if (ownsServer) Server.Stop();
         }
     }
 }
