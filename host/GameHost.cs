@@ -144,6 +144,7 @@ namespace Host
                 case "tap": Tap(rest); break;
                 case "click": Click(rest); break;
                 case "type": Type(rest); break;
+                case "slide": Slide(rest); break;
                 default: output.WriteLine("unknown command: " + parts[0]); return true;
             }
             RunUntilIdle();
@@ -167,6 +168,8 @@ namespace Host
             if (t.GetComponents<Button>().FirstOrDefault() != null) line.Append(" [button]");
             var toggle = t.GetComponents<Toggle>().FirstOrDefault();
             if (toggle != null) line.Append(toggle.isOn ? " [toggle on]" : " [toggle off]");
+            var slider = t.GetComponents<Slider>().FirstOrDefault();
+            if (slider != null) line.Append(" [slider " + slider.value.ToString(CultureInfo.InvariantCulture) + "]");
             var input = t.GetComponents<InputField>().FirstOrDefault();
             if (input != null) line.Append(" [input \"" + input.text + "\"]");
             sb.AppendLine(line.ToString());
@@ -196,8 +199,12 @@ namespace Host
                 .FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length == words.Length - 1);
             if (method == null) { Debug.LogError("tap: no method " + words[0] + " with " + (words.Length - 1) + " arguments"); return; }
             var args = method.GetParameters().Select((p, i) => Convert(words[i + 1], p.ParameterType)).ToArray();
-            var result = method.Invoke(target, args);
-            if (result is IEnumerator) ((MonoBehaviour)target).StartCoroutine((IEnumerator)result);
+            try
+            {
+                var result = method.Invoke(target, args);
+                if (result is IEnumerator) ((MonoBehaviour)target).StartCoroutine((IEnumerator)result);
+            }
+            catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
         }
 
         static object Convert(string word, Type type)
@@ -219,8 +226,19 @@ namespace Host
         static void Click(string name)
         {
             var button = FindActive<Button>(name);
+            var toggle = button == null ? FindActive<Toggle>(name) : null;
+            if (toggle != null) { toggle.isOn = toggle.group != null || !toggle.isOn; return; }
             if (button == null) { Debug.LogError("click: no active button " + name); return; }
-            button.onClick.Invoke();
+            try { button.onClick.Invoke(); }
+            catch (Exception e) { Debug.LogException(e); }
+        }
+
+        static void Slide(string rest)
+        {
+            var words = rest.Split(new[] { ' ' }, 2);
+            var slider = FindActive<Slider>(words[0]);
+            if (slider == null) { Debug.LogError("slide: no active slider " + words[0]); return; }
+            slider.value = float.Parse(words[1], CultureInfo.InvariantCulture);
         }
 
         static void Type(string rest)

@@ -68,7 +68,7 @@ namespace BL
 		protected override IEnumerator ScreenStart()
 		{
 			var scenename = "アルバム";
-			ScreenManager.instance.GetSideMenu().SetSideMenuType(SideMenu.SideMenuType.CHARACTER, scenename, () => { }); // サイドメニュー設定
+			ScreenManager.instance.GetSideMenu().SetSideMenuType(SideMenu.SideMenuType.CHARACTER, scenename, () => { ScreenManager.instance.Back(); }); // サイドメニュー設定
 
 			// The character comes from PlayerPrefs, which the previous screen is expected to set;
 			// if the key is absent, character type 1 is shown.

@@ -42,7 +42,7 @@ namespace BL
 		{
 			var scenename = "リンクLv";
 
-			ScreenManager.instance.GetSideMenu().SetSideMenuType(SideMenu.SideMenuType.CHARACTER, scenename, () => { }); // サイドメニュー設定
+			ScreenManager.instance.GetSideMenu().SetSideMenuType(SideMenu.SideMenuType.CHARACTER, scenename, () => { ScreenManager.instance.Back(); }); // サイドメニュー設定
 			this.characterId = UserData.instance.partnerBaseCharacterId;
 
 			this.mTextCharaName.text = MasterData.instance.GetCharacterById(this.characterId).GetFullName()+"のリンクリスト";

@@ -19,10 +19,9 @@ namespace BL
 		}
 
 		/// <summary>
-		/// Unity only calls a method spelled exactly OnDestroy, so with this casing the voice is
-		/// not stopped on destruction.
+		/// Stops the card voice when the reveal closes.
 		/// </summary>
-		private void OnDesTroy()
+		private void OnDestroy()
 		{
 			SoundManager.instance.stopVoice();
 			Debug.Log("stopVoice");

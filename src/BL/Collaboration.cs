@@ -285,6 +285,7 @@ namespace BL
 			} else {
 				// ローディング開始
 				ScreenManager.instance.loadingIndicator.StartView (Loading.IndicatorType.Center, true);
+				DmmLinkMakeRequest (DmmLinkPostData ("IXVEBEX6001", null, link_pass));
 				// This wait has no timeout. The loading indicator stays up until a handler sets
 				// JsonDataSet.
 				while (!JsonDataSet)
@@ -323,6 +324,23 @@ namespace BL
 			// the other showing the old password.
 			mPC_InputField.textComponent.text = string.Empty;
 			mPC_InputField.text = string.Empty;
+		}
+
+		/// <summary>
+		/// The DMM build's form for a data-link step: the request id, the link ID (when the step takes one) and the
+		/// password; the DMM SDK adds who the user is.
+		/// </summary>
+		private Dictionary<string, string> DmmLinkPostData(string request, string link_id, string link_pass)
+		{
+			Dictionary<string, string> postData = new Dictionary<string, string>();
+			postData.Add("request", request);
+			postData.Add("device", Define.DEVICE_TYPE);
+			if (link_id != null)
+			{
+				postData.Add("link_id", link_id);
+			}
+			postData.Add("link_password", link_pass);
+			return postData;
 		}
 
 		/// <summary>
@@ -603,6 +621,7 @@ namespace BL
 			} else {
 				// ローディング開始
 				ScreenManager.instance.loadingIndicator.StartView (Loading.IndicatorType.Center, true);
+				DmmLinkMakeRequest (DmmLinkPostData ("IXVEBEX6002", link_id, link_pass));
 				while (!JsonDataSet)
 				{
 					yield return null;
@@ -723,6 +742,7 @@ namespace BL
 			} else {
 				// ローディング開始
 				ScreenManager.instance.loadingIndicator.StartView (Loading.IndicatorType.Center, true);
+				DmmLinkMakeRequest (DmmLinkPostData ("IXVEBEX6010", link_id, link_pass));
 				while (!JsonDataSet)
 				{
 					yield return null;

@@ -1101,10 +1101,8 @@ namespace BL
 
         private IEnumerator TicketGachaPlay(int id, int consumetype, int playcount)
         {
+            // GachaPlayTicket already refreshes the cards and items and opens the next result.
             yield return StartCoroutine(GachaPlayTicket(id, (int)ITEMUSETYPE.ITEMUSE, 0 , Singleton<OtherData>.instance.gachaticket.itemId ));
-            yield return StartCoroutine(SingletonMonoBehaviour<APIManager>.instance.APIGetCardDataAndItemData());
-            SingletonMonoBehaviour<ScreenManager>.instance.Next(ScreenName.GachaResult, null, null);
-            yield return null;
         }
 
         public IEnumerator GachaPlayTicket(int id, int consumetype, int playcount , int ticket_id )

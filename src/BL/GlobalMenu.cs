@@ -56,12 +56,13 @@ namespace BL {
         }
 
         /// <summary>
-        /// Resets the screen stack to Home directly, with no deck-edit check.
+        /// The footer's menu button (text GLOBAL_MENU): opens or closes the drawer whose buttons
+        /// below move to each screen (Home included) and close it again.
         /// </summary>
         public void onGlobalMenu()
         {
             SoundManager.instance.playSeByAssetBundlep(AB_SE.ENTER, 0f, false);
-            ScreenManager.instance.Reset(ScreenName.Home);
+            MenuOpen();
         }
 
         /// <summary>

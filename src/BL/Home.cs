@@ -86,7 +86,8 @@ namespace BL
       }
       // バナーガチャをタップ済みにする
       PlayerPrefs.SetInt(Define.PLAYERPREFS_GACHA_CATEGORY, -1);
-      // SetExpeditionResult has an empty body, so this call currently has no effect.
+      // SetExpeditionResult has an empty body: the finished expeditions are returned and their
+      // results shown by the loop below (SetExpeditionReturn opens ExpeditionResultDialog).
       if (!isTutorial) SetExpeditionResult();
       // お知らせ有ならフッターアイコンにBADGE表示
       mNewsAlert.SetActive(SingletonMonoBehaviour<APIManager>.instance.ResponseNewsMaxId > PlayerPrefs.GetInt(Define.PLAYERPREFS_NEWS_MAX_ID, 0));

@@ -126,30 +126,49 @@ namespace BL
                     dedine = true;
                     this.CreateDefineTitle();
                 }
-                if (lineup.data_type == (int)LineUpType.Card)
-                {
-                    Card cd = Singleton<MasterData>.instance.GetCardById(lineup.data_id);
-                    // SR and above use the large card layout; lower rarities use the text row
-                    // layout.
-                    if (cd.rarity >= ((int)RarelityType.SR))
-                    {
-                        this.DefineLineupCard(lineup);
-                    }
-                    else
-                    {
-                        this.DefineLineupNormal(lineup);
-                    }
-                }
-                else
-                {
-                    this.DefineLineupItem(lineup);
-                }
+                this.DefineLineup(lineup);
             }
         }
 
         public void SetDefineLineup(string name, List<GachaLineup> list)
         {
+            secretfilename.text = string.Format("『{0}』確定ラインナップ", name);
 
+            // Only the guaranteed section: its title once, before the first entry, and never when
+            // there are none.
+            if (list.Count > 0)
+            {
+                this.CreateDefineTitle();
+            }
+
+            foreach (var lineup in list)
+            {
+                this.DefineLineup(lineup);
+            }
+        }
+
+        /// <summary>
+        /// One guaranteed entry: SR and above use the large card layout, lower rarities the text
+        /// row layout, anything but a card the item row.
+        /// </summary>
+        private void DefineLineup(GachaLineup lineup)
+        {
+            if (lineup.data_type == (int)LineUpType.Card)
+            {
+                Card cd = Singleton<MasterData>.instance.GetCardById(lineup.data_id);
+                if (cd.rarity >= ((int)RarelityType.SR))
+                {
+                    this.DefineLineupCard(lineup);
+                }
+                else
+                {
+                    this.DefineLineupNormal(lineup);
+                }
+            }
+            else
+            {
+                this.DefineLineupItem(lineup);
+            }
         }
 
         private void CreateLineups()

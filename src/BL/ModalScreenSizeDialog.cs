@@ -6,7 +6,7 @@ using DG.Tweening;
 namespace BL
 {
     /// <summary>
-    /// A notice dialog with a single OK button that only closes it.
+    /// The window-size dialog: each size button calls ChangeScreenSize; the OK button only closes it.
     /// </summary>
     public class ModalScreenSizeDialog : MonoBehaviour {
 
@@ -52,6 +52,23 @@ namespace BL
 
         public void ChangeScreenSize(int type)
         {
+            SoundManager.instance.playSe(SE.ENTER);
+            SetScreenSize(type);
+            closeAction(null);
+        }
+
+        /// <summary>
+        /// Sets the window to one of the portrait 9:16 sizes, small to large; the engine keeps it for the next start.
+        /// An unknown type changes nothing.
+        /// </summary>
+        public static void SetScreenSize(int type)
+        {
+            int[] widths = { 540, 720, 1080 };
+            if (type < 0 || type >= widths.Length)
+            {
+                return;
+            }
+            Screen.SetResolution(widths[type], widths[type] * 16 / 9, false);
         }
     }
 }

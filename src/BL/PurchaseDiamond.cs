@@ -147,7 +147,12 @@ namespace BL {
 				SingletonMonoBehaviour<ScreenManager>.instance.loadingIndicator.StartView (Loading.IndicatorType.Center);
 				SoundManager.instance.playSe (SE.ENTER);
 			
-				StartCoroutine (coGoogleStorePayment (charge));
+				// ストア購入はGoogle、それ以外はDMMポイント購入
+				if (Define.IsStore ()) {
+					StartCoroutine (coGoogleStorePayment (charge));
+				} else {
+					StartCoroutine (coAndroidPayment (charge));
+				}
 			});
 		}
 

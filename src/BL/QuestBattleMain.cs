@@ -984,7 +984,7 @@ namespace BL
 					TalkType.BATTLE_LOSE, false, true, false);
 
 				// コンティニューの表示
-				ContinueNo();
+				Continue();
 				break;
 
 			default:
@@ -2520,7 +2520,7 @@ namespace BL
 			bool canCardChange = CanCardChange();
 			string message;
 
-			string targetName = Singleton<MasterData>.instance.GetCharacterById(questBattleCharacter.characterId).GetFullName();
+			string targetName = Singleton<MasterData>.instance.GetCharacterByResourceId(questBattleCharacter.characterId).GetFullName();
 			string header = targetName + "の体力が50%を切りました";
 
 			string yes = "交代";

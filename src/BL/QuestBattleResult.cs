@@ -203,6 +203,8 @@ namespace BL
 				// later step shows the same tutorial numbers.
 				Singleton<UserData>.instance.battleResult = new BattleResult (j ["index_0"], j ["info"] ["player_info"], new List<int> (){ 1 }, deck);
 				mImageBG.sprite = SingletonMonoBehaviour<AssetBundleManger>.instance.GetSpriteFromAssetBundle("battle_bg/bg_0049_11");
+				// The tutorial battle has no stage of its own; its badges are those of the first stage.
+				Singleton<UserData>.instance.selectStageId = Singleton<MasterData>.instance.battleStage[0].id;
 			} else {
 				SetBG ();
 			}

@@ -14,9 +14,7 @@ namespace BL
 
 			private void Start()
 			{
-				// Listens on "QuestDeckSelectChara_ChangeView", but QuestDeckSelect.ChangeView
-				// sends "CardInformation_ChangeView".
-				MessageDispatcher.AddListener("QuestDeckSelectChara_ChangeView", ChangeView);
+				MessageDispatcher.AddListener("CardInformation_ChangeView", ChangeView);
 			}
 
 			// ボタンタッチを受けてview切り替え

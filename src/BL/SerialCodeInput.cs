@@ -45,8 +45,11 @@ namespace BL
 			Debug.Log("input:" + inputfield.textComponent.text);
 
 			// The result dialog is built only after this request finishes, so it shows
-			// serialCodeItems as they stand at that point.
+			// serialCodeItems as they stand at that point; a refused code leaves them unset.
+			Singleton<OtherData>.instance.serialCodeItems = null;
 			yield return APIManager.instance.APIPinCode(inputfield.textComponent.text);
+			if (Singleton<OtherData>.instance.serialCodeItems == null)
+				yield break;
 
 			// The clone goes under the front layer and reads the user's input from the displayed
 			// text component.

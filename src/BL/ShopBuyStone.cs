@@ -66,7 +66,7 @@ namespace BL
 		{
 			// シーン名取得
 			string scenename = BL.MD.Localize.getText(BL.MD.TEXT.SCENENAME_SHOP_STONE);
-			SingletonMonoBehaviour<ScreenManager>.instance.GetSideMenu().SetSideMenuType(SideMenu.SideMenuType.GACHA, scenename, () => { });
+			SingletonMonoBehaviour<ScreenManager>.instance.GetSideMenu().SetSideMenuType(SideMenu.SideMenuType.GACHA, scenename, () => { SingletonMonoBehaviour<ScreenManager>.instance.Back(); });
 
 			// BGM再生
 			SoundManager.instance.playBgmByAudioClip(SingletonMonoBehaviour<AssetBundleManger>.instance.GetAudioClipFromAssetBundle("bgm/bgm_shop"));

@@ -229,6 +229,7 @@ namespace BL
 			{
 
 				case SideMenuType.CHARACTER:
+					LocalizeCharacter();
 					ViewCharacter();
 					OtherSideMenuOFF(SideCharacter, Enum.GetNames(typeof(SIDECHARACTER)).Length);
 					ActiveSideCharaMenu();
@@ -304,7 +305,7 @@ namespace BL
 						dr = GameObject.Find("Deck").GetComponent<DeckRotation>();
 						dr.ConfirmationDeck3();
 					}else{
-						ScreenManager.instance.Back(ScreenName.None);
+						action();
 					}
 				});
 			}
@@ -585,8 +586,8 @@ namespace BL
 		/// </summary>
 		private void LocalizeScenario()
 		{
-			Utility.setText(battleareaselect, MD.TEXT.SIDEMENU_SCENARIO_MAINCHAOTER);
-			Utility.setText(eventlist, MD.TEXT.SIDEMENU_SCENARIO_CHARA);
+			Utility.setText(scenariomain, MD.TEXT.SIDEMENU_SCENARIO_MAINCHAOTER);
+			Utility.setText(scenariochara, MD.TEXT.SIDEMENU_SCENARIO_CHARA);
 		}
 
 		/// <summary>
@@ -605,6 +606,10 @@ namespace BL
 		/// </summary>
 		private void LocalizeGacha()
 		{
+			Utility.setText(normalgacha, MD.TEXT.GLOBAL_GACHA);
+			Utility.setText(moneygacha, MD.TEXT.SCENENAME_SHOP_STONE);
+			Utility.setText(eventgacha, MD.TEXT.SCENENAME_SHOP_ITEM);
+			Utility.setText(freegacha, MD.TEXT.SIDEMENU_POINTEXCHANGE);
 		}
 
 		/// <summary>

@@ -417,6 +417,8 @@ namespace BL
             volume.bgm = instance.loadBGM();
 			volume.se = instance.loadSE();
 			volume.voice = instance.loadVoice();
+			// 読み込んだ音量をシナリオ(Utage)にも渡す
+			VolumeSync();
 
 
         }

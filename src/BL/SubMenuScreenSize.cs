@@ -22,7 +22,8 @@ namespace BL
 
 		public void ChangeScreenSize(int type)
 		{
-
+			SoundManager.instance.playSe(SE.ENTER);
+			ModalScreenSizeDialog.SetScreenSize(type);
 		}
 	}
 }

@@ -141,7 +141,7 @@ namespace BL
 
 		public UserLogin userLogin = new UserLogin();
 
-		public UserCashLimit cashLimit;
+		public UserCashLimit cashLimit = new UserCashLimit();
 		public List<ChargeIncomplete> listChargeIncomplete = new List<ChargeIncomplete>();
 		public string shop_charge_callback;
 		public string shop_charge_finish;

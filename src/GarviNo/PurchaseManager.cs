@@ -319,7 +319,7 @@ namespace GarviNo
             Log("課金消化成功イベント" + purchase.productId);
 
             // With no purchase callback, as after initialize, the success counts toward the
-            // unclaimed-purchase dialog.
+            // unclaimed-purchase dialog and goes to the restore handler given to initialize.
             if (purchaseResultAction != null)
             {
                 purchaseResultAction(getPurchaseResult(purchase, true));
@@ -328,6 +328,10 @@ namespace GarviNo
             {
                 // NGアイテム救済の場合
                 isSuccessRestore = true;
+                var restored = getPurchaseResult(purchase, true);
+                restored.isUNconsume = true;
+                if (unconsumedSuccessAction != null)
+                    unconsumedSuccessAction(restored);
             }
         }
 

@@ -26,6 +26,8 @@ namespace Server
         readonly object gate = new object();
         int tokenCount;
         int battleCount;
+        /// <summary>info.error_code that a handler answers for the call it refuses (0: none); cleared per request.</summary>
+        int refusal;
 
         /// <summary>info.error_code to answer for a call with this api id (tests: an error from the server).</summary>
         public Dictionary<string, int> ErrorCodes = new Dictionary<string, int>();
@@ -82,12 +84,13 @@ namespace Server
                 ids = string.Join(",", calls.Select(c => Str(c, "api_id")));
 
                 DateTime now = Clock();
+                refusal = 0;
                 Account a = FindAccount(calls[0], plain);
                 var answer = new JsonObject();
                 var indexes = new List<JsonNode>();
                 foreach (JsonObject call in calls) indexes.Add(Answer(a, Str(call, "api_id"), call, plain, now));
 
-                int error = 0, status = 0, v;
+                int error = refusal, status = 0, v;
                 foreach (JsonObject call in calls)
                 {
                     if (ErrorCodes.TryGetValue(Str(call, "api_id"), out v)) error = v;
@@ -302,7 +305,7 @@ namespace Server
         JsonNode Answer(Account a, string api, JsonObject p, bool plain, DateTime now)
         {
             JsonObject d = Data(api, p);
-            if (a == null && api != "IXVEBEX6000") return d;
+            if (a == null && api != "IXVEBEX6000" && api != "IXVEBEX6002" && api != "IXVEBEX6010") return d;
             Action<Api, Account, JsonObject, JsonObject, DateTime> handler;
             if (handlers != null && handlers.TryGetValue(api, out handler)) { handler(this, a, d, p, now); return d; }
             switch (api)
@@ -314,120 +317,12 @@ namespace Server
                     d["link_id"] = a.LinkId;
                     if (a.DmmId != null) d["dmm_game_id"] = a.DmmId;
                     break;
-                case "IXVEBEX0003": d["cash"] = a.Get("free_cash") + a.Get("buy_cash"); break;
-                case "IXVEBEX0005": a.Set("age_type", Int(p, "age_type")); a.Player["age_type_update_time"] = Time(now); break;
                 case "IXVEBEX0110": d["item_list"] = a.ItemList(); break;
-                case "IXVEBEX0120":
-                case "IXVEBEX0122":
-                    {
-                        int item = Int(p, "m_item_id");
-                        JsonObject m = Find("IXVEBEX1200", "item", item);
-                        a.AddItem(item, -1);
-                        a.Add(api == "IXVEBEX0120" ? "ap" : "bp", m == null ? 0 : (int)m["property"]);
-                        d["item_list"] = a.ItemList();
-                    }
-                    break;
-                case "IXVEBEX0121":
-                    a.AddItem(Int(p, "m_item_id"), -1);
-                    AddCard(a, Int(p, "m_partner_card_id"));
-                    d["item_list"] = a.ItemList();
-                    break;
-                case "IXVEBEX0200": d["present"] = new JsonArray(a.Presents.Select(x => x.DeepClone()).ToArray()); break;
-                case "IXVEBEX0201":
-                    {
-                        int id = Int(p, "id", -1);
-                        var got = new JsonArray();
-                        foreach (JsonObject pr in a.Presents)
-                        {
-                            if ((int)pr["received"] != 0 || (id != -1 && (int)pr["id"] != id)) continue;
-                            pr["received"] = 1;
-                            pr["received_time"] = Time(now);
-                            Give(a, (int)pr["item_type"], (int)pr["item_id"], (int)pr["item_count"]);
-                            got.Add(pr.DeepClone());
-                        }
-                        d["receive_list"] = got;
-                        d["item_list"] = a.ItemList();
-                    }
-                    break;
-                case "IXVEBEX0400": a.Set("tutorial", Int(p, "id")); d["tutorial"] = Int(p, "id"); break;
-                case "IXVEBEX0401": AddCard(a, Int(p, "m_card_id")); d["card"] = a.CardList(); break;
-                case "IXVEBEX0601":
-                    {
-                        int id = Int(p, "m_scenario_id");
-                        int count;
-                        a.ScenarioReads.TryGetValue(id, out count);
-                        a.ScenarioReads[id] = count + 1;
-                        d = Scenarios(a);
-                    }
-                    break;
-                case "IXVEBEX0600": d = Scenarios(a); break;
-                case "IXVEBEX0800": a.Set("ap", a.Get("max_ap")); a.PayStones(Config("AP_RECOVERY_CASH_COST", 0)); break;
-                case "IXVEBEX0801": a.Set("bp", a.Get("max_bp")); a.PayStones(Config("BP_RECOVERY_CASH_COST", 0)); break;
-                case "IXVEBEX0900": Gacha(a, d, p); break;
-                case "IXVEBEX0910": d["count"] = a.Items.TryGetValue((int)d["m_item_id"], out int tickets) ? tickets : 0; break;
-                case "IXVEBEX1102":
-                    {
-                        // The news of the type sent (all news when none has that type).
-                        JsonArray all = d["news_list"].AsArray();
-                        JsonNode[] sameType = all.Where(n => (int)n["type"] == Int(p, "type")).Select(n => n.DeepClone()).ToArray();
-                        if (sameType.Length > 0) d["news_list"] = new JsonArray(sameType);
-                    }
-                    break;
-                case "IXVEBEX1920":
-                    {
-                        // The lineup answers for the gacha id sent, with that gacha's type.
-                        int id = Int(p, "id");
-                        JsonObject g = List("IXVEBEX0950", "gacha_list").OfType<JsonObject>().FirstOrDefault(x => (int)x["id"] == id);
-                        foreach (JsonObject entry in d["gacha"].AsArray().OfType<JsonObject>())
-                        {
-                            if (g != null) entry["type"] = (int)g["type"];
-                            foreach (JsonObject item in entry["items"].AsArray().OfType<JsonObject>()) item["m_gacha_id"] = id;
-                        }
-                    }
-                    break;
                 case "IXVEBEX0610":
                     {
                         // The memories of the group (character) sent, when it has any.
                         JsonNode[] group = d["still_list"].AsArray().Where(n => (int)n["group_id"] == Int(p, "group_id")).Select(n => n.DeepClone()).ToArray();
                         if (group.Length > 0) d["still_list"] = new JsonArray(group);
-                    }
-                    break;
-                case "IXVEBEX4080":
-                    foreach (JsonObject card in d["card"].AsArray().OfType<JsonObject>()) card["m_partner_card_id"] = Int(p, "m_card_id");
-                    break;
-                case "IXVEBEX1103":
-                    {
-                        int id = Int(p, "id");
-                        JsonObject news = Directory.GetFiles(dataDir, "IXVEBEX1102*.json").Select(f => File(Path.GetFileNameWithoutExtension(f)))
-                            .SelectMany(f => f["news_list"].AsArray().OfType<JsonObject>()).FirstOrDefault(n => (int)n["id"] == id);
-                        if (news != null) d["news_detail"] = news.DeepClone();
-                    }
-                    break;
-                case "IXVEBEX3100":
-                    {
-                        int stage = Int(p, "stage_id");
-                        JsonObject s = Find("IXVEBEX1520", "stage", stage);
-                        if (s != null) a.Add("ap", -Math.Min(a.Get("ap"), (int)s["need_ap"]));
-                        d["battle_id"] = ++battleCount;
-                        d["stage_id"] = stage;
-                    }
-                    break;
-                case "IXVEBEX3101":
-                case "IXVEBEX4030":
-                case "IXVEBEX4040":
-                case "IXVEBEX4060":
-                    if (api == "IXVEBEX4030") foreach (int item in Ints(p, "m_item_id")) a.AddItem(item, -1);
-                    if (api == "IXVEBEX4060") a.Cards.Remove(a.Card(Int(p, "u_card_unuse_id")));
-                    if (api == "IXVEBEX3101")
-                    {
-                        d["card"] = a.CardList();
-                        d["item_list"] = a.ItemList();
-                    }
-                    else
-                    {
-                        JsonObject card = a.Card(Int(p, "u_card_id")) ?? a.Cards.First();
-                        d["card"] = card.DeepClone();
-                        if (api != "IXVEBEX4060") d["item"] = a.ItemList();
                     }
                     break;
                 case "IXVEBEX4070": a.Cards.Remove(a.Card(Int(p, "u_card_unuse_id"))); break;
@@ -447,36 +342,13 @@ namespace Server
                     break;
                 case "IXVEBEX4011":
                     {
-                        // A deck saved without members (APICreateTempDeck) holds the account's first card.
+                        // A deck saved without members (APICreateTempDeck) holds the account's first two cards.
                         var members = new int[5];
                         List<int> sent = Ints(p, "member");
-                        if (p["member"] == null && a.Cards.Count > 0) sent.Add((int)a.Cards[0]["id"]);
+                        if (p["member"] == null) sent.AddRange(a.Cards.Take(2).Select(c => (int)c["id"]));
                         for (int i = 0; i < members.Length && i < sent.Count; i++) members[i] = sent[i];
                         a.Decks[Int(p, "deck_id", 1)] = members;
                     }
-                    break;
-                case "IXVEBEX4101": d["expedition"] = new JsonArray(a.Expeditions.Select(x => x.DeepClone()).ToArray()); break;
-                case "IXVEBEX4102":
-                    {
-                        int stage = Int(p, "stage_id"), slot = Int(p, "slot");
-                        List<int> serials = Ints(p, "u_card_id");
-                        JsonObject s = List("IXVEBEX1540", "expedition").OfType<JsonObject>().SelectMany(x => x["stage"].AsArray().OfType<JsonObject>()).FirstOrDefault(x => (int)x["id"] == stage);
-                        string back = Time(now.AddSeconds(s == null ? 3600 : (int)s["time"]));
-                        JsonObject c1 = a.Card(serials.Count > 0 ? serials[0] : 0), c2 = a.Card(serials.Count > 1 ? serials[1] : 0);
-                        a.Expeditions.RemoveAll(x => (int)x["slot"] == slot);
-                        a.Expeditions.Add(new JsonObject
-                        {
-                            ["id"] = a.NextExpeditionId++, ["m_expedition_stage_id"] = stage,
-                            ["m_partner_id1"] = c1 == null ? 0 : (int)c1["m_partner_id"], ["u_partner_card_id1"] = c1 == null ? 0 : (int)c1["id"],
-                            ["m_partner_id2"] = c2 == null ? 0 : (int)c2["m_partner_id"], ["u_partner_card_id2"] = c2 == null ? 0 : (int)c2["id"],
-                            ["status"] = 0, ["condition"] = 0, ["sensitivity"] = 0, ["return_time"] = back, ["slot"] = slot,
-                        });
-                        d["expedition"] = new JsonObject { ["slot"] = slot, ["back_time"] = back };
-                    }
-                    break;
-                case "IXVEBEX4103":
-                    a.Expeditions.RemoveAll(x => (int)x["id"] == Int(p, "expedition_id"));
-                    d["item_list"] = a.ItemList();
                     break;
                 case "IXVEBEX6000":
                     if (a != null) d["lock_status"] = a.LockStatus;
@@ -484,30 +356,6 @@ namespace Server
                     {
                         d["status"] = a == null ? 0 : 1;
                         if (a != null) d["link_id"] = a.LinkId;
-                    }
-                    break;
-                case "IXVEBEX6001":
-                    a.LinkPassword = Str(p, "link_password");
-                    d["limit_time"] = Time(now.AddDays(7));
-                    break;
-                case "IXVEBEX6002":
-                case "IXVEBEX6010":
-                    {
-                        Account target = accounts.FirstOrDefault(x => x != a && x.LinkId == Str(p, "link_id") && x.LinkPassword != null && x.LinkPassword == Str(p, "link_password"));
-                        d["status"] = target == null ? 1 : 0;
-                        if (target == null) break;
-                        if (api == "IXVEBEX6002")
-                        {
-                            d["player"] = Summary(a);
-                            d["link_player"] = Summary(target);
-                        }
-                        else
-                        {
-                            target.LockStatus = 1;
-                            d["open_unique_id"] = target.GameId;
-                            d["link_id"] = target.LinkId;
-                            d["link_status"] = 1;
-                        }
                     }
                     break;
             }
@@ -569,31 +417,6 @@ namespace Server
                 }
             }
             return d;
-        }
-
-        // The draw answers the data's results in order (as many as "multiple"), adds drawn cards to the
-        // account and takes the cost named by the gacha (a ticket when one is sent).
-        void Gacha(Account a, JsonObject d, JsonObject p)
-        {
-            int count = Math.Max(1, Int(p, "multiple", 1));
-            JsonArray results = d["gacha_result"].AsArray();
-            var answer = new JsonArray();
-            var fresh = new JsonArray();
-            for (int i = 0; i < count && results.Count > 0; i++)
-            {
-                JsonNode r = results[i % results.Count].DeepClone();
-                answer.Add(r);
-                int type = (int)r["item_type"], id = (int)r["item_id"];
-                if (type == 4 && !a.Cards.Any(c => (int)c["m_partner_card_id"] == id))
-                    fresh.Add(new JsonObject { ["m_partner_card_id"] = id, ["rebirth"] = 0, ["material"] = new JsonArray() });
-                Give(a, type, id, (int)r["item_count"]);
-            }
-            d["gacha_result"] = answer;
-            d["card_new"] = fresh;
-            int ticket = Int(p, "ticket_id", -1);
-            JsonObject gacha = List("IXVEBEX0950", "gacha_list").OfType<JsonObject>().FirstOrDefault(g => (int)g["id"] == Int(p, "gacha_id"));
-            if (ticket != -1) a.AddItem(ticket, -1);
-            else if (gacha != null) a.PayStones(count > 1 ? (int)gacha["multiple_cost"] : (int)gacha["single_cost"]);
         }
     }
 }

@@ -1,7 +1,8 @@
 // Stand-in for the game's server (not a rebuilt one): `dotnet run --project stubs/Server [-- --port N]`
 // listens on 127.0.0.1 only, port from --port, else the SERVER_PORT environment variable, else 8080
-// (0 picks a free port). It answers the client's API calls (POST to /exec, /login, /sp_start, /sp_link,
-// /dmm_link) from the data files and serves the asset bundle lists and blank bundles (GET).
+// (0 picks a free port); --tutorial N starts new accounts at tutorial step N (default 99: finished).
+// It answers the client's API calls (POST to /exec, /login, /sp_start, /sp_link, /dmm_link) from the data
+// files and serves the asset bundle lists and blank bundles (GET).
 // Data (data/, copied to the output): <api_id>.json is the object answered as index_N for that api id
 // (<api_id>.<param><value>.json for a call sending that "type"/"id"); account.json is a new account's
 // starting state; assets/*.csv are the bundle lists (line 1 a title, then "bundle name,hex hash");
@@ -26,6 +27,8 @@ namespace Server
                 if (args[i] == "--data") data = args[i + 1];
             }
             var server = new GameServer(data);
+            for (int i = 0; i + 1 < args.Length; i++)
+                if (args[i] == "--tutorial") server.Api.NewAccountTutorial = int.Parse(args[i + 1]);
             int bound = server.Start(port);
             Console.WriteLine("server stand-in listening on http://127.0.0.1:" + bound + "/ (data: " + server.DataDir + ")");
             var done = new ManualResetEventSlim();

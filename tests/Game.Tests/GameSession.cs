@@ -25,6 +25,14 @@ namespace Game.Tests
             if (ownsServer) Server.Start(0);
             DataDir = dataDir ?? Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
             Engine.Reset();
+            // As a new start of the program: the game's plain singletons begin again.
+            Singleton<BL.UserData>.Replace(null);
+            Singleton<BL.MasterData>.Replace(null);
+            Singleton<BL.OtherData>.Replace(null);
+            Singleton<BL.LinkUserData>.Replace(null);
+            Singleton<BL.DebugData>.Replace(null);
+            Singleton<BL.MD.Localize>.Replace(null);
+            Singleton<GarviNo.PurchaseData>.Replace(null);
             Engine.DataPath = DataDir;
             GameHost.ServerUrl = Server.BaseUrl;
             GameHost.Dmm = dmm;

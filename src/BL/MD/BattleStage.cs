@@ -10,9 +10,9 @@ namespace BL.MD
 	{
 		NORMAL = 0,         //ストーリー
 		EVENT = 1,          //イベント
-		RAID = 2,           //大討伐戦
-		EVENT_GACHA = 3,    //ガチャイベント
-		TIME = 4,           //期間限定
+		EVENT_GACHA = 2,    //ガチャイベント
+		TIME = 3,           //期間限定
+		RAID = 4,           //大討伐戦
 
 		//----------------
 		TYPE_NO = 99,         //なし

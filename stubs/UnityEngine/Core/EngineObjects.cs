@@ -218,7 +218,8 @@ namespace UnityEngine
                 if (ft == typeof(string)) { if (v == null) f.SetValue(obj, ""); }
                 else if (typeof(Object).IsAssignableFrom(ft))
                 {
-                    if (v == null && depth < MaxFillDepth && s_FillCount < 20000)
+                    // A component made with new (not on a GameObject) is no live object: the prefab's value replaces it.
+                    if ((v == null || (v is Component made && (made.m_GameObject == null || !made.m_GameObject.m_Components.Contains(made)))) && depth < MaxFillDepth && s_FillCount < 20000)
                     {
                         var n = MakeFilled(ft, f.Name, place, depth, visited);
                         if (n != null) f.SetValue(obj, n);

@@ -72,10 +72,19 @@ namespace UnityEngine
         public static void ExternalCall(string functionName, params object[] args) => Debug.Log("[Application] ExternalCall: " + functionName + "(" + string.Join(", ", args) + ")");
     }
 
+    // The window size: 750x1334 until SetResolution sets another, which the engine keeps in PlayerPrefs (as a
+    // standalone player does) so a later start opens at it.
     public static class Screen
     {
-        public static int width => 750;
-        public static int height => 1334;
+        public static int width => PlayerPrefs.GetInt("Screenmanager Resolution Width", 750);
+        public static int height => PlayerPrefs.GetInt("Screenmanager Resolution Height", 1334);
+        public static void SetResolution(int width, int height, bool fullscreen)
+        {
+            Debug.Log("[Screen] SetResolution " + width + "x" + height + (fullscreen ? " full screen" : " window"));
+            PlayerPrefs.SetInt("Screenmanager Resolution Width", width);
+            PlayerPrefs.SetInt("Screenmanager Resolution Height", height);
+            PlayerPrefs.Save();
+        }
     }
 
     public static class SystemInfo

@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine's UI Slider (UnityEngine.UI): value is clamped to the default
-// range 0..1 (the game only sets fractions) and a change fires onValueChanged.
+// Stand-in for the Unity engine's UI Slider (UnityEngine.UI): value is clamped to the range the prefab
+// set (serialized m_MinValue..m_MaxValue, default 0..1) and a change fires onValueChanged.
 using System;
 using UnityEngine.Events;
 
@@ -12,6 +12,7 @@ namespace UnityEngine.UI
 
         private float m_Value;
         [SerializeField] private RectTransform m_HandleRect;
+        [SerializeField] private float m_MinValue = 0f, m_MaxValue = 1f;
 
         public SliderEvent onValueChanged { get; set; } = new SliderEvent();
 
@@ -26,7 +27,7 @@ namespace UnityEngine.UI
             get { return m_Value; }
             set
             {
-                float v = Mathf.Clamp01(value);
+                float v = Mathf.Clamp(value, m_MinValue, m_MaxValue);
                 if (m_Value == v) return;
                 m_Value = v;
                 onValueChanged.Invoke(v);

@@ -1,0 +1,185 @@
+// What the character screens' prefabs held beyond the fill rule: the side menu's character entries
+// (card list, deck edit, character info: one lit mark each), and the sort-and-filter panel that card lists
+// instantiate (sort and order toggles under "Type/<key>" in their groups, filter toggles named by the value
+// they keep: rarity 1-5, attribute 1-4, evolution 1-3).
+using System.Collections.Generic;
+using System.Linq;
+using BL;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Host
+{
+    public partial class GameHost
+    {
+        static readonly bool charaHolds = Hold<SideMenu>(menu => Set(menu, "SideCharacter", new[] { "CharaList", "DeckEdit", "CharaInfo" }.Select(n => Layer(menu.transform, "Side" + n).gameObject).ToList()))
+            && Hold<CardList>(CharaSortFilter) && Hold<CharaDeckEditList>(CharaSortFilter) && Hold<CharaDeckAllEditList>(CharaSortFilter)
+            && Hold<CharaGrowChara>(CharaSortFilter) && Hold<QuestExpeditionPossessionCharaList>(CharaSortFilter)
+            && Hold<CardList>(s => { CharaPart<CardListIconVertical>(s, "mChara"); CharaPart<UserCardDetail>(s, "mUserCardDetail"); })
+            && Hold<CharaDeckSelect>(s =>
+            {
+                if (s == null || s.transform.parent != null) return;
+                CharaDeckRotation(s, (DeckRotation)CharaField(s, "mDeckRotation"));
+                foreach (var card in new[] { 1, 2, 3, 4, 5 }) CharaLists((Component)CharaField(CharaPart<DeckSetNew>(s, "mDeck"), "mCard" + card));
+                CharaPart<DeckRecommended>(s, "mRecommended");
+                CharaPart<DeckPartnerLevelDialog>(s, "mDeckPartnerLevelDialog");
+            })
+            && Hold<CharaDeckEditList>(s => CharaPart<CardListIconVertical>(s, "mChara"))
+            && Hold<CharaGrowChara>(s => { CharaDeep(s); CharaPart<CardTraining>(s, "mCardIcon"); })
+            && Hold<CharaList>(s =>
+            {
+                Layer(CharaPart<CharacterPhoneBook>(s, "mPhoneBookCharacter").transform, "Button").gameObject.AddComponent<Image>();
+                var separator = (GameObject)CharaField(s, "mPhoneBookSeparate");
+                Layer(separator.transform, "Text").gameObject.AddComponent<Text>();
+                separator.SetActive(false);
+            })
+            && Hold<CharaCardCollection>(s =>
+            {
+                // Each rarity's row holds up to three card frames (normal, then the evolutions): MaskN/CardN with ImageNo.
+                foreach (var row in new[] { "mRare1", "mRare2", "mRare3", "mRare4" })
+                {
+                    var template = (GameObject)CharaField(s, row);
+                    for (int i = 1; i <= 3; i++)
+                    {
+                        var mask = Layer(template.transform, "Mask" + i);
+                        var card = Layer(mask, "Card" + i).gameObject;
+                        card.AddComponent<Image>();
+                        card.AddComponent<Button>();
+                        Layer(mask, "ImageNo");
+                    }
+                    template.SetActive(false);
+                }
+                CharaPart<MasterCardDetail>(s, "mMasterCardDetail");
+            })
+            && Hold<CharaMix>(s =>
+            {
+                // Each material entry points back to the mix screen (not to a screen of its own).
+                if (s == null || s.transform.parent != null) return;
+                CharaDeep(s);
+                var item = ((GameObject)CharaField(s, "itemobj")).GetComponent<ItemInformation>();
+                // The success animations hold the card (BaseCard/Card, BaseCard/CardEffect) and the caption Text/02; the result its CharImage.
+                foreach (var name in new[] { "mPowerUpSuccessAnimation", "mPowerUpBigSuccessAnimation" })
+                {
+                    var anim = (GameObject)CharaField(s, name);
+                    anim.AddComponent<Animator>();
+                    var card = Layer(anim.transform, "BaseCard");
+                    Layer(card, "Card");
+                    Layer(card, "CardEffect");
+                    Layer(Layer(anim.transform, "Text"), "02").gameObject.AddComponent<Image>();
+                    anim.SetActive(false);
+                }
+                Layer(CharaTransform(CharaField(s, "mMixResult")), "CharImage");
+                CharaPart<ImageBaseCard>(s, "imageBase");
+                // The chosen materials go to the screen's material row, which the mix reads.
+                UnityEngine.Object.DestroyImmediate((GameObject)CharaField(item, "Contentsozai"));
+                Set(item, "Contentsozai", CharaField(s, "Contentsozai"));
+                var drag = ((GameObject)CharaField(item, "sozai")).GetComponent<DragObject>();
+                foreach (var part in new Component[] { item, drag })
+                {
+                    var nested = (Component)CharaField(part, "charamix");
+                    if (nested != null) UnityEngine.Object.DestroyImmediate(nested.gameObject);
+                    Set(part, "charamix", s);
+                    CharaLists(part);
+                }
+            })
+            && Hold<CharaGrowTree>(s =>
+            {
+                CharaDeep(s);
+                var material = ((GameObject)CharaField(CharaPart<TreeOpenDialog>(s, "mTreeOpenDialog"), "mBaseMaterial")).transform;
+                Layer(material, "Num").gameObject.AddComponent<Text>();
+                Layer(material, "Icon").gameObject.AddComponent<Image>();
+                Layer(CharaPart<TreeMapIcon>(s, "mIcon").transform, "Icon").gameObject.AddComponent<Animator>();
+                Layer(CharaTransform(CharaField(s, "mStatusUpAnimation")), "CharImage");
+                CharaPart<ImageBaseCard>(s, "imageBase");
+            }) && Hold<LimitBreakDialog>(CharaDeep);
+
+        /// <summary>The deck pager points back to its screen (not to screens of its own) and has one mark per deck.</summary>
+        static void CharaDeckRotation(Component screen, DeckRotation rotation)
+        {
+            foreach (var field in new[] { "deckselect", "qusstdeckselect" })
+            {
+                UnityEngine.Object.DestroyImmediate(((Component)CharaField(rotation, field)).gameObject);
+                Set(rotation, field, screen.GetType().Name == (field == "deckselect" ? "CharaDeckSelect" : "QuestDeckSelect") ? screen : null);
+            }
+            CharaLists(rotation);
+        }
+
+        /// <summary>The template in the field takes component T (as the prefab held it), hidden, and its empty lists of sprites and objects get entries.</summary>
+        static T CharaPart<T>(Component screen, string field) where T : Component
+        {
+            var part = ((GameObject)CharaField(screen, field)).GetComponent<T>();
+            CharaLists(part);
+            part.gameObject.SetActive(false);
+            return part;
+        }
+
+        /// <summary>Empty serialized lists of sprites, objects or components get six entries (enough for the enums the code indexes them by).</summary>
+        static void CharaLists(Component c)
+        {
+            foreach (var f in c.GetType().GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public))
+            {
+                var list = f.GetValue(c) as System.Collections.IList;
+                if (list == null || list.Count > 0 || !(f.FieldType.IsGenericType || f.FieldType.IsArray)) continue;
+                var type = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType.GetGenericArguments()[0];
+                var entries = new List<object>();
+                for (int i = 0; i < 6; i++)
+                {
+                    if (type == typeof(Sprite)) entries.Add(Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero));
+                    else if (type == typeof(GameObject)) entries.Add(Layer(c.transform, f.Name + i).gameObject);
+                    else if (typeof(Component).IsAssignableFrom(type) && !type.IsAbstract) entries.Add(Layer(c.transform, f.Name + i).gameObject.AddComponent(type));
+                }
+                if (entries.Count == 0) continue;
+                if (f.FieldType.IsArray)
+                {
+                    var array = System.Array.CreateInstance(type, entries.Count);
+                    for (int i = 0; i < entries.Count; i++) array.SetValue(entries[i], i);
+                    f.SetValue(c, array);
+                }
+                else entries.ForEach(e => list.Add(e));
+            }
+        }
+
+        /// <summary>Every game component under the screen gets its lists (CharaLists).</summary>
+        static void CharaDeep(Component screen)
+        {
+            foreach (var c in screen.GetComponentsInChildren<MonoBehaviour>(true).Where(c => c.GetType().Assembly == GameAssembly).ToArray()) CharaLists(c);
+        }
+
+        static void CharaSortFilter(Component screen)
+        {
+            ((GameObject)CharaField(screen, "mSortFilter")).SetActive(false);
+            var panel = Engine.Template("CardSortFilter", typeof(CardSortFilter));
+            Engine.Fill(panel);
+            var csf = panel.GetComponent<CardSortFilter>();
+            CharaToggles(csf, "mSortToggleGroup", "rare", "level", "atk", "def", "hp", "orderget", "character", "type");
+            CharaToggles(csf, "mOrderToggleGroup", "ascending", "descending");
+            Set(csf, "mRareToggleList", CharaToggles(panel.transform, "Rare", 5));
+            Set(csf, "mAttributeToggleList", CharaToggles(panel.transform, "Attribute", 4));
+            Set(csf, "mEvolutionToggleList", CharaToggles(panel.transform, "Evolution", 3));
+            Set(screen, "mSortFilter", panel);
+        }
+
+        static Transform CharaTransform(object o)
+        {
+            return o is GameObject ? ((GameObject)o).transform : ((Component)o).transform;
+        }
+
+        static object CharaField(object target, string field)
+        {
+            return target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).GetValue(target);
+        }
+
+        static void CharaToggles(CardSortFilter csf, string field, params string[] names)
+        {
+            var group = (ToggleGroup)CharaField(csf, field);
+            var type = Layer(group.transform, "Type");
+            foreach (var name in names) Layer(type, name).gameObject.AddComponent<Toggle>().group = group;
+        }
+
+        static List<Toggle> CharaToggles(Transform parent, string name, int count)
+        {
+            var list = Layer(parent, name);
+            return Enumerable.Range(1, count).Select(i => Layer(list, i.ToString()).gameObject.AddComponent<Toggle>()).ToList();
+        }
+    }
+}

@@ -1,0 +1,164 @@
+// What the raid and expedition prefabs held beyond the fill rule:
+// - raid top: each view holds its list (stages, point rewards, ranking rewards); the list templates start hidden;
+//   reward item templates hold an "Item" image and a "Text" count; the ranking node has four place sprites and its
+//   rank texts inside the panels the code shows; the point node has its blinking effect and its limit text in its badge;
+// - raid battle: five partners, eleven effect templates, the digit images of the damage numbers (battle and cut-in);
+// - expedition: the screen's parts inside their panels (stage select, team select), hidden templates, the entries'
+//   and team slots' prefab-wired buttons (RaidCall), the partner images of the departure and return animations, the
+//   result dialog's card template (five rarity stars) and three result sprites (also Home's), the member dialog's
+//   card template, and the card list's entry templates (as the card lists hold them).
+using System.Collections.Generic;
+using System.Linq;
+using BL;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Host
+{
+    public partial class GameHost
+    {
+        static readonly bool raidHolds =
+            Hold<QuestRaidBattleSelect>(s =>
+            {
+                Inside(s, "mViewStage:mViewStageContents", "mViewPointReward:mPointRewordContents", "mViewRankingReward:mEventRankingContents");
+                ItemSlot((GameObject)RaidField(((GameObject)RaidField(s, "mPlayerRanking")).GetComponent<PlayerRanking>(), "mItem"));
+                var ranking = ((GameObject)RaidField(s, "mEventRankingRewardNode")).GetComponent<EventRankingRewardNode>();
+                ItemSlot((GameObject)RaidField(ranking, "mItem"));
+                Inside(ranking, "mRankRange:mTextRankMin", "mRankRange:mTextRankMax");
+                ((GameObject)RaidField(ranking, "mRankRange")).SetActive(false);
+                ((Component)RaidField(ranking, "mTextRank")).gameObject.SetActive(false);
+                Set(ranking, "mSpriteRanking", Enumerable.Range(1, 4).Select(i => Sprite.Create(new Texture2D(1, 1) { name = "ranking_" + i }, new Rect(0, 0, 1, 1), Vector2.zero)).ToArray());
+                var point = ((GameObject)RaidField(s, "mEventPointRewardNode")).GetComponent<EventPointRewardNode>();
+                ItemSlot((GameObject)RaidField(point, "mItem"));
+                Inside(point, "mLimit:mTextLimit");
+                Set(point, "mGradientColor", ((Component)point).gameObject.AddComponent<UiEffect.GradientColor>());
+                foreach (var name in new[] { "mBattleSelect", "mEventPointRewardNode", "mEventRankingRewardNode", "mBpIcon" }) ((GameObject)RaidField(s, name)).SetActive(false);
+            })
+            && Hold<QuestRaidBattle>(b =>
+            {
+                var players = (List<QuestRaidCharacter>)RaidField(b, "mPlayer");
+                if (players.Count > 0) return;
+                for (int i = 0; i < 5; i++)
+                {
+                    var player = new GameObject("Player" + i).AddComponent<QuestRaidCharacter>();
+                    player.transform.SetParent(b.transform, false);
+                    Engine.Fill(player.gameObject);
+                    players.Add(player);
+                }
+                Set(b, "mEffect", Enumerable.Range(0, 11).Select(i => Engine.Template("Effect" + i)).ToArray());
+                Digits(((GameObject)RaidField(b, "mTextDamageNumber")).GetComponent<TextDamageNumber>());
+                var cutin = ((GameObject)RaidField(b, "mCharacterCutin")).GetComponent<RaidCharacterCutin>();
+                foreach (var name in new[] { "1", "2", "3", "4", "5", "Total" }) Digits((TextDamageNumber)RaidField(cutin, "mTextDamageNumber" + name));
+            })
+            && Hold<QuestExpeditionAreaSelect>(s =>
+            {
+                Inside(s, "StageSelect:mAreaName", "mAreaName:mTextAreaName", "StageSelect:mContentArea", "StageSelect:mContentStage", "TeamSelect:TeamSelectContent");
+                ((Component)RaidField(s, "ExpeditionResultDialog")).gameObject.SetActive(false);
+                RaidCall.Wire((GameObject)RaidField(s, "mExpeditionAreaNode"), "ExpeditionAreaNode.OnNextScreenButton");
+                RaidCall.Wire((GameObject)RaidField(s, "mExpeditionSelectNode"), "ExpeditionSelectNode.OnNextScreenButton");
+                var team = ((GameObject)RaidField(s, "ExpeditionTeamSelect")).GetComponent<ExpeditionTeamSelect>();
+                RaidCall.Wire((GameObject)RaidField(team, "mNotSelect"), "ExpeditionTeamSelect.OnClickSelect");
+                var back = new GameObject("ReturnButton");
+                back.transform.SetParent(((GameObject)RaidField(team, "mSelected")).transform, false);
+                RaidCall.Wire(back, "ExpeditionTeamSelect.OnClickReturn");
+                Charas((GameObject)RaidField(s, "mExplorationStartingAnimation"));
+                RaidCardStars((GameObject)RaidField(RaidField(s, "mMemberSelectDialog"), "imageBase"));
+                ResultDialog((ExpeditionResultDialog)RaidField(s, "ExpeditionResultDialog"));
+                foreach (var name in new[] { "mExpeditionAreaNode", "mExpeditionSelectNode", "ExpeditionTeamSelect" }) ((GameObject)RaidField(s, name)).SetActive(false);
+            })
+            && Hold<Home>(home => ResultDialog((ExpeditionResultDialog)RaidField(home, "ExpeditionResultDialog")))
+            && Hold<QuestExpeditionPossessionCharaList>(s => { CharaPart<CardListIconVertical>(s, "mChara"); CharaPart<UserCardDetail>(s, "mUserCardDetail"); });
+
+        /// <summary>Puts parts the fill rule made side by side inside the panel that held them ("panel:part", both fields of owner).</summary>
+        static void Inside(Component owner, params string[] pairs)
+        {
+            foreach (var pair in pairs)
+            {
+                var part = RaidField(owner, pair.Split(':')[1]);
+                var panel = RaidField(owner, pair.Split(':')[0]);
+                (part is GameObject ? ((GameObject)part).transform : ((Component)part).transform)
+                    .SetParent(panel is GameObject ? ((GameObject)panel).transform : ((Component)panel).transform, false);
+            }
+        }
+
+        /// <summary>The expedition result dialog as its prefab held it (the expedition screen's and Home's).</summary>
+        static void ResultDialog(ExpeditionResultDialog dialog)
+        {
+            RaidCardStars((GameObject)RaidField(dialog, "imageBase"));
+            Set(dialog, "mListResult", new[] { "failure", "return", "success" }.Select(n => Sprite.Create(new Texture2D(1, 1) { name = "result_" + n }, new Rect(0, 0, 1, 1), Vector2.zero)).ToList());
+            Charas((GameObject)RaidField(dialog, "mExplorationReturnAnimation"));
+        }
+
+        /// <summary>A card template as the dialogs held it: hidden, with five rarity stars.</summary>
+        static void RaidCardStars(GameObject template)
+        {
+            var card = template.GetComponent<ImageBaseCard>();
+            Set(card, "mRare", Enumerable.Range(1, 5).Select(i => { var star = new GameObject("rare" + i).AddComponent<Image>(); star.transform.SetParent(card.transform, false); return star; }).ToArray());
+            template.SetActive(false);
+        }
+
+        /// <summary>A departure or return animation as its prefab held it: the two partners' images "Chara/01" and "Chara/02".</summary>
+        static void Charas(GameObject animation)
+        {
+            if (animation.transform.Find("Chara") != null) return;
+            var charas = new GameObject("Chara");
+            charas.transform.SetParent(animation.transform, false);
+            foreach (var name in new[] { "01", "02" }) new GameObject(name).AddComponent<Image>().transform.SetParent(charas.transform, false);
+        }
+
+        static object RaidField(object target, string field)
+        {
+            return target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).GetValue(target);
+        }
+
+        /// <summary>A damage number as its prefab held it: one image per digit (ones first), up to ten digits.</summary>
+        static void Digits(TextDamageNumber number)
+        {
+            var digits = (List<Image>)RaidField(number, "NumImageList");
+            if (digits.Count > 0) return;
+            for (int i = 0; i < 10; i++)
+            {
+                var digit = new GameObject("Digit" + i).AddComponent<Image>();
+                digit.transform.SetParent(number.transform, false);
+                digits.Add(digit);
+            }
+        }
+
+        /// <summary>An item template as the prefabs held it: an "Item" image and a "Text" count under it.</summary>
+        static void ItemSlot(GameObject item)
+        {
+            if (item.transform.Find("Item") != null) return;
+            new GameObject("Item").AddComponent<Image>().transform.SetParent(item.transform, false);
+            new GameObject("Text").AddComponent<Text>().transform.SetParent(item.transform, false);
+        }
+    }
+
+    /// <summary>
+    /// A button's call wired in a prefab to the list entry it sits in ("Type.Method" of the nearest such component
+    /// up the hierarchy); clones keep it, as the prefab's persistent listener is.
+    /// </summary>
+    public class RaidCall : MonoBehaviour
+    {
+        public string Call;
+
+        public static void Wire(GameObject button, string call)
+        {
+            if (button.GetComponents<Button>().Length == 0) button.AddComponent<Button>();
+            button.AddComponent<RaidCall>().Call = call;
+        }
+
+        void Awake()
+        {
+            GetComponent<Button>().onClick.AddListener(() =>
+            {
+                int dot = Call.LastIndexOf('.');
+                var type = typeof(ScreenManager).Assembly.GetTypes().First(t => t.Name == Call.Substring(0, dot));
+                for (var t = transform; t != null; t = t.parent)
+                {
+                    var owner = t.gameObject.GetComponents(type).FirstOrDefault();
+                    if (owner != null) { type.GetMethod(Call.Substring(dot + 1)).Invoke(owner, null); return; }
+                }
+            });
+        }
+    }
+}
