@@ -118,6 +118,11 @@ namespace Host
             target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
         }
 
+        static object Get(object target, string field)
+        {
+            return target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(target);
+        }
+
         /// <summary>Runs frames until no request is under way for a second of game time (at most two minutes).</summary>
         public void RunUntilIdle()
         {

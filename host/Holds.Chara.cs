@@ -1,7 +1,13 @@
-// What the character screens' prefabs held beyond the fill rule: the side menu's character entries
-// (card list, deck edit, character info: one lit mark each), and the sort-and-filter panel that card lists
-// instantiate (sort and order toggles under "Type/<key>" in their groups, filter toggles named by the value
-// they keep: rarity 1-5, attribute 1-4, evolution 1-3).
+// What the character screens' prefabs held beyond the fill rule:
+// - SideMenu: the character group's lit marks (card list, deck edit, character info).
+// - The sort-and-filter panel that card lists instantiate (a template: sort and order toggles under "Type/<key>"
+//   in their groups, filter toggles named by the value they keep: rarity 1-5, attribute 1-4, evolution 1-3).
+// - Templates the screens instantiate hold their component, start hidden, and their sprite/object lists have
+//   entries (card icons, card detail, deck page and its cards, training icons, phone-book entries, ...).
+// - The deck pager and the mix screen's materials point back to their screen, not to screens of their own.
+// - Children the code finds by path: phone book "Button"/"Text", collection rows "MaskN/CardN"+"ImageNo",
+//   tree dialog material "Num"/"Icon", tree icon "Icon" (Animator), animations' "CharImage", "BaseCard/Card",
+//   "BaseCard/CardEffect", "Text/02".
 using System.Collections.Generic;
 using System.Linq;
 using BL;
@@ -15,12 +21,12 @@ namespace Host
         static readonly bool charaHolds = Hold<SideMenu>(menu => Set(menu, "SideCharacter", new[] { "CharaList", "DeckEdit", "CharaInfo" }.Select(n => Layer(menu.transform, "Side" + n).gameObject).ToList()))
             && Hold<CardList>(CharaSortFilter) && Hold<CharaDeckEditList>(CharaSortFilter) && Hold<CharaDeckAllEditList>(CharaSortFilter)
             && Hold<CharaGrowChara>(CharaSortFilter) && Hold<QuestExpeditionPossessionCharaList>(CharaSortFilter)
-            && Hold<CardList>(s => { CharaPart<CardListIconVertical>(s, "mChara"); CharaPart<UserCardDetail>(s, "mUserCardDetail"); })
+            && Hold<CardList>(s => { CharaPart<CardListIconVertical>(s, "mChara"); CharaLimitBreak(CharaPart<UserCardDetail>(s, "mUserCardDetail")); })
             && Hold<CharaDeckSelect>(s =>
             {
                 if (s == null || s.transform.parent != null) return;
-                CharaDeckRotation(s, (DeckRotation)CharaField(s, "mDeckRotation"));
-                foreach (var card in new[] { 1, 2, 3, 4, 5 }) CharaLists((Component)CharaField(CharaPart<DeckSetNew>(s, "mDeck"), "mCard" + card));
+                CharaDeckRotation(s, (DeckRotation)Get(s, "mDeckRotation"));
+                foreach (var card in new[] { 1, 2, 3, 4, 5 }) CharaLists((Component)Get(CharaPart<DeckSetNew>(s, "mDeck"), "mCard" + card));
                 CharaPart<DeckRecommended>(s, "mRecommended");
                 CharaPart<DeckPartnerLevelDialog>(s, "mDeckPartnerLevelDialog");
             })
@@ -29,7 +35,7 @@ namespace Host
             && Hold<CharaList>(s =>
             {
                 Layer(CharaPart<CharacterPhoneBook>(s, "mPhoneBookCharacter").transform, "Button").gameObject.AddComponent<Image>();
-                var separator = (GameObject)CharaField(s, "mPhoneBookSeparate");
+                var separator = (GameObject)Get(s, "mPhoneBookSeparate");
                 Layer(separator.transform, "Text").gameObject.AddComponent<Text>();
                 separator.SetActive(false);
             })
@@ -38,7 +44,7 @@ namespace Host
                 // Each rarity's row holds up to three card frames (normal, then the evolutions): MaskN/CardN with ImageNo.
                 foreach (var row in new[] { "mRare1", "mRare2", "mRare3", "mRare4" })
                 {
-                    var template = (GameObject)CharaField(s, row);
+                    var template = (GameObject)Get(s, row);
                     for (int i = 1; i <= 3; i++)
                     {
                         var mask = Layer(template.transform, "Mask" + i);
@@ -56,11 +62,11 @@ namespace Host
                 // Each material entry points back to the mix screen (not to a screen of its own).
                 if (s == null || s.transform.parent != null) return;
                 CharaDeep(s);
-                var item = ((GameObject)CharaField(s, "itemobj")).GetComponent<ItemInformation>();
+                var item = ((GameObject)Get(s, "itemobj")).GetComponent<ItemInformation>();
                 // The success animations hold the card (BaseCard/Card, BaseCard/CardEffect) and the caption Text/02; the result its CharImage.
                 foreach (var name in new[] { "mPowerUpSuccessAnimation", "mPowerUpBigSuccessAnimation" })
                 {
-                    var anim = (GameObject)CharaField(s, name);
+                    var anim = (GameObject)Get(s, name);
                     anim.AddComponent<Animator>();
                     var card = Layer(anim.transform, "BaseCard");
                     Layer(card, "Card");
@@ -68,15 +74,15 @@ namespace Host
                     Layer(Layer(anim.transform, "Text"), "02").gameObject.AddComponent<Image>();
                     anim.SetActive(false);
                 }
-                Layer(CharaTransform(CharaField(s, "mMixResult")), "CharImage");
+                Layer(CharaTransform(Get(s, "mMixResult")), "CharImage");
                 CharaPart<ImageBaseCard>(s, "imageBase");
                 // The chosen materials go to the screen's material row, which the mix reads.
-                UnityEngine.Object.DestroyImmediate((GameObject)CharaField(item, "Contentsozai"));
-                Set(item, "Contentsozai", CharaField(s, "Contentsozai"));
-                var drag = ((GameObject)CharaField(item, "sozai")).GetComponent<DragObject>();
+                UnityEngine.Object.DestroyImmediate((GameObject)Get(item, "Contentsozai"));
+                Set(item, "Contentsozai", Get(s, "Contentsozai"));
+                var drag = ((GameObject)Get(item, "sozai")).GetComponent<DragObject>();
                 foreach (var part in new Component[] { item, drag })
                 {
-                    var nested = (Component)CharaField(part, "charamix");
+                    var nested = (Component)Get(part, "charamix");
                     if (nested != null) UnityEngine.Object.DestroyImmediate(nested.gameObject);
                     Set(part, "charamix", s);
                     CharaLists(part);
@@ -85,20 +91,51 @@ namespace Host
             && Hold<CharaGrowTree>(s =>
             {
                 CharaDeep(s);
-                var material = ((GameObject)CharaField(CharaPart<TreeOpenDialog>(s, "mTreeOpenDialog"), "mBaseMaterial")).transform;
+                var material = ((GameObject)Get(CharaPart<TreeOpenDialog>(s, "mTreeOpenDialog"), "mBaseMaterial")).transform;
                 Layer(material, "Num").gameObject.AddComponent<Text>();
                 Layer(material, "Icon").gameObject.AddComponent<Image>();
                 Layer(CharaPart<TreeMapIcon>(s, "mIcon").transform, "Icon").gameObject.AddComponent<Animator>();
-                Layer(CharaTransform(CharaField(s, "mStatusUpAnimation")), "CharImage");
+                Layer(CharaTransform(Get(s, "mStatusUpAnimation")), "CharImage");
                 CharaPart<ImageBaseCard>(s, "imageBase");
-            }) && Hold<LimitBreakDialog>(CharaDeep);
+            })
+            // The limit-break dialog templates (of the card detail and the training screen) hold their component.
+            && Hold<CharaGrowChara>(s => CharaLimitBreak(s, "LimitBreakDialog")) && Hold<LimitBreakDialog>(CharaDeep);
+
+        /// <summary>The limit-break dialog's panels (pick a copy, confirm, result) start hidden; the dialog turns them on in turn.</summary>
+        static void CharaLimitBreak(Component screen, string field = "limitbreak")
+        {
+            UnityEngine.Object.DestroyImmediate((GameObject)Get(screen, field));
+            var template = Engine.Template("LimitBreakDialog", typeof(LimitBreakDialog));
+            Engine.Fill(template);
+            Set(screen, field, template);
+            var s = template.GetComponent<LimitBreakDialog>();
+            CharaDeep(s);
+            // Each panel holds the parts declared after it (up to the next panel; the animation is a template of its own).
+            GameObject panel = null;
+            foreach (var f in typeof(LimitBreakDialog).GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic))
+            {
+                if (f.Name == "limitbreakanime") break;
+                var value = f.GetValue(s);
+                if (new[] { "B", "C", "E", "F" }.Contains(f.Name)) panel = (GameObject)value;
+                else if (panel != null && (value is Component || value is GameObject)) CharaTransform(value).SetParent(panel.transform, false);
+                else if (panel != null && value is System.Collections.IList) foreach (var entry in (System.Collections.IList)value) CharaTransform(entry).SetParent(panel.transform, false);
+            }
+            foreach (var name in new[] { "B", "C", "E", "F" }) ((GameObject)Get(s, name)).SetActive(false);
+            // The animation (an Animator, its caption "Text" seen mid fade-in, when the voice starts) has ImageBaseCard templates with their rarity stars.
+            UnityEngine.Object.DestroyImmediate((GameObject)Get(s, "limitbreakanime"));
+            var anime = Engine.Template("LimitBreakAnimation", typeof(LimitBreakAnimation), typeof(Animator));
+            Layer(anime.transform, "Text").gameObject.AddComponent<CanvasGroup>().alpha = 0.5f;
+            Engine.Fill(anime);
+            Set(s, "limitbreakanime", anime);
+            CharaPart<ImageBaseCard>(anime.GetComponent<LimitBreakAnimation>(), "imageBase");
+        }
 
         /// <summary>The deck pager points back to its screen (not to screens of its own) and has one mark per deck.</summary>
         static void CharaDeckRotation(Component screen, DeckRotation rotation)
         {
             foreach (var field in new[] { "deckselect", "qusstdeckselect" })
             {
-                UnityEngine.Object.DestroyImmediate(((Component)CharaField(rotation, field)).gameObject);
+                UnityEngine.Object.DestroyImmediate(((Component)Get(rotation, field)).gameObject);
                 Set(rotation, field, screen.GetType().Name == (field == "deckselect" ? "CharaDeckSelect" : "QuestDeckSelect") ? screen : null);
             }
             CharaLists(rotation);
@@ -107,7 +144,7 @@ namespace Host
         /// <summary>The template in the field takes component T (as the prefab held it), hidden, and its empty lists of sprites and objects get entries.</summary>
         static T CharaPart<T>(Component screen, string field) where T : Component
         {
-            var part = ((GameObject)CharaField(screen, field)).GetComponent<T>();
+            var part = ((GameObject)Get(screen, field)).GetComponent<T>();
             CharaLists(part);
             part.gameObject.SetActive(false);
             return part;
@@ -147,7 +184,7 @@ namespace Host
 
         static void CharaSortFilter(Component screen)
         {
-            ((GameObject)CharaField(screen, "mSortFilter")).SetActive(false);
+            ((GameObject)Get(screen, "mSortFilter")).SetActive(false);
             var panel = Engine.Template("CardSortFilter", typeof(CardSortFilter));
             Engine.Fill(panel);
             var csf = panel.GetComponent<CardSortFilter>();
@@ -164,14 +201,9 @@ namespace Host
             return o is GameObject ? ((GameObject)o).transform : ((Component)o).transform;
         }
 
-        static object CharaField(object target, string field)
-        {
-            return target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).GetValue(target);
-        }
-
         static void CharaToggles(CardSortFilter csf, string field, params string[] names)
         {
-            var group = (ToggleGroup)CharaField(csf, field);
+            var group = (ToggleGroup)Get(csf, field);
             var type = Layer(group.transform, "Type");
             foreach (var name in names) Layer(type, name).gameObject.AddComponent<Toggle>().group = group;
         }

@@ -15,7 +15,7 @@ namespace Host
     {
         static readonly bool gachaHolds = Hold<Gacha>(gacha =>
         {
-            var toggles = (GameObject)GachaField(gacha, "mToggles");
+            var toggles = (GameObject)Get(gacha, "mToggles");
             var group = toggles.GetComponent<ToggleGroup>() ?? toggles.AddComponent<ToggleGroup>();
             Set(gacha, "togglegacha", new[] { "1", "2", "0" }.Select(name =>
             {
@@ -25,17 +25,17 @@ namespace Host
                 return toggle;
             }).ToList());
             foreach (var field in new[] { "gachamenu", "limitgachamenu", "stepupgachamenu", "buyOnlyGachaMenu", "egachamenu", "gachamenufree" })
-                GachaMenuTemplate((GameObject)GachaField(gacha, field), field == "egachamenu");
+                GachaMenuTemplate((GameObject)Get(gacha, field), field == "egachamenu");
             // Each tab's banner list sits in its scroll view.
             foreach (var pair in new[] { new[] { "contents2", "scrollview" }, new[] { "contents4", "eventscrollview" }, new[] { "contents3", "freescrollview" } })
-                ((GameObject)GachaField(gacha, pair[0])).transform.SetParent(((GameObject)GachaField(gacha, pair[1])).transform, false);
+                ((GameObject)Get(gacha, pair[0])).transform.SetParent(((GameObject)Get(gacha, pair[1])).transform, false);
             foreach (var field in new[] { "scrollview", "eventscrollview", "freescrollview" })
             {
-                var category = ((GameObject)GachaField(gacha, field)).GetComponent<GachaCategory>();
+                var category = ((GameObject)Get(gacha, field)).GetComponent<GachaCategory>();
                 Set(category, "gacha", gacha.gameObject);
                 Set(category, "lineup", LineUpTemplate());
             }
-        }) && Hold<SideMenu>(side => Set(side, "SideGacha", Enumerable.Range(0, 4).Select(i => Layer(((GameObject)GachaField(side, "mGacha")).transform, "SideGacha" + i).gameObject).ToList()))
+        }) && Hold<SideMenu>(side => Set(side, "SideGacha", Enumerable.Range(0, 4).Select(i => Layer(((GameObject)Get(side, "mGacha")).transform, "SideGacha" + i).gameObject).ToList()))
            && Hold<GachaDialog>(dialog =>
            {
                Set(dialog, "buttonimgs", Sprites("gachadialog", 2));
@@ -47,12 +47,12 @@ namespace Host
                var anime = Engine.Template("resuleanime", typeof(GachaResultAnimation), typeof(Animator));
                Set(anime.GetComponent<GachaResultAnimation>(), "nextanime", Engine.Template("GachaResultEffects", typeof(GachaResultEffects)));
                Set(result, "resuleanime", anime);
-               ((GachaDialog)GachaField(result, "gachadialog")).gameObject.SetActive(false);
+               ((GachaDialog)Get(result, "gachadialog")).gameObject.SetActive(false);
                Set(result, "gachadialog", Engine.Template("gachadialog", typeof(GachaDialog)).GetComponent<GachaDialog>());
-               var card = (GameObject)GachaField(result, "resultcard");
+               var card = (GameObject)Get(result, "resultcard");
                ResultCardTemplate(card.GetComponent<ResultCard>());
                card.SetActive(false);
-               foreach (var field in new[] { "mitemicon", "detail", "limitbreak", "exchangeitem" }) ((GameObject)GachaField(result, field)).SetActive(false);
+               foreach (var field in new[] { "mitemicon", "detail", "limitbreak", "exchangeitem" }) ((GameObject)Get(result, field)).SetActive(false);
                // The card detail prefab (instantiated as it is).
                var detail = Engine.Template("UserCardDetail", typeof(UserCardDetail));
                Engine.Fill(detail);
@@ -71,7 +71,7 @@ namespace Host
            })
            && Hold<GachaResultAnimation>(anime =>
            {
-               var next = (GameObject)GachaField(anime, "nextanime");
+               var next = (GameObject)Get(anime, "nextanime");
                if (next != null && next.transform.parent != null) Set(anime, "nextanime", null);
                Set(anime, "cardbacks", Children<Image>(anime.transform, "cardback", 10));
                Set(anime, "reportpoen", Children<Image>(anime.transform, "reportpoen", 10).Select(i => i.gameObject).ToList());
@@ -83,21 +83,21 @@ namespace Host
            && Hold<ResultCard>(ResultCardTemplate)
            && Hold<LineUp>(lineup =>
            {
-               LineUpRow<LineUpRare>((GameObject)GachaField(lineup, "rarelineup"));
-               LineUpRow<LineUpNormal>((GameObject)GachaField(lineup, "normallineup"));
+               LineUpRow<LineUpRare>((GameObject)Get(lineup, "rarelineup"));
+               LineUpRow<LineUpNormal>((GameObject)Get(lineup, "normallineup"));
                // The exchange block is a prefab of its own (CreateExchangeList instantiates it as it is).
-               ((GameObject)GachaField(lineup, "mExchangelineup")).SetActive(false);
+               ((GameObject)Get(lineup, "mExchangelineup")).SetActive(false);
                var exchange = Engine.Template("mExchangelineup", typeof(LineupExchange));
                Engine.Fill(exchange);
                LineUpRow<LineupExchange>(exchange);
                exchange.SetActive(true);
-               ((GameObject)GachaField(exchange.GetComponent<LineupExchange>(), "mConfirmationDialog")).GetComponent<ExchangeConfirmationDialog>().gameObject.SetActive(false);
+               ((GameObject)Get(exchange.GetComponent<LineupExchange>(), "mConfirmationDialog")).GetComponent<ExchangeConfirmationDialog>().gameObject.SetActive(false);
                Set(lineup, "mExchangelineup", exchange);
            })
            && Hold<SubMenuItemList>(list =>
            {
                // The item detail prefab (instantiated as it is, so active, outside the scene).
-               ((GameObject)GachaField(list, "mItemDetail")).SetActive(false);
+               ((GameObject)Get(list, "mItemDetail")).SetActive(false);
                var detail = Engine.Template("ItemDetail", typeof(ItemDetail));
                Layer(Layer(detail.transform, "DialogBlack"), "Text").gameObject.AddComponent<Text>();
                Set(detail.GetComponent<ItemDetail>(), "mExchangeList", LineUpTemplate());
@@ -108,12 +108,12 @@ namespace Host
            {
                foreach (var field in new[] { "productreport", "productitem" })
                {
-                   var item = (ProductItem)GachaField(exchange, field);
+                   var item = (ProductItem)Get(exchange, field);
                    item.gameObject.SetActive(false);
-                   var dialog = (PurchaseItemDialog)GachaField(item, "dialog");
+                   var dialog = (PurchaseItemDialog)Get(item, "dialog");
                    dialog.gameObject.SetActive(false);
-                   ((GameObject)GachaField(dialog, "shopdialog")).SetActive(false);
-                   var card = ((GameObject)GachaField(item, "imageBase")).GetComponent<ImageBaseCard>();
+                   ((GameObject)Get(dialog, "shopdialog")).SetActive(false);
+                   var card = ((GameObject)Get(item, "imageBase")).GetComponent<ImageBaseCard>();
                    Set(card, "mRare", Children<Image>(card.transform, "rare", 5).ToArray());
                    card.gameObject.SetActive(false);
                }
@@ -136,7 +136,7 @@ namespace Host
         {
             var menu = go.GetComponent<GachaMenu>();
             Set(menu, "buttonimgs", Sprites("gachamenu", 4));
-            var dialog = (GameObject)GachaField(menu, "dialog");
+            var dialog = (GameObject)Get(menu, "dialog");
             Set(dialog.GetComponent<GachaDialog>(), "buttonimgs", Sprites("gachadialog", 2));
             dialog.SetActive(false);
             if (definiteLineup) Set(go.GetComponent<DefiniteLineup>(), "mLineupDialog", LineUpTemplate());
@@ -164,13 +164,13 @@ namespace Host
                 Layer(card.transform, "Text").gameObject.AddComponent<Text>();
                 Layer(card.transform, "ExchangeButton").gameObject.AddComponent<Button>();
                 card.SetActive(false);
-                var image = ((GameObject)GachaField(row, "imageBase")).GetComponent<ImageBaseCard>();
+                var image = ((GameObject)Get(row, "imageBase")).GetComponent<ImageBaseCard>();
                 Set(image, "mRare", Children<Image>(image.transform, "rare", 5).ToArray());
                 image.gameObject.SetActive(false);
             }
             else
             {
-                var name = (GameObject)GachaField(row, "namenormal");
+                var name = (GameObject)Get(row, "namenormal");
                 name.GetComponent<Text>();
                 Layer(name.transform, "Image").gameObject.AddComponent<Image>();
                 name.SetActive(false);
@@ -181,11 +181,6 @@ namespace Host
         static List<Sprite> Sprites(string name, int count)
         {
             return Enumerable.Range(0, count).Select(i => Sprite.Create(null, new Rect(), Vector2.zero)).Select((s, i) => { s.name = name + i; return s; }).ToList();
-        }
-
-        static object GachaField(object target, string field)
-        {
-            return target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).GetValue(target);
         }
     }
 

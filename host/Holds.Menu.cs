@@ -21,7 +21,7 @@ namespace Host
             Engine.Fill(volume.gameObject);
             foreach (var pair in new[] { "bgmslider:SetBGMVolume", "seslider:SetSEVolume", "allvoiceslider:SetAllVoiceVolume" })
             {
-                var slider = (Slider)MenuField(volume, pair.Split(':')[0]);
+                var slider = (Slider)Get(volume, pair.Split(':')[0]);
                 Set(slider, "m_MaxValue", 10f);
                 MenuCalls.Join(slider.gameObject, "volume." + pair, go =>
                 {
@@ -32,7 +32,7 @@ namespace Host
         })
         && Hold<SubMenuVoiceOption>(screen =>
         {
-            var row = (GameObject)MenuField(screen, "mChara");
+            var row = (GameObject)Get(screen, "mChara");
             MenuChild(row.transform, "TextName").AddComponent<Text>();
             MenuChild(row.transform, "ImageIcon").AddComponent<Image>();
             var slider = MenuChild(row.transform, "Slider").AddComponent<Slider>();
@@ -47,23 +47,23 @@ namespace Host
         })
         && Hold<SubMenuItemList>(screen =>
         {
-            var row = (GameObject)MenuField(screen, "mItem");
+            var row = (GameObject)Get(screen, "mItem");
             foreach (var name in new[] { "TextName", "TextInfo" }) MenuChild(row.transform, name).AddComponent<Text>();
             MenuChild(MenuChild(row.transform, "ImageIcon").transform, "Image").AddComponent<Image>();
             var searchButton = MenuChild(row.transform, "SearchButton");
             searchButton.AddComponent<Button>();
             MenuChild(searchButton.transform, "Text").AddComponent<Text>().text = "入手場所";
             row.SetActive(false);
-            var contents = (GameObject)MenuField(screen, "mContents");
+            var contents = (GameObject)Get(screen, "mContents");
             var view = MenuChild(screen.transform, "ScrollView");
             view.AddComponent<ScrollRect>();
             contents.transform.SetParent(view.transform, false);
-            var tab = (Toggle)MenuField(screen, "mItemTabToggle");
+            var tab = (Toggle)Get(screen, "mItemTabToggle");
             MenuChild(MenuChild(tab.transform, "Background").transform, "Label").AddComponent<Text>();
-            tab.group = ((Transform)MenuField(screen, "mItemTab")).gameObject.AddComponent<ToggleGroup>();
+            tab.group = ((Transform)Get(screen, "mItemTab")).gameObject.AddComponent<ToggleGroup>();
             tab.gameObject.SetActive(false);
-            var search = ((GameObject)MenuField(screen, "mItemSearchWindow")).GetComponent<MissingItemDialog>();
-            var stage = (GameObject)MenuField(search, "mBaseItem");
+            var search = ((GameObject)Get(screen, "mItemSearchWindow")).GetComponent<MissingItemDialog>();
+            var stage = (GameObject)Get(search, "mBaseItem");
             MenuChild(stage.transform, "TextTitle").AddComponent<Text>();
             MenuChild(stage.transform, "ImageIcon").AddComponent<Image>();
             stage.AddComponent<Button>();
@@ -72,33 +72,33 @@ namespace Host
         })
         && Hold<SubMenuPlayerDescription>(screen =>
         {
-            var row = (GameObject)MenuField(screen, "parentmenu");
+            var row = (GameObject)Get(screen, "parentmenu");
             MenuButton(row, "ParentMenu.OnClickButton");
-            var middle = (GameObject)MenuField(row.GetComponent<ParentMenu>(), "middlemenu");
+            var middle = (GameObject)Get(row.GetComponent<ParentMenu>(), "middlemenu");
             MenuButton(middle, "MiddleMenu.OnClickButton");
             middle.SetActive(false);
             row.SetActive(false);
         })
         && Hold<SubMenuPushNotification>(screen =>
         {
-            var old = (TogglePushNotification)MenuField(screen, "mTogglePushNotification");
+            var old = (TogglePushNotification)Get(screen, "mTogglePushNotification");
             old.gameObject.SetActive(false);
             var row = Engine.Template("TogglePushNotification", typeof(TogglePushNotification)).GetComponent<TogglePushNotification>();
             Engine.Fill(row.gameObject);
             var group = row.gameObject.AddComponent<ToggleGroup>();
-            foreach (var name in new[] { "ToggleYes", "ToggleNo" }) ((Toggle)MenuField(row, name)).group = group;
+            foreach (var name in new[] { "ToggleYes", "ToggleNo" }) ((Toggle)Get(row, name)).group = group;
             Set(screen, "mTogglePushNotification", row);
         })
         && Hold<SerialCodeInput>(screen =>
         {
-            var dialog = ((GameObject)MenuField(screen, "DialogTemplate")).GetComponent<ResultDialog>();
+            var dialog = ((GameObject)Get(screen, "DialogTemplate")).GetComponent<ResultDialog>();
             foreach (var name in new[] { "mMutationRelease", "mRankUp", "mTrophy", "mEventPoint", "mBonus", "mRelease", "mMission" })
-                ((GameObject)MenuField(dialog, name)).SetActive(false);
-            ((Transform)MenuField(dialog, "mBonusItemBaseOverCount")).SetParent(MenuChild(dialog.transform, "OverCount").transform, false);
+                ((GameObject)Get(dialog, name)).SetActive(false);
+            ((Transform)Get(dialog, "mBonusItemBaseOverCount")).SetParent(MenuChild(dialog.transform, "OverCount").transform, false);
         })
         && Hold<ScreenManager>(sm =>
         {
-            foreach (var name in new[] { "textStone", "textStamina", "textBP", "textGold", "textChipPoint" }) ((Text)MenuField(sm.debugMenu, name)).text = "0";
+            foreach (var name in new[] { "textStone", "textStamina", "textBP", "textGold", "textChipPoint" }) ((Text)Get(sm.debugMenu, name)).text = "0";
             sm.debugMenu.gameObject.SetActive(false);
         })
         && Hold<APIManager>(api => MenuEnvironments(api))
@@ -118,19 +118,19 @@ namespace Host
                 "mUnuseDataGroup: mUnuseData mUnusePlatform mUnuseBuyChash mUnuseUC1 mUnuseUC2 mUnuseUC3 mUnuseUC4 mUnuseBattleArea mUnuseBattleStage",
             })
             {
-                var parent = ((GameObject)MenuField(collabo, panel.Split(':')[0])).transform;
+                var parent = ((GameObject)Get(collabo, panel.Split(':')[0])).transform;
                 foreach (var name in panel.Split(':')[1].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
                 {
-                    var member = MenuField(collabo, name);
+                    var member = Get(collabo, name);
                     (member is GameObject ? ((GameObject)member).transform : ((Component)member).transform).SetParent(parent, false);
                 }
             }
             foreach (var name in new[] { "mPassCreate", "mPassInput", "mPassOutput", "mCollabocheck", "mNoDataText", "mcollaboExistDataText", "mNoDataGroupText" })
-                ((GameObject)MenuField(collabo, name)).SetActive(false);
+                ((GameObject)Get(collabo, name)).SetActive(false);
             foreach (var pair in new[] { "mPC_InputPass:mPC_InputField", "mInputId:mInputField_ID", "mInputPass:mInputField_Pass" })
-                Set(collabo, pair.Split(':')[0], ((InputField)MenuField(collabo, pair.Split(':')[1])).textComponent);
-            ((Button)MenuField(collabo, "mUseOkButton")).interactable = false;
-            var old = (GameObject)MenuField(title, "mCollaboration");
+                Set(collabo, pair.Split(':')[0], ((InputField)Get(collabo, pair.Split(':')[1])).textComponent);
+            ((Button)Get(collabo, "mUseOkButton")).interactable = false;
+            var old = (GameObject)Get(title, "mCollaboration");
             old.SetActive(false);
             Set(title, "mCollaboration", collabo.gameObject);
         });
@@ -138,7 +138,7 @@ namespace Host
         /// <summary>The scene's server URL of each environment the title's switch picks: here each is the server stand-in.</summary>
         static void MenuEnvironments(Component manager)
         {
-            foreach (var name in new[] { "PlannerURL", "ClientURL", "DevelopURL", "StagingURL" }) Set(manager, name, MenuField(manager, "MasterURL"));
+            foreach (var name in new[] { "PlannerURL", "ClientURL", "DevelopURL", "StagingURL" }) Set(manager, name, Get(manager, "MasterURL"));
         }
 
         static GameObject MenuChild(Transform parent, string name)
@@ -146,11 +146,6 @@ namespace Host
             var go = new GameObject(name);
             go.transform.SetParent(parent, false);
             return go;
-        }
-
-        static object MenuField(object target, string field)
-        {
-            return target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(target);
         }
 
         static void MenuButton(GameObject row, string call)

@@ -26,60 +26,60 @@ namespace Host
         static readonly bool questHolds =
             Hold<SideMenu>(menu =>
             {
-                var list = (List<GameObject>)QuestField(menu, "SideQuest");
+                var list = (List<GameObject>)Get(menu, "SideQuest");
                 if (list.Count == 0) list.AddRange(new[] { "NormalBattleOn", "EventBattleOn", "TimeBattleOn", "ExpeditionOn" }.Select(n => Layer(menu.transform, n).gameObject));
             })
             && Hold<QuestBattleSelect>(s =>
             {
-                Wire<BattleAreaSelect>((GameObject)QuestField(s, "mAreaSelect"), "OnNextScreenButton");
-                Wire<BattleBlockSelect>((GameObject)QuestField(s, "mBlock"), "OnNextScreenButton");
-                StageRow((GameObject)QuestField(s, "mStageSelect"));
+                Wire<BattleAreaSelect>((GameObject)Get(s, "mAreaSelect"), "OnNextScreenButton");
+                Wire<BattleBlockSelect>((GameObject)Get(s, "mBlock"), "OnNextScreenButton");
+                StageRow((GameObject)Get(s, "mStageSelect"));
             })
             && Hold<QuestEventBattleSelect>(s =>
             {
-                StageRow((GameObject)QuestField(s, "mStageSelect"));
+                StageRow((GameObject)Get(s, "mStageSelect"));
                 // a reward row: its blinking effect and an item slot (an "Item" image and a "Text" count)
-                var reward = Template<EventPointRewardNode>((GameObject)QuestField(s, "mEventPointRewardNode"));
+                var reward = Template<EventPointRewardNode>((GameObject)Get(s, "mEventPointRewardNode"));
                 Set(reward, "mGradientColor", reward.gameObject.AddComponent<UiEffect.GradientColor>());
-                var slot = (GameObject)QuestField(reward, "mItem");
+                var slot = (GameObject)Get(reward, "mItem");
                 Layer(slot.transform, "Item").gameObject.AddComponent<Image>();
                 Layer(slot.transform, "Text").gameObject.AddComponent<Text>();
-                ((GameObject)QuestField(s, "mEventButton")).SetActive(false);
+                ((GameObject)Get(s, "mEventButton")).SetActive(false);
                 // the event list, the stage list and the reward list sit in the panels the screen switches
                 foreach (var pair in new[] { new[] { "mEventContents", "mEvents" }, new[] { "mStageContents", "mStages" }, new[] { "mRewardContents", "mRewards" } })
                 {
-                    var contents = QuestField(s, pair[0]);
-                    (contents is GameObject ? ((GameObject)contents).transform : (Transform)contents).SetParent(((GameObject)QuestField(s, pair[1])).transform, false);
+                    var contents = Get(s, pair[0]);
+                    (contents is GameObject ? ((GameObject)contents).transform : (Transform)contents).SetParent(((GameObject)Get(s, pair[1])).transform, false);
                 }
                 // the bonus-card list: a row per card with its card art (five rarity stars)
-                var tokkou = Template<DialogTokkou>((GameObject)QuestField(s, "mDialogTokkou"));
-                var row = Template<DialogTokkouTemplate>((GameObject)QuestField(tokkou, "mTemplate"));
-                var card = Template<ImageBaseCard>((GameObject)QuestField(row, "imageBase"));
+                var tokkou = Template<DialogTokkou>((GameObject)Get(s, "mDialogTokkou"));
+                var row = Template<DialogTokkouTemplate>((GameObject)Get(tokkou, "mTemplate"));
+                var card = Template<ImageBaseCard>((GameObject)Get(row, "imageBase"));
                 Set(card, "mRare", Enumerable.Range(0, 5).Select(i => { var star = Layer(card.transform, "rare" + i); return star.GetComponents<Image>().FirstOrDefault() ?? star.gameObject.AddComponent<Image>(); }).ToArray());
             })
             && Hold<QuestTimeBattleSelect>(s =>
             {
-                Wire<BattleBlockSelect>((GameObject)QuestField(s, "mBlock"), "OnNextScreenButton");
-                StageRow((GameObject)QuestField(s, "mStageSelect"));
+                Wire<BattleBlockSelect>((GameObject)Get(s, "mBlock"), "OnNextScreenButton");
+                StageRow((GameObject)Get(s, "mStageSelect"));
             })
             && Hold<QuestDeckSelect>(s =>
             {
-                var deck = (GameObject)QuestField(s, "mDeck");
+                var deck = (GameObject)Get(s, "mDeck");
                 if (deck == null) return;   // the copy the fill rule made for DeckRotation's field (switched off below)
                 if (deck.GetComponents<DeckSetNew>().Length == 0) deck.AddComponent<DeckSetNew>();
                 Prepare(deck, new HashSet<GameObject>(Engine.Roots));
                 deck.SetActive(false);
-                Recommended((GameObject)QuestField(s, "mRecommended"));
+                Recommended((GameObject)Get(s, "mRecommended"));
                 // the link-level dialog: a speech-bubble mark over each of the five slots
-                var link = Template<DeckPartnerLevelDialog>((GameObject)QuestField(s, "mDeckPartnerLevelDialog"));
-                var bubbles = (List<GameObject>)QuestField(link, "listHukidashi");
+                var link = Template<DeckPartnerLevelDialog>((GameObject)Get(s, "mDeckPartnerLevelDialog"));
+                var bubbles = (List<GameObject>)Get(link, "listHukidashi");
                 if (bubbles.Count == 0) bubbles.AddRange(Enumerable.Range(1, 5).Select(i => Layer(link.transform, "Hukidashi" + i).gameObject));
             })
             && Hold<QuestBattleMain>(main =>
             {
                 if (main.transform.parent != null) return;   // a copy the fill rule made for a field (pointed to the screen below)
                 // the party's card: a QuestBattleCharacter with its info panel under PushView
-                var cards = (GameObject)QuestField(main, "mCards");
+                var cards = (GameObject)Get(main, "mCards");
                 cards.AddComponent<QuestBattleCharacter>();
                 Layer(Layer(cards.transform, "PushView"), "PlayerInfo");
                 Engine.Fill(cards);
@@ -95,32 +95,32 @@ namespace Host
                 Engine.Fill(main.gameObject);
                 Set(main, "mEffect", new GameObject[Enum.GetValues(typeof(QuestBattleMain.BattleEffect)).Length]);
                 // the stage-start cut-in sits in a panel of its own (the battle hides that panel)
-                var cutin = (RectTransform)QuestField(main, "mCutinStageStart");
+                var cutin = (RectTransform)Get(main, "mCutinStageStart");
                 cutin.SetParent(Layer(main.transform, "CutinStageStart"), false);
-                Layer(((Transform)QuestField(main, "mPlayerTransform")), "BattleTalk");
-                var change = (GameObject)QuestField(main, "mChangeDialog");
+                Layer(((Transform)Get(main, "mPlayerTransform")), "BattleTalk");
+                var change = (GameObject)Get(main, "mChangeDialog");
                 foreach (var name in new[] { "PlayerInfo1", "PlayerInfo2" }) Layer(change.transform, name).gameObject.AddComponent<QuestBattleChangeDialogCharacter>();
                 Engine.Fill(change);
                 change.SetActive(false);
-                foreach (var name in new[] { "mDetail", "mLoading", "mGameObjectBlock" }) ((GameObject)QuestField(main, name)).SetActive(false);
+                foreach (var name in new[] { "mDetail", "mLoading", "mGameObjectBlock" }) ((GameObject)Get(main, name)).SetActive(false);
                 foreach (var character in main.GetComponentsInChildren<QuestBattleCharacter>(true))
                 {
-                    var numbers = Template<TextDamageNumber>((GameObject)QuestField(character, "mTextDamageNumber"));
-                    var digits = (List<Image>)QuestField(numbers, "NumImageList");
+                    var numbers = Template<TextDamageNumber>((GameObject)Get(character, "mTextDamageNumber"));
+                    var digits = (List<Image>)Get(numbers, "NumImageList");
                     for (int i = 0; i < 7; i++)
                     {
                         var digit = Layer(numbers.transform, "Digit" + i);
                         digits.Add(digit.GetComponents<Image>().FirstOrDefault() ?? digit.gameObject.AddComponent<Image>());
                     }
-                    Template<QuestBattleTalk>((GameObject)QuestField(character, "mSubTalk"));
+                    Template<QuestBattleTalk>((GameObject)Get(character, "mSubTalk"));
                 }
                 // the defeat banner ends as RetireAnimation does (game over: back to Home) once its animation has played
-                var failure = Template<RetireAnimation>((GameObject)QuestField(main, "mAnimationBattleFailure"));
+                var failure = Template<RetireAnimation>((GameObject)Get(main, "mAnimationBattleFailure"));
                 failure.gameObject.AddComponent<PrefabAnimationEvent>().Set("RetireAnimation.SetUpGameOver", 1.2f);
-                var talk = Template<BattleTalk>((GameObject)QuestField(main, "mBattleTalkNew"));
+                var talk = Template<BattleTalk>((GameObject)Get(main, "mBattleTalkNew"));
                 talk.gameObject.AddComponent<PrefabAnimationEvent>().Set("BattleTalk.Delete", 3f);
-                ((List<Sprite>)QuestField(talk, "bgList")).AddRange(QuestSprites("fukidashi", 2));
-                ((List<Sprite>)QuestField(talk, "tailList")).AddRange(QuestSprites("tail", 2));
+                ((List<Sprite>)Get(talk, "bgList")).AddRange(QuestSprites("fukidashi", 2));
+                ((List<Sprite>)Get(talk, "tailList")).AddRange(QuestSprites("tail", 2));
                 foreach (var c in main.GetComponentsInChildren<MonoBehaviour>(true)) PointToOwners(c);
             })
             && Hold<QuestBattleResult>(result =>
@@ -130,33 +130,33 @@ namespace Host
                 Layer(gauge, "NextExp").gameObject.AddComponent<Text>();
                 Layer(gauge, "Slider").gameObject.AddComponent<Slider>();
                 Layer(result.mainCharacter.transform, "Lv_UP").gameObject.SetActive(false);
-                var item = (GameObject)QuestField(result, "itemNode");
+                var item = (GameObject)Get(result, "itemNode");
                 Layer(item.transform, "ImageItemIcon").gameObject.AddComponent<Image>();
                 Layer(item.transform, "TextNum").gameObject.AddComponent<Text>();
-                var exp = Template<ResultCardExp>((GameObject)QuestField(result, "mResultCardExp"));
-                ((List<Sprite>)QuestField(exp, "mListSpriteRare")).AddRange(QuestSprites("rare", 4));
-                ((List<Sprite>)QuestField(exp, "mTypeIconList")).AddRange(QuestSprites("type", 4));
-                Template<ResultDialog>((GameObject)QuestField(result, "mDialogTemplate"));
+                var exp = Template<ResultCardExp>((GameObject)Get(result, "mResultCardExp"));
+                ((List<Sprite>)Get(exp, "mListSpriteRare")).AddRange(QuestSprites("rare", 4));
+                ((List<Sprite>)Get(exp, "mTypeIconList")).AddRange(QuestSprites("type", 4));
+                Template<ResultDialog>((GameObject)Get(result, "mDialogTemplate"));
             })
             && Hold<DeckCard>(card =>
             {
-                var rare = (List<Sprite>)QuestField(card, "mListSpriteRare");
+                var rare = (List<Sprite>)Get(card, "mListSpriteRare");
                 if (rare.Count == 0) rare.AddRange(QuestSprites("rare", 4));
-                var type = (List<Sprite>)QuestField(card, "mTypeIconList");
+                var type = (List<Sprite>)Get(card, "mTypeIconList");
                 if (type.Count == 0) type.AddRange(QuestSprites("type", 4));
             })
             && Hold<DeckRotation>(rotation =>
             {
                 foreach (var field in new[] { "deckselect", "qusstdeckselect" })
                 {
-                    var filled = (Component)QuestField(rotation, field);
+                    var filled = (Component)Get(rotation, field);
                     if (filled != null && filled.transform.parent == rotation.transform) filled.gameObject.SetActive(false);
                     Component owner = null;
                     for (var t = rotation.transform.parent; t != null && owner == null; t = t.parent)
                         owner = t.GetComponents<Component>().FirstOrDefault(c => c.GetType() == (field == "deckselect" ? typeof(CharaDeckSelect) : typeof(QuestDeckSelect)));
                     Set(rotation, field, owner);
                 }
-                var circles = (List<GameObject>)QuestField(rotation, "mListSelectCircle");
+                var circles = (List<GameObject>)Get(rotation, "mListSelectCircle");
                 if (circles.Count == 0) circles.AddRange(Enumerable.Range(1, Define.MAX_DECK).Select(i => Layer(rotation.transform, "Circle" + i).gameObject));
             });
 
@@ -165,8 +165,8 @@ namespace Host
         {
             var stage = row.AddComponent<BattleStageSelect>();
             Engine.Fill(row);
-            var drops = Template<ItemDialog>((GameObject)QuestField(stage, "mItemDialog"));
-            var item = (GameObject)QuestField(drops, "mBaseItem");
+            var drops = Template<ItemDialog>((GameObject)Get(stage, "mItemDialog"));
+            var item = (GameObject)Get(drops, "mBaseItem");
             Layer(item.transform, "TextTitle").gameObject.AddComponent<Text>();
             Layer(item.transform, "TextNum").gameObject.AddComponent<Text>();
             var icon = Layer(item.transform, "ImageIcon");
@@ -180,8 +180,8 @@ namespace Host
             if (panel.GetComponents<DeckRecommended>().Length > 0) return;
             var recommended = panel.AddComponent<DeckRecommended>();
             Engine.Fill(panel);
-            var group = (ToggleGroup)QuestField(recommended, "mParameterToggleGroup");
-            var parameters = (List<Toggle>)QuestField(recommended, "mParameterToggleList");
+            var group = (ToggleGroup)Get(recommended, "mParameterToggleGroup");
+            var parameters = (List<Toggle>)Get(recommended, "mParameterToggleList");
             foreach (var key in new[] { "balance", "hp", "atk", "def" })
             {
                 var toggle = Layer(group.transform, key).gameObject.AddComponent<Toggle>();
@@ -189,7 +189,7 @@ namespace Host
                 toggle.group = group;
                 parameters.Add(toggle);
             }
-            var attributes = (List<Toggle>)QuestField(recommended, "mAttributeToggleList");
+            var attributes = (List<Toggle>)Get(recommended, "mAttributeToggleList");
             var list = Layer(panel.transform, "Attribute");
             attributes.AddRange(Enumerable.Range(1, 4).Select(i => Layer(list, i.ToString()).gameObject.AddComponent<Toggle>()));
             panel.SetActive(false);
@@ -226,11 +226,6 @@ namespace Host
         static List<Sprite> QuestSprites(string name, int count)
         {
             return Enumerable.Range(1, count).Select(i => { var s = Sprite.Create(null, new Rect(), Vector2.zero); s.name = name + i; return s; }).ToList();
-        }
-
-        static object QuestField(object target, string field)
-        {
-            return target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).GetValue(target);
         }
 
         /// <summary>A list entry template whose Button calls method of its T (each clone wires its own, as the prefab's listener did).</summary>

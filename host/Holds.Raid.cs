@@ -21,22 +21,22 @@ namespace Host
             Hold<QuestRaidBattleSelect>(s =>
             {
                 Inside(s, "mViewStage:mViewStageContents", "mViewPointReward:mPointRewordContents", "mViewRankingReward:mEventRankingContents");
-                ItemSlot((GameObject)RaidField(((GameObject)RaidField(s, "mPlayerRanking")).GetComponent<PlayerRanking>(), "mItem"));
-                var ranking = ((GameObject)RaidField(s, "mEventRankingRewardNode")).GetComponent<EventRankingRewardNode>();
-                ItemSlot((GameObject)RaidField(ranking, "mItem"));
+                ItemSlot((GameObject)Get(((GameObject)Get(s, "mPlayerRanking")).GetComponent<PlayerRanking>(), "mItem"));
+                var ranking = ((GameObject)Get(s, "mEventRankingRewardNode")).GetComponent<EventRankingRewardNode>();
+                ItemSlot((GameObject)Get(ranking, "mItem"));
                 Inside(ranking, "mRankRange:mTextRankMin", "mRankRange:mTextRankMax");
-                ((GameObject)RaidField(ranking, "mRankRange")).SetActive(false);
-                ((Component)RaidField(ranking, "mTextRank")).gameObject.SetActive(false);
+                ((GameObject)Get(ranking, "mRankRange")).SetActive(false);
+                ((Component)Get(ranking, "mTextRank")).gameObject.SetActive(false);
                 Set(ranking, "mSpriteRanking", Enumerable.Range(1, 4).Select(i => Sprite.Create(new Texture2D(1, 1) { name = "ranking_" + i }, new Rect(0, 0, 1, 1), Vector2.zero)).ToArray());
-                var point = ((GameObject)RaidField(s, "mEventPointRewardNode")).GetComponent<EventPointRewardNode>();
-                ItemSlot((GameObject)RaidField(point, "mItem"));
+                var point = ((GameObject)Get(s, "mEventPointRewardNode")).GetComponent<EventPointRewardNode>();
+                ItemSlot((GameObject)Get(point, "mItem"));
                 Inside(point, "mLimit:mTextLimit");
                 Set(point, "mGradientColor", ((Component)point).gameObject.AddComponent<UiEffect.GradientColor>());
-                foreach (var name in new[] { "mBattleSelect", "mEventPointRewardNode", "mEventRankingRewardNode", "mBpIcon" }) ((GameObject)RaidField(s, name)).SetActive(false);
+                foreach (var name in new[] { "mBattleSelect", "mEventPointRewardNode", "mEventRankingRewardNode", "mBpIcon" }) ((GameObject)Get(s, name)).SetActive(false);
             })
             && Hold<QuestRaidBattle>(b =>
             {
-                var players = (List<QuestRaidCharacter>)RaidField(b, "mPlayer");
+                var players = (List<QuestRaidCharacter>)Get(b, "mPlayer");
                 if (players.Count > 0) return;
                 for (int i = 0; i < 5; i++)
                 {
@@ -46,27 +46,27 @@ namespace Host
                     players.Add(player);
                 }
                 Set(b, "mEffect", Enumerable.Range(0, 11).Select(i => Engine.Template("Effect" + i)).ToArray());
-                Digits(((GameObject)RaidField(b, "mTextDamageNumber")).GetComponent<TextDamageNumber>());
-                var cutin = ((GameObject)RaidField(b, "mCharacterCutin")).GetComponent<RaidCharacterCutin>();
-                foreach (var name in new[] { "1", "2", "3", "4", "5", "Total" }) Digits((TextDamageNumber)RaidField(cutin, "mTextDamageNumber" + name));
+                Digits(((GameObject)Get(b, "mTextDamageNumber")).GetComponent<TextDamageNumber>());
+                var cutin = ((GameObject)Get(b, "mCharacterCutin")).GetComponent<RaidCharacterCutin>();
+                foreach (var name in new[] { "1", "2", "3", "4", "5", "Total" }) Digits((TextDamageNumber)Get(cutin, "mTextDamageNumber" + name));
             })
             && Hold<QuestExpeditionAreaSelect>(s =>
             {
                 Inside(s, "StageSelect:mAreaName", "mAreaName:mTextAreaName", "StageSelect:mContentArea", "StageSelect:mContentStage", "TeamSelect:TeamSelectContent");
-                ((Component)RaidField(s, "ExpeditionResultDialog")).gameObject.SetActive(false);
-                RaidCall.Wire((GameObject)RaidField(s, "mExpeditionAreaNode"), "ExpeditionAreaNode.OnNextScreenButton");
-                RaidCall.Wire((GameObject)RaidField(s, "mExpeditionSelectNode"), "ExpeditionSelectNode.OnNextScreenButton");
-                var team = ((GameObject)RaidField(s, "ExpeditionTeamSelect")).GetComponent<ExpeditionTeamSelect>();
-                RaidCall.Wire((GameObject)RaidField(team, "mNotSelect"), "ExpeditionTeamSelect.OnClickSelect");
+                ((Component)Get(s, "ExpeditionResultDialog")).gameObject.SetActive(false);
+                RaidCall.Wire((GameObject)Get(s, "mExpeditionAreaNode"), "ExpeditionAreaNode.OnNextScreenButton");
+                RaidCall.Wire((GameObject)Get(s, "mExpeditionSelectNode"), "ExpeditionSelectNode.OnNextScreenButton");
+                var team = ((GameObject)Get(s, "ExpeditionTeamSelect")).GetComponent<ExpeditionTeamSelect>();
+                RaidCall.Wire((GameObject)Get(team, "mNotSelect"), "ExpeditionTeamSelect.OnClickSelect");
                 var back = new GameObject("ReturnButton");
-                back.transform.SetParent(((GameObject)RaidField(team, "mSelected")).transform, false);
+                back.transform.SetParent(((GameObject)Get(team, "mSelected")).transform, false);
                 RaidCall.Wire(back, "ExpeditionTeamSelect.OnClickReturn");
-                Charas((GameObject)RaidField(s, "mExplorationStartingAnimation"));
-                RaidCardStars((GameObject)RaidField(RaidField(s, "mMemberSelectDialog"), "imageBase"));
-                ResultDialog((ExpeditionResultDialog)RaidField(s, "ExpeditionResultDialog"));
-                foreach (var name in new[] { "mExpeditionAreaNode", "mExpeditionSelectNode", "ExpeditionTeamSelect" }) ((GameObject)RaidField(s, name)).SetActive(false);
+                Charas((GameObject)Get(s, "mExplorationStartingAnimation"));
+                RaidCardStars((GameObject)Get(Get(s, "mMemberSelectDialog"), "imageBase"));
+                ResultDialog((ExpeditionResultDialog)Get(s, "ExpeditionResultDialog"));
+                foreach (var name in new[] { "mExpeditionAreaNode", "mExpeditionSelectNode", "ExpeditionTeamSelect" }) ((GameObject)Get(s, name)).SetActive(false);
             })
-            && Hold<Home>(home => ResultDialog((ExpeditionResultDialog)RaidField(home, "ExpeditionResultDialog")))
+            && Hold<Home>(home => ResultDialog((ExpeditionResultDialog)Get(home, "ExpeditionResultDialog")))
             && Hold<QuestExpeditionPossessionCharaList>(s => { CharaPart<CardListIconVertical>(s, "mChara"); CharaPart<UserCardDetail>(s, "mUserCardDetail"); });
 
         /// <summary>Puts parts the fill rule made side by side inside the panel that held them ("panel:part", both fields of owner).</summary>
@@ -74,8 +74,8 @@ namespace Host
         {
             foreach (var pair in pairs)
             {
-                var part = RaidField(owner, pair.Split(':')[1]);
-                var panel = RaidField(owner, pair.Split(':')[0]);
+                var part = Get(owner, pair.Split(':')[1]);
+                var panel = Get(owner, pair.Split(':')[0]);
                 (part is GameObject ? ((GameObject)part).transform : ((Component)part).transform)
                     .SetParent(panel is GameObject ? ((GameObject)panel).transform : ((Component)panel).transform, false);
             }
@@ -84,9 +84,9 @@ namespace Host
         /// <summary>The expedition result dialog as its prefab held it (the expedition screen's and Home's).</summary>
         static void ResultDialog(ExpeditionResultDialog dialog)
         {
-            RaidCardStars((GameObject)RaidField(dialog, "imageBase"));
+            RaidCardStars((GameObject)Get(dialog, "imageBase"));
             Set(dialog, "mListResult", new[] { "failure", "return", "success" }.Select(n => Sprite.Create(new Texture2D(1, 1) { name = "result_" + n }, new Rect(0, 0, 1, 1), Vector2.zero)).ToList());
-            Charas((GameObject)RaidField(dialog, "mExplorationReturnAnimation"));
+            Charas((GameObject)Get(dialog, "mExplorationReturnAnimation"));
         }
 
         /// <summary>A card template as the dialogs held it: hidden, with five rarity stars.</summary>
@@ -106,15 +106,10 @@ namespace Host
             foreach (var name in new[] { "01", "02" }) new GameObject(name).AddComponent<Image>().transform.SetParent(charas.transform, false);
         }
 
-        static object RaidField(object target, string field)
-        {
-            return target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).GetValue(target);
-        }
-
         /// <summary>A damage number as its prefab held it: one image per digit (ones first), up to ten digits.</summary>
         static void Digits(TextDamageNumber number)
         {
-            var digits = (List<Image>)RaidField(number, "NumImageList");
+            var digits = (List<Image>)Get(number, "NumImageList");
             if (digits.Count > 0) return;
             for (int i = 0; i < 10; i++)
             {

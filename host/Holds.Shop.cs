@@ -63,10 +63,5 @@ namespace Host
                     }
                 ((GameObject)Get(dialog, "mItemUse")).SetActive(false);
             });
-
-        static object Get(object target, string field)
-        {
-            return target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).GetValue(target);
-        }
     }
 }

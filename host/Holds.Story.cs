@@ -76,6 +76,8 @@ namespace Host
                 Set(card, "mTypeIconList", Enumerable.Range(1, 4).Select(i => Sprite.Create(new Texture2D(1, 1) { name = "type_icon_" + i }, new Rect(0, 0, 1, 1), Vector2.zero)).ToList());
                 ((Button)Field(t, "mButtonSkip")).onClick.AddListener(t.onClickTutorialSkip);
             })
+            // The tree dialog's ticket button holds its label (the tutorial's story node opens with a ticket).
+            && Hold<CharaGrowTree>(s => Layer(((Button)Field(((GameObject)Field(s, "mTreeOpenDialog")).GetComponent<TreeOpenDialog>(), "mButtonTicket")).transform, "TextItem").gameObject.AddComponent<Text>())
             && Hold<IXVEBEXManager>(m =>
             {
                 // One scenario engine: the starter sits on the engine's object; the chapter loader and customAB use both.

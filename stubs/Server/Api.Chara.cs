@@ -71,12 +71,14 @@ namespace Server
             d["tree"] = tree;
         }) && Handles("IXVEBEX4060", (api, a, d, p, now) =>
         {
-            // The unused card is consumed and the card's limit-break count goes up, at most Define.MAX_REBIRTH (4).
+            // The unused card (another owned card, or a stocked one of the 4080 list) is consumed and the card's
+            // limit-break count goes up, at most Define.MAX_REBIRTH (4).
             JsonObject card = a.Card(Int(p, "u_card_id")), spent = a.Card(Int(p, "u_card_unuse_id"));
+            bool stocked = api.List("IXVEBEX4080", "card").Any(c => (int)c["id"] == Int(p, "u_card_unuse_id"));
             if (card == null) return;
-            if (spent != null && spent != card && (int)card["rebirth"] < 4)
+            if ((stocked || spent != null && spent != card) && (int)card["rebirth"] < 4)
             {
-                a.Cards.Remove(spent);
+                if (spent != null) a.Cards.Remove(spent);
                 card["rebirth"] = (int)card["rebirth"] + 1;
             }
             d["card"] = card.DeepClone();

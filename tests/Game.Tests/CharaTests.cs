@@ -11,7 +11,7 @@ namespace Game.Tests
 
         static GameSession ToGrowTree(GameSession game)
         {
-            game.Do("tap Home.onTrainingButton", "tap CharaGrowCharaSelect.SetGrowChara 2", "click 31/mButton", "tap CharaGrowChara.OnGrowTreeButton");
+            game.Do("tap Home.onTrainingButton", "tap CharaGrowCharaSelect.SetGrowChara 2", "click 32/mButton", "tap CharaGrowChara.OnGrowTreeButton");
             return game;
         }
 
@@ -157,7 +157,7 @@ namespace Game.Tests
         {
             using (var game = new GameSession().ToHome())
             {
-                game.Do("tap Home.onTrainingButton", "tap CharaGrowCharaSelect.SetGrowChara 2", "click 31/mButton", "tap CharaGrowChara.OnGouseiButton");
+                game.Do("tap Home.onTrainingButton", "tap CharaGrowCharaSelect.SetGrowChara 2", "click 32/mButton", "tap CharaGrowChara.OnGouseiButton");
                 Assert.Contains("TextBaseLv \"<size=27>1</size>/40\"", game.Show());
                 game.Do("click mContents/2", "click mContents/2", "tap CharaMix.OnViewGouseiDialog", "click mMixDialog(Clone)/yesButton", "wait 5");
                 string mix = game.Show();
@@ -171,10 +171,45 @@ namespace Game.Tests
         {
             using (var game = new GameSession().ToHome())
             {
-                game.Do("tap Home.onTrainingButton", "tap CharaGrowCharaSelect.SetGrowChara 2", "click 31/mButton", "tap CharaGrowChara.OnGouseiButton",
+                game.Do("tap Home.onTrainingButton", "tap CharaGrowCharaSelect.SetGrowChara 2", "click 32/mButton", "tap CharaGrowChara.OnGouseiButton",
                     "tap CharaMix.OnViewGouseiDialog", "click mMixDialog(Clone)/yesButton", "wait 5");
                 Assert.Contains("TextBaseLv \"<size=27>1</size>/40\"", game.Show());
                 Assert.Equal(0, (int)game.Server.Api.Accounts[0].Cards[0]["exp"]);
+            }
+        }
+
+        const string LimitBreak = "click 7/mButton|click rebitrhButton|wait 2|click limitbreakButtonA|click startButton|wait 2";
+
+        [Fact]
+        public void LimitBreakRaisesTheCardsCapAndGoesBackToTheCardList()
+        {
+            using (var game = new GameSession().ToHome())
+            {
+                game.Do(Owned, "tap Chara.OnCardListButton", "click okButton");
+                game.Do(LimitBreak.Split('|'));
+                Assert.Contains("maxlevel \"55\"", game.Show());
+                game.Do("tap LimitBreakDialog.onLimitBreakAnimeButton", "wait 3", "tap LimitBreakDialog.Destory", "wait 2", "click okButton");
+                string list = game.Show();
+                Assert.DoesNotContain("<LimitBreakDialog>", list);
+                Assert.Contains("mTextLv \"Lv1/55\"", list);
+            }
+        }
+
+        [Fact]
+        public void LimitBreakStopsAtTheCap()
+        {
+            using (var game = new GameSession().ToHome())
+            {
+                var card = game.Server.Api.Accounts[0].Cards.First(c => (int)c["m_partner_card_id"] == 102);
+                card["rebirth"] = 3;
+                game.Do(Owned, "tap Chara.OnCardListButton", "click okButton");
+                game.Do(LimitBreak.Split('|'));
+                Assert.Contains("maxlevel \"70\"", game.Show());
+                // At the cap the client disables the copy's button; a break sent anyway leaves the card at 4.
+                game.Do("tap LimitBreakDialog.Destory", "wait 2", "click okButton");
+                game.Do(LimitBreak.Split('|'));
+                Assert.Equal(4, (int)card["rebirth"]);
+                Assert.Contains("maxlevel \"70\"", game.Show());
             }
         }
 
