@@ -21,16 +21,25 @@ namespace Host
         static readonly bool charaHolds = Hold<SideMenu>(menu => Set(menu, "SideCharacter", new[] { "CharaList", "DeckEdit", "CharaInfo" }.Select(n => Layer(menu.transform, "Side" + n).gameObject).ToList()))
             && Hold<CardList>(CharaSortFilter) && Hold<CharaDeckEditList>(CharaSortFilter) && Hold<CharaDeckAllEditList>(CharaSortFilter)
             && Hold<CharaGrowChara>(CharaSortFilter) && Hold<QuestExpeditionPossessionCharaList>(CharaSortFilter)
-            && Hold<CardList>(s => { CharaPart<CardListIconVertical>(s, "mChara"); CharaLimitBreak(CharaPart<UserCardDetail>(s, "mUserCardDetail")); })
+            && Hold<CardList>(s => { CharaPart<CardListIconVertical>(s, "mChara"); CharaCardDetail(CharaPart<UserCardDetail>(s, "mUserCardDetail")); })
             && Hold<CharaDeckSelect>(s =>
             {
                 if (s == null || s.transform.parent != null) return;
                 CharaDeckRotation(s, (DeckRotation)Get(s, "mDeckRotation"));
+                // The menus find the deck pager by its name to save an unsaved deck before leaving.
+                ((DeckRotation)Get(s, "mDeckRotation")).name = "Deck";
                 foreach (var card in new[] { 1, 2, 3, 4, 5 }) CharaLists((Component)Get(CharaPart<DeckSetNew>(s, "mDeck"), "mCard" + card));
                 CharaPart<DeckRecommended>(s, "mRecommended");
                 CharaPart<DeckPartnerLevelDialog>(s, "mDeckPartnerLevelDialog");
             })
             && Hold<CharaDeckEditList>(s => CharaPart<CardListIconVertical>(s, "mChara"))
+            && Hold<CharaDeckAllEditList>(s =>
+            {
+                // A card's deck-position mark holds its text ("LEADER", ...), shown only for cards in the deck.
+                CharaLists(s);
+                var icon = CharaPart<CardListIconVertical>(s, "mChara");
+                CharaTransform(Get(icon, "mTextAllNumber")).SetParent(CharaTransform(Get(icon, "mAllNumber")), false);
+            })
             && Hold<CharaGrowChara>(s => { CharaDeep(s); CharaPart<CardTraining>(s, "mCardIcon"); })
             && Hold<CharaList>(s =>
             {
@@ -98,8 +107,24 @@ namespace Host
                 Layer(CharaTransform(Get(s, "mStatusUpAnimation")), "CharImage");
                 CharaPart<ImageBaseCard>(s, "imageBase");
             })
+            && Hold<CharaMemories>(s =>
+            {
+                // The still template (hidden) opens its picture: a button with its "ImageStill".
+                var still = CharaPart<MemoriesStill>(s, "mStill");
+                UnityEngine.Object.DestroyImmediate((GameObject)Get(still, "mStill"));
+                var picture = Engine.Template("Still", typeof(Button));
+                Layer(picture.transform, "ImageStill").gameObject.AddComponent<Image>();
+                Set(still, "mStill", picture);
+            })
             // The limit-break dialog templates (of the card detail and the training screen) hold their component.
             && Hold<CharaGrowChara>(s => CharaLimitBreak(s, "LimitBreakDialog")) && Hold<LimitBreakDialog>(CharaDeep);
+
+        /// <summary>The card detail's dialogs: limit break, and the zoomed card (an ImageBaseCard template with its rarity stars).</summary>
+        static void CharaCardDetail(UserCardDetail detail)
+        {
+            CharaLimitBreak(detail);
+            CharaPart<ImageBaseCard>(((GameObject)Get(detail, "mCardZoom")).GetComponent<CardZoom>(), "imageBase");
+        }
 
         /// <summary>The limit-break dialog's panels (pick a copy, confirm, result) start hidden; the dialog turns them on in turn.</summary>
         static void CharaLimitBreak(Component screen, string field = "limitbreak")
@@ -109,6 +134,8 @@ namespace Host
             Engine.Fill(template);
             Set(screen, field, template);
             var s = template.GetComponent<LimitBreakDialog>();
+            // The two copies' frames hold their status part (with its limit-break icons).
+            foreach (var copy in new[] { "cardB1", "cardB3" }) ((Component)Get(s, copy)).GetComponent<LimitBreakCardStatus>();
             CharaDeep(s);
             // Each panel holds the parts declared after it (up to the next panel; the animation is a template of its own).
             GameObject panel = null;

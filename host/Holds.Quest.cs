@@ -231,8 +231,7 @@ namespace Host
         /// <summary>A list entry template whose Button calls method of its T (each clone wires its own, as the prefab's listener did).</summary>
         static void Wire<T>(GameObject template, string method) where T : Component
         {
-            var wired = template.GetComponents<PrefabButton>().FirstOrDefault() ?? template.AddComponent<PrefabButton>();
-            wired.Calls.Add(typeof(T).Name + "." + method);
+            PrefabButton.Wire(template, typeof(T).Name + "." + method);
             template.SetActive(false);
         }
     }
@@ -242,6 +241,13 @@ namespace Host
     {
         public List<string> Calls = new List<string>();
 
+        /// <summary>Makes button (a template's part) call "Type.Method" on the nearest such component of its own or a parent object.</summary>
+        public static void Wire(GameObject button, string call)
+        {
+            if (button.GetComponents<Button>().Length == 0) button.AddComponent<Button>();
+            (button.GetComponents<PrefabButton>().FirstOrDefault() ?? button.AddComponent<PrefabButton>()).Calls.Add(call);
+        }
+
         void Awake()
         {
             foreach (var call in Calls)
@@ -249,7 +255,14 @@ namespace Host
                 int dot = call.LastIndexOf('.');
                 var type = typeof(ScreenManager).Assembly.GetTypes().First(t => t.Name == call.Substring(0, dot));
                 string method = call.Substring(dot + 1);
-                GetComponent<Button>().onClick.AddListener(() => type.GetMethod(method).Invoke(GetComponent(type), null));
+                GetComponent<Button>().onClick.AddListener(() =>
+                {
+                    for (var t = transform; t != null; t = t.parent)
+                    {
+                        var owner = t.gameObject.GetComponents(type).FirstOrDefault();
+                        if (owner != null) { type.GetMethod(method).Invoke(owner, null); return; }
+                    }
+                });
             }
         }
     }

@@ -4,7 +4,7 @@
 //   rank texts inside the panels the code shows; the point node has its blinking effect and its limit text in its badge;
 // - raid battle: five partners, eleven effect templates, the digit images of the damage numbers (battle and cut-in);
 // - expedition: the screen's parts inside their panels (stage select, team select), hidden templates, the entries'
-//   and team slots' prefab-wired buttons (RaidCall), the partner images of the departure and return animations, the
+//   and team slots' prefab-wired buttons (PrefabButton), the partner images of the departure and return animations, the
 //   result dialog's card template (five rarity stars) and three result sprites (also Home's), the member dialog's
 //   card template, and the card list's entry templates (as the card lists hold them).
 using System.Collections.Generic;
@@ -54,13 +54,13 @@ namespace Host
             {
                 Inside(s, "StageSelect:mAreaName", "mAreaName:mTextAreaName", "StageSelect:mContentArea", "StageSelect:mContentStage", "TeamSelect:TeamSelectContent");
                 ((Component)Get(s, "ExpeditionResultDialog")).gameObject.SetActive(false);
-                RaidCall.Wire((GameObject)Get(s, "mExpeditionAreaNode"), "ExpeditionAreaNode.OnNextScreenButton");
-                RaidCall.Wire((GameObject)Get(s, "mExpeditionSelectNode"), "ExpeditionSelectNode.OnNextScreenButton");
+                PrefabButton.Wire((GameObject)Get(s, "mExpeditionAreaNode"), "ExpeditionAreaNode.OnNextScreenButton");
+                PrefabButton.Wire((GameObject)Get(s, "mExpeditionSelectNode"), "ExpeditionSelectNode.OnNextScreenButton");
                 var team = ((GameObject)Get(s, "ExpeditionTeamSelect")).GetComponent<ExpeditionTeamSelect>();
-                RaidCall.Wire((GameObject)Get(team, "mNotSelect"), "ExpeditionTeamSelect.OnClickSelect");
+                PrefabButton.Wire((GameObject)Get(team, "mNotSelect"), "ExpeditionTeamSelect.OnClickSelect");
                 var back = new GameObject("ReturnButton");
                 back.transform.SetParent(((GameObject)Get(team, "mSelected")).transform, false);
-                RaidCall.Wire(back, "ExpeditionTeamSelect.OnClickReturn");
+                PrefabButton.Wire(back, "ExpeditionTeamSelect.OnClickReturn");
                 Charas((GameObject)Get(s, "mExplorationStartingAnimation"));
                 RaidCardStars((GameObject)Get(Get(s, "mMemberSelectDialog"), "imageBase"));
                 ResultDialog((ExpeditionResultDialog)Get(s, "ExpeditionResultDialog"));
@@ -125,35 +125,6 @@ namespace Host
             if (item.transform.Find("Item") != null) return;
             new GameObject("Item").AddComponent<Image>().transform.SetParent(item.transform, false);
             new GameObject("Text").AddComponent<Text>().transform.SetParent(item.transform, false);
-        }
-    }
-
-    /// <summary>
-    /// A button's call wired in a prefab to the list entry it sits in ("Type.Method" of the nearest such component
-    /// up the hierarchy); clones keep it, as the prefab's persistent listener is.
-    /// </summary>
-    public class RaidCall : MonoBehaviour
-    {
-        public string Call;
-
-        public static void Wire(GameObject button, string call)
-        {
-            if (button.GetComponents<Button>().Length == 0) button.AddComponent<Button>();
-            button.AddComponent<RaidCall>().Call = call;
-        }
-
-        void Awake()
-        {
-            GetComponent<Button>().onClick.AddListener(() =>
-            {
-                int dot = Call.LastIndexOf('.');
-                var type = typeof(ScreenManager).Assembly.GetTypes().First(t => t.Name == Call.Substring(0, dot));
-                for (var t = transform; t != null; t = t.parent)
-                {
-                    var owner = t.gameObject.GetComponents(type).FirstOrDefault();
-                    if (owner != null) { type.GetMethod(Call.Substring(dot + 1)).Invoke(owner, null); return; }
-                }
-            });
         }
     }
 }

@@ -31,13 +31,13 @@ namespace Host
                 Entry(s, "mScenario", "TextName", "ImageNew");
                 Entry(s, "mScenarioMemoAreaButton", "TextName", "ImageBG", "ImageAlert");
                 Under(s, "mScenarios", "mContents", "mTextTypeName");
-                var top = (GameObject)Field(s, "mTop");
+                var top = (GameObject)Get(s, "mTop");
                 StoryCall.Wire(Category(top, "SubQuestButton"), s, "onClickSubScenario");
                 StoryCall.Wire(Category(top, "BattleMissionButton"), s, "onClickBattleMission");
             })
             && Hold<HomeScenarioCharacterSelect>(s => Set(s, "listCharacter", Enumerable.Range(1, 20).Select(i =>
             {
-                var tile = Layer(((GameObject)Field(s, i <= 10 ? "mPage1" : "mPage2")).transform, (Define.CHARACTER_ID_BASE + i - 1).ToString()).gameObject;
+                var tile = Layer(((GameObject)Get(s, i <= 10 ? "mPage1" : "mPage2")).transform, (Define.CHARACTER_ID_BASE + i - 1).ToString()).gameObject;
                 StoryCall.Wire(tile.AddComponent<Button>(), s, "OnCharaDetailButton", Define.CHARACTER_ID_BASE + i - 1);
                 tile.AddComponent<MouseHover>();
                 Layer(tile.transform, "ImageAlert");
@@ -45,13 +45,13 @@ namespace Host
             }).ToList()))
             && Hold<HomeScenarioCharacterStorySelect>(s =>
             {
-                Layer(((GameObject)Field(s, "cardBase")).transform, "ImageAlert");
-                Stars((GameObject)Field(s, "cardBase"));
+                Layer(((GameObject)Get(s, "cardBase")).transform, "ImageAlert");
+                Stars((GameObject)Get(s, "cardBase"));
                 Under(s, "mCardList", "mCardContents", "noCard");
                 Under(s, "mScenarioList", "mContentsScenarioList", "imageCard");
-                var button = ((GameObject)Field(s, "mCharacterScenarioButton")).GetComponent<CharacterScenarioButton>();
+                var button = ((GameObject)Get(s, "mCharacterScenarioButton")).GetComponent<CharacterScenarioButton>();
                 button.gameObject.SetActive(false);
-                var isNew = Layer(((Button)Field(button, "buttonScenario")).transform, "ImageNew");
+                var isNew = Layer(((Button)Get(button, "buttonScenario")).transform, "ImageNew");
                 isNew.gameObject.AddComponent<Text>().text = "NEW";
                 Set(button, "gameObjectNew", isNew.gameObject);
                 Set(button, "listSpriteButton", Enumerable.Range(2, 20).Select(i => Sprite.Create(new Texture2D(1, 1) { name = "scenario_button_" + i }, new Rect(0, 0, 1, 1), Vector2.zero)).ToList());
@@ -59,51 +59,46 @@ namespace Host
             && Hold<TutorialManager>(t =>
             {
                 // The layers, the arrow and the starter-card choice lie hidden on the tutorial canvas (CloseAll hides them).
-                var canvas = (Transform)Field(t, "mTutorialCanvas");
+                var canvas = (Transform)Get(t, "mTutorialCanvas");
                 foreach (var field in typeof(TutorialManager).GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
                     .Where(f => f.DeclaringType == typeof(TutorialManager) && f.FieldType == typeof(GameObject) && f.Name != "mMoviePlayer" && f.Name != "movieUrlDirect").Select(f => (GameObject)f.GetValue(t))
-                    .Concat(new[] { ((Transform)Field(t, "mArrow")).gameObject }))
+                    .Concat(new[] { ((Transform)Get(t, "mArrow")).gameObject }))
                 {
                     field.transform.SetParent(canvas, false);
                     field.SetActive(false);
                 }
-                ((GameObject)Field(t, "mMoviePlayer")).SetActive(false);
-                ((GameObject)Field(t, "movieUrlDirect")).SetActive(false);
-                var select = ((GameObject)Field(t, "mTutorialCardSelect")).GetComponent<TutorialSelectDialog>();
-                var card = ((GameObject)Field(select, "mTutorialSelectTemplate")).GetComponent<TutorialSelectCard>();
-                ((GameObject)Field(select, "mTutorialSelectTemplate")).SetActive(false);
-                Stars((GameObject)Field(select, "mImageBaseCard"));
+                ((GameObject)Get(t, "mMoviePlayer")).SetActive(false);
+                ((GameObject)Get(t, "movieUrlDirect")).SetActive(false);
+                var select = ((GameObject)Get(t, "mTutorialCardSelect")).GetComponent<TutorialSelectDialog>();
+                var card = ((GameObject)Get(select, "mTutorialSelectTemplate")).GetComponent<TutorialSelectCard>();
+                ((GameObject)Get(select, "mTutorialSelectTemplate")).SetActive(false);
+                Stars((GameObject)Get(select, "mImageBaseCard"));
                 Set(card, "mTypeIconList", Enumerable.Range(1, 4).Select(i => Sprite.Create(new Texture2D(1, 1) { name = "type_icon_" + i }, new Rect(0, 0, 1, 1), Vector2.zero)).ToList());
-                ((Button)Field(t, "mButtonSkip")).onClick.AddListener(t.onClickTutorialSkip);
+                ((Button)Get(t, "mButtonSkip")).onClick.AddListener(t.onClickTutorialSkip);
             })
             // The tree dialog's ticket button holds its label (the tutorial's story node opens with a ticket).
-            && Hold<CharaGrowTree>(s => Layer(((Button)Field(((GameObject)Field(s, "mTreeOpenDialog")).GetComponent<TreeOpenDialog>(), "mButtonTicket")).transform, "TextItem").gameObject.AddComponent<Text>())
+            && Hold<CharaGrowTree>(s => Layer(((Button)Get(((GameObject)Get(s, "mTreeOpenDialog")).GetComponent<TreeOpenDialog>(), "mButtonTicket")).transform, "TextItem").gameObject.AddComponent<Text>())
             && Hold<IXVEBEXManager>(m =>
             {
                 // One scenario engine: the starter sits on the engine's object; the chapter loader and customAB use both.
                 var starter = m.advEngine.gameObject.AddComponent<Utage.AdvEngineStarter>();
                 Object.Destroy(m.advEngineStarter.gameObject);
                 m.advEngineStarter = starter;
-                Object.Destroy(((Utage.AdvEngine)Field(m.chapterLoader, "engine")).gameObject);
+                Object.Destroy(((Utage.AdvEngine)Get(m.chapterLoader, "engine")).gameObject);
                 Set(m.chapterLoader, "engine", m.advEngine);
                 Set(m.chapterLoader, "starter", starter);
                 m.chapterLoader.serverUrl = ServerUrl.TrimEnd('/') + "/scenario/";
             })
             && Hold<Utage.customAB>(c =>
             {
-                Object.Destroy(((Utage.AdvEngineStarter)Field(c, "aes")).gameObject);
+                Object.Destroy(((Utage.AdvEngineStarter)Get(c, "aes")).gameObject);
                 Set(c, "aes", IXVEBEXManager.instance.advEngineStarter);
             });
-
-        static object Field(object target, string field)
-        {
-            return target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).GetValue(target);
-        }
 
         // A hidden list entry template (field of the screen) with a Button and the named children.
         static void Entry(Component screen, string field, params string[] children)
         {
-            var entry = (GameObject)Field(screen, field);
+            var entry = (GameObject)Get(screen, field);
             entry.SetActive(false);
             if (entry.GetComponent<Button>() == null) entry.AddComponent<Button>();
             foreach (var name in children)
@@ -126,8 +121,8 @@ namespace Host
         {
             foreach (var field in fields)
             {
-                var target = Field(screen, field);
-                (target is GameObject ? ((GameObject)target).transform : ((Component)target).transform).SetParent(((GameObject)Field(screen, parent)).transform, false);
+                var target = Get(screen, field);
+                (target is GameObject ? ((GameObject)target).transform : ((Component)target).transform).SetParent(((GameObject)Get(screen, parent)).transform, false);
             }
         }
 

@@ -1913,12 +1913,6 @@ public class AssetBundleManger : SingletonMonoBehaviour<AssetBundleManger>
 	/// <returns></returns>
 	public IEnumerator ResourceDownLoad()
 	{
-		// Runs on this manager: a screen replaced meanwhile (the tutorial resets screens) must not stop it halfway with its lists filled.
-		yield return StartCoroutine(coResourceDownLoad());
-	}
-
-	IEnumerator coResourceDownLoad()
-	{
 		if (SingletonMonoBehaviour<ScreenManager>.instance.GetCurrentScreenName() != ScreenName.Title)
 		{
 			AssetBundleManger.instance.jj.SetActive(true);

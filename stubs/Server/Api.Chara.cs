@@ -1,5 +1,6 @@
 // Stand-in for the game server's answers on cards and characters (issue 10): mixing materials into a card
-// (4030), growth trees (4040 open a node, 4041 the card's opened nodes) and limit break (4060). Bookkeeping
+// (4030), growth trees (4040 open a node, 4041 the card's opened nodes), limit break (4060) and memories
+// (0610 a character's stills, 0611 a still viewed). Bookkeeping
 // only: materials and costs are taken, exp is added and the level read back from the card_exp table
 // (IXVEBEX1330), an opened node adds its value, a consumed card is removed.
 using System;
@@ -69,7 +70,15 @@ namespace Server
                 if (node != null) tree.Add(new JsonObject { ["m_partner_tree_order"] = order, ["type"] = (int)node["type"], ["value"] = (int)node["value"] });
             }
             d["tree"] = tree;
-        }) && Handles("IXVEBEX4060", (api, a, d, p, now) =>
+        }) && Handles("IXVEBEX0610", (api, a, d, p, now) =>
+        {
+            // The memories of the group (character) sent, when it has any; count adds the account's views (0611).
+            JsonObject[] group = d["still_list"].AsArray().OfType<JsonObject>().Where(n => (int)n["group_id"] == Int(p, "group_id")).ToArray();
+            if (group.Length > 0) d["still_list"] = new JsonArray(group.Select(n => n.DeepClone()).ToArray());
+            foreach (JsonObject still in d["still_list"].AsArray().OfType<JsonObject>())
+                still["count"] = (int)still["count"] + api.stillViews.Count(v => v.Key == a.Uid && v.Value == (int)still["id"]);
+        }) && Handles("IXVEBEX0611", (api, a, d, p, now) => api.stillViews.Add(new KeyValuePair<int, int>(a.Uid, Int(p, "m_still_id"))))
+        && Handles("IXVEBEX4060", (api, a, d, p, now) =>
         {
             // The unused card (another owned card, or a stocked one of the 4080 list) is consumed and the card's
             // limit-break count goes up, at most Define.MAX_REBIRTH (4).
@@ -83,6 +92,9 @@ namespace Server
             }
             d["card"] = card.DeepClone();
         });
+
+        /// <summary>Stills viewed (0611): account uid and still id, once a view.</summary>
+        readonly List<KeyValuePair<int, int>> stillViews = new List<KeyValuePair<int, int>>();
 
         /// <summary>The orders of the card's opened tree nodes (at first those of data IXVEBEX4041).</summary>
         List<int> OpenedTree(JsonObject card)

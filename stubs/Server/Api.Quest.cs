@@ -98,8 +98,10 @@ namespace Server
                 drops.Add(new JsonObject { ["m_item_id"] = (int)enemy["m_item_id"], ["item_count"] = (int)enemy["item_count"] });
             }
             d["drops"] = drops;
+            // Event points are kept where 0301 reads them (Api.Raid.cs); a raid stage's are added there.
+            if (RaidStage(battle.Stage) == null) RaidPoints[a.Uid] = Points(a) + (int)stage["reward_event_point"];
             d["event_point"] = (int)stage["reward_event_point"];
-            d["event_accumulation_point"] = (int)stage["reward_event_point"];
+            d["event_accumulation_point"] = Points(a);
 
             int[] deck;
             a.Decks.TryGetValue(battle.Deck, out deck);

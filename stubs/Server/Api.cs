@@ -318,13 +318,6 @@ namespace Server
                     if (a.DmmId != null) d["dmm_game_id"] = a.DmmId;
                     break;
                 case "IXVEBEX0110": d["item_list"] = a.ItemList(); break;
-                case "IXVEBEX0610":
-                    {
-                        // The memories of the group (character) sent, when it has any.
-                        JsonNode[] group = d["still_list"].AsArray().Where(n => (int)n["group_id"] == Int(p, "group_id")).Select(n => n.DeepClone()).ToArray();
-                        if (group.Length > 0) d["still_list"] = new JsonArray(group);
-                    }
-                    break;
                 case "IXVEBEX4070": a.Cards.Remove(a.Card(Int(p, "u_card_unuse_id"))); break;
                 case "IXVEBEX4000": d["card"] = a.CardList(); break;
                 case "IXVEBEX4001":

@@ -102,6 +102,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AStillOpensAfterItsViewIsCountedAndClosesAgain()
+        {
+            using (var game = new GameSession().ToHome())
+            {
+                game.Do(Owned, "tap Chara.OnCharaListButton", "click 2/mButton", "tap CharacterListDetail.OnMemoriesButton",
+                    "click mTitle(Clone)/mButton", "wait 2", "click mStill(Clone)/mButton", "wait 2");
+                Assert.Contains(" Still(Clone) [button]", game.Show());
+                game.Do("click Still(Clone)", "wait 1");
+                Assert.DoesNotContain(" Still(Clone) [button]", game.Show());
+            }
+        }
+
+        [Fact]
         public void DeckEditIsSavedAndShownAgainAfterARestart()
         {
             var server = new GameServer { Log = TextWriter.Null };
@@ -114,6 +127,21 @@ namespace Game.Tests
                 game.Do(Owned, "tap Chara.OnDeckSelectButton");
                 string deck = game.Show();
                 Assert.Contains("mTextCharName \"水瀬 レン\"", deck.Substring(0, deck.IndexOf("TEAM:01")));
+            }
+        }
+
+        [Fact]
+        public void DeckEditAllAtOnceSavesTheWholeDeck()
+        {
+            using (var game = new GameSession().ToHome())
+            {
+                game.Do(Owned, "tap Chara.OnDeckSelectButton", "tap CharaDeckSelect.OnButtonAll", "click okButton", "tap CharaDeckAllEditList.AllDeselect",
+                    "tap CharaDeckAllEditList.Deselect 0", "click 3/mButton", "tap CharaDeckAllEditList.Deselect 1", "click 4/mButton");
+                Assert.Contains("mTextAllNumber \"SUB LEADER\"", game.Show());
+                game.Do("tap CharaDeckAllEditList.onClickOk");
+                string deck = game.Show();
+                Assert.Contains("mTextCharName \"黒羽 カイ\"", deck.Substring(0, deck.IndexOf("TEAM:01")));
+                Assert.Equal(new[] { 3, 4, 0, 0, 0 }, game.Server.Api.Accounts[0].Decks[1]);
             }
         }
 
@@ -200,15 +228,15 @@ namespace Game.Tests
         {
             using (var game = new GameSession().ToHome())
             {
-                var card = game.Server.Api.Accounts[0].Cards.First(c => (int)c["m_partner_card_id"] == 102);
-                card["rebirth"] = 3;
+                var copies = game.Server.Api.Accounts[0].Cards.Where(c => (int)c["m_partner_card_id"] == 102).ToList();
+                copies.ForEach(c => c["rebirth"] = 3);
                 game.Do(Owned, "tap Chara.OnCardListButton", "click okButton");
                 game.Do(LimitBreak.Split('|'));
                 Assert.Contains("maxlevel \"70\"", game.Show());
                 // At the cap the client disables the copy's button; a break sent anyway leaves the card at 4.
                 game.Do("tap LimitBreakDialog.Destory", "wait 2", "click okButton");
                 game.Do(LimitBreak.Split('|'));
-                Assert.Equal(4, (int)card["rebirth"]);
+                Assert.Equal(new[] { 3, 4 }, copies.Select(c => (int)c["rebirth"]).OrderBy(r => r));
                 Assert.Contains("maxlevel \"70\"", game.Show());
             }
         }

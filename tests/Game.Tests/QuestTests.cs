@@ -86,6 +86,7 @@ namespace Game.Tests
                 string after = game.Show();
                 Assert.Contains("<QuestEventBattleSelect>", after);
                 Assert.Contains("mStageName \"星降る丘\"", after);
+                Assert.Contains("mTextPoint \"50\"", after);
             }
         }
 

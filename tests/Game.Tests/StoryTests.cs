@@ -211,6 +211,83 @@ namespace Game.Tests
             }
         }
 
+        // The tutorial's guided steps as typed commands, each part ending at the step it saves.
+        static readonly string[][] Tutorial =
+        {
+            // battle 1, the story, battle 2 with its guided change of members, the story, Home, battle 3: the result saved (7)
+            new[] { "tap QuestBattleMenu.onClickAutoPopup", "wait 20", "wait 20", "click 1", "wait 10", "tap QuestBattleMain.OnClickChangeButton", "wait 1",
+                "tap QuestBattleMain.OnClickChange1", "wait 5", "tap QuestBattleMenu.onClickAutoPopup", "wait 20", "wait 20", "wait 20",
+                "click 2", "wait 10", "tap QuestBattleMenu.onClickAutoPopup", "wait 20", "wait 20", "wait 20" },
+            // the result, the shop, the gacha's starter-card choice (0401): the growth step saved (11)
+            new[] { "tap QuestBattleResult.onSkipAddExp", "wait 10", "tap ResultDialog.closeAction", "wait 5", "tap QuestBattleResult.GoQuestBattleSelect", "wait 5",
+                "tap Home.onShopButton", "wait 5", "tap ShopTop.OnClickGacha", "wait 5", "click mButton", "click mTutorialCardSelect/yesButton", "wait 5" },
+            // growth: the chosen card's mix with one material: the tree step saved (12)
+            new[] { "tap Home.onTrainingButton", "wait 5", "click 4", "wait 5", "click mButton", "wait 3", "tap CharaGrowChara.OnGouseiButton", "wait 5",
+                "click 2", "wait 1", "tap CharaMix.OnViewGouseiDialog", "wait 2", "click yesButton", "wait 5" },
+            // the tree: a status node opened (13), then the story node with a scenario ticket (14)
+            new[] { "tap CharaMix.OnMixResultCloseButton", "wait 5", "click mButton", "wait 2", "tap CharaGrowChara.OnGrowTreeButton", "wait 8",
+                "click 3/mIconButton", "wait 2", "click mButtonYes", "wait 5", "tap CharaGrowTree.CloseStatusUpAnimation", "wait 8",
+                "click 5/mIconButton", "wait 2", "click mTreeOpenDialog(Clone)/mButtonTicket", "wait 5" },
+            // Home, the members, the deck: the new card in the third slot; Home saves the stage select (17)
+            new[] { "click noButton", "wait 8", "tap Home.onCharaButton", "wait 5", "tap Chara.OnDeckSelectButton", "wait 5",
+                "click 1/mCard3/mButton", "wait 5", "click 7/mButton", "wait 8" },
+            // the stage select and battle 4 with its guided menu: Home saved (18)
+            new[] { "tap Home.onQuestButton", "wait 5", "click 1", "wait 3", "click 11", "wait 3", "click 路地裏の影", "wait 3",
+                "tap QuestDeckSelect.OnButtonRecommended", "click mRecommended(Clone)/yesButton", "tap QuestDeckSelect.SetSelectStartMemberWindow", "wait 5",
+                "tap QuestBattleMenu.OpenMenu", "wait 3", "tap QuestBattleMenu.onClickAutoPopup", "wait 20", "wait 20", "wait 20" },
+            // the result, then Home, which ends the tutorial (99)
+            new[] { "tap QuestBattleResult.onSkipAddExp", "wait 10", "tap ResultDialog.closeAction", "wait 5", "tap QuestBattleResult.GoQuestBattleSelect", "wait 5" },
+        };
+
+        [Fact]
+        public void ANewUserPlaysTheWholeTutorialToHomeAndTheNextStartShowsTheLoginBonus()
+        {
+            GameServer server;
+            string dataDir;
+            using (var game = NewUser(0))
+            {
+                server = game.Server;
+                dataDir = game.DataDir;
+                int[] saved = { 7, 11, 12, 14, 17, 18, 99 };
+                for (int i = 0; i < Tutorial.Length; i++)
+                {
+                    game.Do(Tutorial[i]);
+                    Assert.Equal(saved[i], SavedStep(game));
+                }
+                Assert.Contains("<Home>", game.Show());
+                // The chosen card was mixed and its story node opened with the ticket.
+                Assert.Contains(server.Api.Accounts.Last().Cards, c => (int)c["m_partner_card_id"] == 301 && (int)c["lv"] > 1
+                    && c["opened_tree"] != null && c["opened_tree"].AsArray().Any(n => (int)n == 5));
+            }
+            try
+            {
+                using (var game = new GameSession(dataDir: dataDir, server: server))
+                {
+                    // No tutorial now: the start goes through the login bonus (its item dialog over Home) to Home.
+                    game.Do("click fillButton", "wait 5");
+                    Assert.Contains("<LoginItemDialog>", game.Show());
+                    game.ToHome();
+                    Assert.Contains("<Home>", game.Show());
+                    Assert.Equal(99, SavedStep(game));
+                }
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
+        public void TheTutorialResumesAtTheDeckStepAndGoesOnToTheStageSelect()
+        {
+            using (var game = NewUser(15))
+            {
+                Assert.Contains("<CharaDeckSelect>", game.Show());
+                // The last card (partner 2) goes to the first slot; the deck saves Home's step, whose scene saves the stage select.
+                game.Do("click 1/mCard1/mButton", "wait 5", "click 6/mButton", "wait 8");
+                Assert.Contains("<Home>", game.Show());
+                Assert.Equal(17, SavedStep(game));
+                game.Server.Stop();
+            }
+        }
+
         [Fact]
         public void SkippingTheTutorialSavesItsEndAndLandsOnHome()
         {

@@ -1,6 +1,8 @@
 // Stand-in for the Utage scenario engine's AdvEngine component (namespace Utage): holds the loaded chapters;
 // JumpScenario(label) plays that scenario one row per frame from Update (Bgm/Se and other command rows run
 // the command built by AdvCommandParser, text rows are logged) and IsEndScenario is true once it has run.
+// As a reader can't tap on while the game loads (its loading overlay blocks input), the row after a text
+// row comes only once no network request has been pending for ReadFrames frames.
 using System;
 using System.Collections;
 using System.Net.Http;
@@ -83,6 +85,8 @@ namespace Utage
         public AdvScenarioThread MainThread { get; private set; }
         AdvScenarioData current;
         int rowIndex;
+        const int ReadFrames = 10;
+        int read;
 
         public AdvScenarioPlayer()
         {
@@ -106,6 +110,8 @@ namespace Utage
         internal void Update(AdvEngine engine)
         {
             if (!MainThread.IsPlaying) return;
+            read = Engine.NetworkRequests > 0 ? 0 : read + 1;
+            if (read < ReadFrames) return;
             if (current == null || rowIndex >= current.Grid.Rows.Count)
             {
                 EndScenario();
@@ -117,6 +123,7 @@ namespace Utage
             {
                 string name = row.ParseCellOptional<string>("Arg1", string.Empty);
                 Debug.Log("[Utage] " + (name.Length > 0 ? name + ": " : string.Empty) + row.ParseCellOptional<string>("Text", string.Empty));
+                read = 0;
                 return;
             }
             if (command.StartsWith("*")) return;
