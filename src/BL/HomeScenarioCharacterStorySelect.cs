@@ -372,7 +372,7 @@ namespace BL
             SoundManager.instance.stopBgm();
             // The read call is awaited before the "New" badge is hidden and playback starts, so
             // the badge clears only after the request has run.
-            yield return APIManager.instance.APIScenarioRead(scenarioId, (int)BL.MD.Scenario.Type.CARD);
+            yield return APIManager.instance.APIScenarioRead(scenarioId, 3);
 
             button.transform.Find("ImageNew").gameObject.SetActive(false);
 

@@ -41,8 +41,8 @@ namespace BL
 			string scenename = "物語";
 			SingletonMonoBehaviour<ScreenManager>.instance.GetSideMenu().SetSideMenuType(SideMenu.SideMenuType.SCENARIO, scenename, () => { SingletonMonoBehaviour<ScreenManager>.instance.ReplaceByScreenName(ScreenName.Home, null); }, true);
 
-			// チュートリアル「ストーリーを見てみよう」「2章へ進もう」
-			if (!SingletonMonoBehaviour<TutorialManager>.instance.Story1(0))
+			// チュートリアル「ストーリーを見てみよう」「2章へ進もう」（再開した時はTutorialManagerが始めている）
+			if (SingletonMonoBehaviour<ScreenManager>.instance.beforeScreenName != ScreenName.TitleTutorial && !SingletonMonoBehaviour<TutorialManager>.instance.Story1(0))
 			{
 				SingletonMonoBehaviour<TutorialManager>.instance.Story2(0);
 			}

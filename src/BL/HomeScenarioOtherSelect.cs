@@ -526,8 +526,8 @@ namespace BL
 		/// </summary>
 		IEnumerator coStartScenario(string sheet, int scenarioId, GameObject button)
 		{
-			// シナリオ読了（バッジ報酬はサブクエスト、ステージ報酬は戦闘任務の物語）
-			yield return SingletonMonoBehaviour<APIManager>.instance.APIScenarioRead(scenarioId, (int)(Singleton<MasterData>.instance.GetSubScenarioById(scenarioId) != null ? Scenario.Type.SUB : Scenario.Type.BATTLE));
+			// シナリオ読了
+			yield return SingletonMonoBehaviour<APIManager>.instance.APIScenarioRead(scenarioId, 2);
 
 			// NEW関連
 			button.transform.Find("ImageNew").gameObject.SetActive(false);
@@ -556,6 +556,9 @@ namespace BL
 
 			// 音楽を泊める
 			SoundManager.instance.stopBgm();
+
+			// 物語読了
+			yield return SingletonMonoBehaviour<APIManager>.instance.APIScenarioRead(scenarioId, 2);
 
 			// ADVEngineの出力をOFF
 			SingletonMonoBehaviour<IXVEBEXManager>.instance.screenRootCanvas.enabled = false;

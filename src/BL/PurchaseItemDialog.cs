@@ -135,6 +135,7 @@ namespace BL
 			// The done dialog only appears after the API coroutine finishes; this dialog is
 			// destroyed inside CreateDoneDialog, not here.
 			yield return StartCoroutine(SingletonMonoBehaviour<APIManager>.instance.APIPurchaseItem(sil.id, num));
+			yield return StartCoroutine(SingletonMonoBehaviour<APIManager>.instance.APIGetCardDataAndItemData());
 			CreateDoneDialog(sil, num);
 		}
 
@@ -306,6 +307,7 @@ namespace BL
 		IEnumerator PointExchangeItem(MD.PointExchange sil, int num)
 		{
 			yield return StartCoroutine(SingletonMonoBehaviour<APIManager>.instance.APISellExchangeItem(sil.id, num));
+			yield return StartCoroutine(SingletonMonoBehaviour<APIManager>.instance.APIGetCardDataAndItemData());
 			Debug.Log("交換できました");
 			CreateDoneDialog2(sil, num);
 		}

@@ -984,7 +984,7 @@ namespace BL
 					TalkType.BATTLE_LOSE, false, true, false);
 
 				// コンティニューの表示
-				Continue();
+				ContinueNo();
 				break;
 
 			default:

@@ -354,7 +354,8 @@ namespace BL
                     {
                         imagenext.SetActive(true);
                         FadeNextIcon();
-                        StartCoroutine(UpdownNextIcon());
+                        if (this != null)
+                            StartCoroutine(UpdownNextIcon());
                     });
                     _s.Play();
                 });

@@ -164,7 +164,9 @@ namespace Game.Tests
                 Assert.Contains("exchangeNumber \"50\"", shown);
                 Assert.Equal(1, Cards(game, 103));
 
-                game.Do("click closeButton", "click productreport(Clone)/purchasebtn", "wait 1", "click purshasebtn", "wait 2");
+                game.Do("click closeButton", "tap SideMenu.OnFreeGachaButton", "wait 1");
+                Assert.Contains("possessnum \"1\"", game.Show());
+                game.Do("click productreport(Clone)/purchasebtn", "wait 1", "click purshasebtn", "wait 2");
                 Assert.Contains("メダルが不足しています。", game.Show());
             }
         }

@@ -124,41 +124,18 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void LostBattleOffersAContinueThenEndsAtHomeWithoutClearingTheStage()
+        public void LostBattleEndsAtHomeWithoutAContinueOrClearingTheStage()
         {
             using (var game = new GameSession().ToHome())
             {
                 Account account = game.Server.Api.Accounts.Single();
                 game.Do("tap Home.onQuestButton", "click 1", "click 11", "click 袋小路");
                 game.Do(Sortie);
-                for (int i = 0; i < 20 && !game.Show().Contains("コンティニュー"); i++) game.Do("wait 10");
-                string lost = game.Show();
-                Assert.Contains("messageLabel \"課金石を5個消費して\\nコンティニューしますか？\\n所持課金石:3000\"", lost);
-                Assert.Equal(5, lost.Split('\n').Count(l => l.Contains("mTextHp \"0/")));
-
-                game.Do("click prefabDialog(Clone)/yesButton", "wait 1");
-                Assert.True(game.Show().Split('\n').Count(l => l.Contains("mTextHp \"0/")) < 5);
-                for (int i = 0; i < 20 && !game.Show().Contains("コンティニュー"); i++) game.Do("wait 10");
-                game.Do("click prefabDialog(Clone)/noButton", "wait 10");
+                for (int i = 0; i < 20 && !game.Show().Contains("<Home>"); i++) game.Do("wait 10");
                 Assert.Contains("<Home>", game.Show());
                 Assert.Equal(0, (int)account.Cards[0]["exp"]);
                 game.Do("tap Home.onQuestButton", "click 1", "click 11");
                 Assert.DoesNotContain("大通りの騒ぎ", game.Show());
-            }
-        }
-
-        [Fact]
-        public void ContinueWithTooFewStonesOffersStonesToBuyAndRetireEndsTheBattle()
-        {
-            using (var game = new GameSession().ToHome())
-            {
-                game.Server.Api.Accounts.Single().Set("free_cash", 4);
-                game.Do("tap Home.onQuestButton", "click 1", "click 11", "click 袋小路");
-                game.Do(Sortie);
-                for (int i = 0; i < 20 && !game.Show().Contains("コンティニュー"); i++) game.Do("wait 10");
-                Assert.Contains("messageLabel \"課金石が足りません。\\n課金石を購入しますか？\\n必要課金石:5 所持課金石:", game.Show());
-                game.Do("click prefabDialog(Clone)/noButton", "wait 10");
-                Assert.Contains("<Home>", game.Show());
             }
         }
 

@@ -129,6 +129,10 @@ namespace Game.Tests
                 Assert.Contains("msg \"プレミアムガチャチケット×1\"", after);
                 Assert.Contains("stoneNumber \"2700\"", after);
                 Assert.Equal(2, game.Server.Api.Accounts.Single().Items[10]);
+
+                // Opened again, the ticket's tile shows the new count (2, as the BP potion's).
+                game.Do("click closeButton", "tap SideMenu.OnEventGachaButton");
+                Assert.Equal(2, game.Show().Split('\n').Count(l => l.Contains("possessnum \"2\"")));
             }
         }
 

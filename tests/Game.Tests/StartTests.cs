@@ -40,17 +40,25 @@ namespace Game.Tests
         [Fact]
         public void LoginBonusShowsTheDailyEventAndTotalBoardsThenHome()
         {
-            using (var game = new GameSession())
+            var log = new StringWriter();
+            TextWriter console = System.Console.Out;
+            System.Console.SetOut(log);
+            try
             {
-                game.Do("tap ModalTermOfServiceDialog.OnClickYes", "click yesButton", "click fillButton", "click noButton", "wait 5");
-                Assert.Contains("ログインボーナスGET!", game.Show());
-                game.Do("click buttonclose", "wait 2", "click button", "wait 5");
-                Assert.Contains("イベントログインボーナスGET!", game.Show());
-                game.Do("click buttonclose", "wait 2", "click button", "wait 5");
-                Assert.Contains("累計1日目のログインボーナスGET!", game.Show());
-                game.Do("click buttonclose", "wait 5");
-                Assert.Contains("<Home>", game.Show());
+                using (var game = new GameSession())
+                {
+                    game.Do("tap ModalTermOfServiceDialog.OnClickYes", "click yesButton", "click fillButton", "click noButton", "wait 5");
+                    Assert.Contains("ログインボーナスGET!", game.Show());
+                    game.Do("click buttonclose", "click button", "wait 5");
+                    Assert.Contains("イベントログインボーナスGET!", game.Show());
+                    game.Do("click buttonclose", "wait 2", "click button", "wait 5");
+                    Assert.Contains("累計1日目のログインボーナスGET!", game.Show());
+                    game.Do("click buttonclose", "wait 5");
+                    Assert.Contains("<Home>", game.Show());
+                }
             }
+            finally { System.Console.SetOut(console); }
+            Assert.DoesNotContain("Coroutine couldn't be started", log.ToString());
         }
 
         [Fact]
