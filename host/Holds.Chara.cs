@@ -29,7 +29,7 @@ namespace Host
                 // The menus find the deck pager by its name to save an unsaved deck before leaving.
                 ((DeckRotation)Get(s, "mDeckRotation")).name = "Deck";
                 foreach (var card in new[] { 1, 2, 3, 4, 5 }) CharaLists((Component)Get(CharaPart<DeckSetNew>(s, "mDeck"), "mCard" + card));
-                CharaPart<DeckRecommended>(s, "mRecommended");
+                Recommended((GameObject)Get(s, "mRecommended"));
                 CharaPart<DeckPartnerLevelDialog>(s, "mDeckPartnerLevelDialog");
             })
             && Hold<CharaDeckEditList>(s => CharaPart<CardListIconVertical>(s, "mChara"))
@@ -64,7 +64,10 @@ namespace Host
                     }
                     template.SetActive(false);
                 }
-                CharaPart<MasterCardDetail>(s, "mMasterCardDetail");
+                // The master detail's zoom dialog holds the card's frame "ImageCard"; its card is an ImageBaseCard template.
+                var master = CharaPart<MasterCardDetail>(s, "mMasterCardDetail");
+                Layer(((GameObject)Get(master, "mCardZoom")).transform, "ImageCard");
+                CharaPart<ImageBaseCard>(master, "imageBase");
             })
             && Hold<CharaMix>(s =>
             {
@@ -85,9 +88,11 @@ namespace Host
                 }
                 Layer(CharaTransform(Get(s, "mMixResult")), "CharImage");
                 CharaPart<ImageBaseCard>(s, "imageBase");
-                // The chosen materials go to the screen's material row, which the mix reads.
+                // The chosen materials go to the screen's material row, which the mix and its preview (mMatrials) read.
                 UnityEngine.Object.DestroyImmediate((GameObject)Get(item, "Contentsozai"));
                 Set(item, "Contentsozai", Get(s, "Contentsozai"));
+                UnityEngine.Object.DestroyImmediate(((Transform)Get(s, "mMatrials")).gameObject);
+                Set(s, "mMatrials", ((GameObject)Get(s, "Contentsozai")).transform);
                 var drag = ((GameObject)Get(item, "sozai")).GetComponent<DragObject>();
                 foreach (var part in new Component[] { item, drag })
                 {
@@ -100,9 +105,16 @@ namespace Host
             && Hold<CharaGrowTree>(s =>
             {
                 CharaDeep(s);
-                var material = ((GameObject)Get(CharaPart<TreeOpenDialog>(s, "mTreeOpenDialog"), "mBaseMaterial")).transform;
+                var open = CharaPart<TreeOpenDialog>(s, "mTreeOpenDialog");
+                var material = ((GameObject)Get(open, "mBaseMaterial")).transform;
                 Layer(material, "Num").gameObject.AddComponent<Text>();
                 Layer(material, "Icon").gameObject.AddComponent<Image>();
+                // The missing-item dialog's stage row (hidden): a button with its TextTitle and ImageIcon, as the item list's.
+                var stage = (GameObject)Get(((GameObject)Get(open, "mConfirmationDialog")).GetComponent<MissingItemDialog>(), "mBaseItem");
+                Layer(stage.transform, "TextTitle").gameObject.AddComponent<Text>();
+                Layer(stage.transform, "ImageIcon");
+                stage.AddComponent<Button>();
+                stage.SetActive(false);
                 Layer(CharaPart<TreeMapIcon>(s, "mIcon").transform, "Icon").gameObject.AddComponent<Animator>();
                 Layer(CharaTransform(Get(s, "mStatusUpAnimation")), "CharImage");
                 CharaPart<ImageBaseCard>(s, "imageBase");

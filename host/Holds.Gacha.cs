@@ -53,11 +53,12 @@ namespace Host
                ResultCardTemplate(card.GetComponent<ResultCard>());
                card.SetActive(false);
                foreach (var field in new[] { "mitemicon", "detail", "limitbreak", "exchangeitem" }) ((GameObject)Get(result, field)).SetActive(false);
-               // The card detail prefab (instantiated as it is).
+               // The card detail and item icon prefabs (instantiated as they are).
                var detail = Engine.Template("UserCardDetail", typeof(UserCardDetail));
                Engine.Fill(detail);
                CharaLists(detail.GetComponent<UserCardDetail>());
                Set(result, "detail", detail);
+               Set(result, "mitemicon", Engine.Template("mitemicon", typeof(ItemIcon), typeof(Image)));
            })
            && Hold<GachaResultEffects>(effects =>
            {

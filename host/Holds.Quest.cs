@@ -88,6 +88,7 @@ namespace Host
                 {
                     var enemy = Layer(main.transform, "Enemy" + (i + 1)).gameObject;
                     main.enemyObject[i] = enemy.AddComponent<QuestBattleCharacter>();
+                    main.enemyObject[i].state = CharacterState.CHAR_DEAD;   // no enemy in the slot until a wave sets one (CanEnemyAttack)
                     main.enemyObject[i].skeletonAnimation = enemy.AddComponent<Spine.Unity.SkeletonAnimation>();
                     main.mainViewObject[i] = Layer(main.transform, "MainView" + (i + 1)).gameObject;
                     main.mainViewObject[i].AddComponent<Spine.Unity.SkeletonAnimation>();
@@ -136,7 +137,9 @@ namespace Host
                 var exp = Template<ResultCardExp>((GameObject)Get(result, "mResultCardExp"));
                 ((List<Sprite>)Get(exp, "mListSpriteRare")).AddRange(QuestSprites("rare", 4));
                 ((List<Sprite>)Get(exp, "mTypeIconList")).AddRange(QuestSprites("type", 4));
-                Template<ResultDialog>((GameObject)Get(result, "mDialogTemplate"));
+                // the result dialog: its overflow row of bonus icons sits in a box of its own, which SetBonus shows or hides
+                var dialog = Template<ResultDialog>((GameObject)Get(result, "mDialogTemplate"));
+                ((Transform)Get(dialog, "mBonusItemBaseOverCount")).SetParent(Layer(dialog.transform, "OverCount"), false);
             })
             && Hold<DeckCard>(card =>
             {

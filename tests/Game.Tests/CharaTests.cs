@@ -187,7 +187,9 @@ namespace Game.Tests
             {
                 game.Do("tap Home.onTrainingButton", "tap CharaGrowCharaSelect.SetGrowChara 2", "click 32/mButton", "tap CharaGrowChara.OnGouseiButton");
                 Assert.Contains("TextBaseLv \"<size=27>1</size>/40\"", game.Show());
-                game.Do("click mContents/2", "click mContents/2", "tap CharaMix.OnViewGouseiDialog", "click mMixDialog(Clone)/yesButton", "wait 5");
+                game.Do("click mContents/2", "click mContents/2");
+                Assert.Contains("TextMoneyCost \"600\"", game.Show());
+                game.Do("tap CharaMix.OnViewGouseiDialog", "click mMixDialog(Clone)/yesButton", "wait 5");
                 string mix = game.Show();
                 Assert.Contains("TextBaseLv \"<size=27>3</size>/40\"", mix);
                 Assert.Contains("TextKosuu \"8\"", mix);

@@ -49,6 +49,7 @@ namespace Game.Tests
                 game.Do("click " + Premium + "buttongacha", "wait 1", "click buttonyes", "wait 3", "click animeskip", "wait 2");
                 string ten = game.Show();
                 Assert.Equal(9, ten.Split('\n').Count(l => l.Contains("<ResultCard>")));
+                Assert.Contains("mitemicon(Clone) <ItemIcon>", ten);
                 Assert.Equal(0, Player(game).Get("free_cash"));
                 game.Do("click closebutton", "wait 3");
                 Assert.Contains("stoneNumber \"0\"", game.Show());

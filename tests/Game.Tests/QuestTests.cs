@@ -102,7 +102,9 @@ namespace Game.Tests
                 game.Do("click 3", "click 結晶採掘");
                 PlayToResult(game);
                 Assert.Contains("mTextBlockAndStageName \"結晶の洞窟 / 結晶採掘\"", game.Show());
-                game.Do(Result);
+                game.Do(Result.Take(3).ToArray());
+                Assert.Contains("mTextHeadder \"初回クリアボーナス獲得\"", game.Show());
+                game.Do(Result.Skip(3).ToArray());
                 game.Do("tap QuestBattleResult.GoQuestBattleSelect");
                 string after = game.Show();
                 Assert.Contains("<QuestTimeBattleSelect>", after);
