@@ -65,7 +65,7 @@ namespace Host
         {
             Define.isStore = !Dmm;
             var members = Engine.Template("BannerChara", typeof(BannerChara));
-            members.GetComponent<BannerChara>().BannerCharactersList = Enumerable.Range(0, 4).Select(i => Engine.Template("Member" + i)).ToList();
+            members.GetComponent<BannerChara>().BannerCharactersList = Enumerable.Range(1, 4).Select(id => Engine.Template(id.ToString(), typeof(RotationCard))).ToList();
             Engine.RegisterResource("Prefabs/BannerChara", members);
             Engine.RegisterScene("Splash", BuildSplash);
             Engine.RegisterScene("Start", BuildStart);
@@ -218,9 +218,12 @@ namespace Host
             return System.Convert.ChangeType(word, type, CultureInfo.InvariantCulture);
         }
 
+        /// <summary>The last active T of that name (or path end); NAME#k: the k-th of them in show order, from 1.</summary>
         static T FindActive<T>(string name) where T : Component
         {
-            return UnityEngine.Object.FindObjectsOfType<T>().LastOrDefault(c => c.gameObject.activeInHierarchy && (c.name == name || Path(c.transform).EndsWith("/" + name)));
+            var parts = name.Split('#');
+            var found = UnityEngine.Object.FindObjectsOfType<T>().Where(c => c.gameObject.activeInHierarchy && (c.name == parts[0] || Path(c.transform).EndsWith("/" + parts[0])));
+            return parts.Length > 1 ? found.ElementAtOrDefault(int.Parse(parts[1]) - 1) : found.LastOrDefault();
         }
 
         static string Path(Transform t)
@@ -234,6 +237,7 @@ namespace Host
             var toggle = button == null ? FindActive<Toggle>(name) : null;
             if (toggle != null) { toggle.isOn = toggle.group != null || !toggle.isOn; return; }
             if (button == null) { Debug.LogError("click: no active button " + name); return; }
+            if (!button.interactable || !button.enabled) return;
             try { button.onClick.Invoke(); }
             catch (Exception e) { Debug.LogException(e); }
         }

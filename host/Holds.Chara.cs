@@ -1,5 +1,4 @@
 // What the character screens' prefabs held beyond the fill rule:
-// - SideMenu: the character group's lit marks (card list, deck edit, character info).
 // - The sort-and-filter panel that card lists instantiate (a template: sort and order toggles under "Type/<key>"
 //   in their groups, filter toggles named by the value they keep: rarity 1-5, attribute 1-4, evolution 1-3).
 // - Templates the screens instantiate hold their component, start hidden, and their sprite/object lists have
@@ -18,8 +17,7 @@ namespace Host
 {
     public partial class GameHost
     {
-        static readonly bool charaHolds = Hold<SideMenu>(menu => Set(menu, "SideCharacter", new[] { "CharaList", "DeckEdit", "CharaInfo" }.Select(n => Layer(menu.transform, "Side" + n).gameObject).ToList()))
-            && Hold<CardList>(CharaSortFilter) && Hold<CharaDeckEditList>(CharaSortFilter) && Hold<CharaDeckAllEditList>(CharaSortFilter)
+        static readonly bool charaHolds = Hold<CardList>(CharaSortFilter) && Hold<CharaDeckEditList>(CharaSortFilter) && Hold<CharaDeckAllEditList>(CharaSortFilter)
             && Hold<CharaGrowChara>(CharaSortFilter) && Hold<QuestExpeditionPossessionCharaList>(CharaSortFilter)
             && Hold<CardList>(s => { CharaPart<CardListIconVertical>(s, "mChara"); CharaCardDetail(CharaPart<UserCardDetail>(s, "mUserCardDetail")); })
             && Hold<CharaDeckSelect>(s =>

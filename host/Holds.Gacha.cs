@@ -1,8 +1,8 @@
 // What the gacha prefabs held beyond the fill rule: the Gacha screen's three tab toggles (named after the
 // list they show: 1 premium, 2 event, 0 free; one toggle group, each wired to SwitchingCategory), its banner
 // menus (GachaMenu with its button sprites and its GachaDialog, inactive templates; the event menu carries
-// DefiniteLineup), the lineup scroll views (GachaCategory + the LineUp dialog), the side menu's four gacha
-// marks, and the button sprites of GachaDialog.
+// DefiniteLineup), the lineup scroll views (GachaCategory + the LineUp dialog), and the button sprites of
+// GachaDialog.
 using System.Collections.Generic;
 using System.Linq;
 using BL;
@@ -35,7 +35,7 @@ namespace Host
                 Set(category, "gacha", gacha.gameObject);
                 Set(category, "lineup", LineUpTemplate());
             }
-        }) && Hold<SideMenu>(side => Set(side, "SideGacha", Enumerable.Range(0, 4).Select(i => Layer(((GameObject)Get(side, "mGacha")).transform, "SideGacha" + i).gameObject).ToList()))
+        })
            && Hold<GachaDialog>(dialog =>
            {
                Set(dialog, "buttonimgs", Sprites("gachadialog", 2));

@@ -3,12 +3,12 @@
 //   templates and pop-ups (result dialog, how-to dialog, character, limited-sale button, the UI-off panel) start
 //   hidden; the badges start hidden, each marked "!" (the scenario badge holds its count); the sale button holds its time; the raid
 //   banner's button calls onRaidButton.
-// - The loading indicators start hidden.
+// - The loading indicators start hidden; so does the login bonus's item dialog (a template).
 // - SideMenu: each group holds its buttons' labels and its lit marks (SideHome etc., one per entry of the group's enum).
 // - GlobalMenu: the drawer (mOpen) starts closed and holds the buttons' labels; the "menu" label stays on the bar.
 // - HomeNewslist / HomePresent: each row's button calls the screen with the row (NewsDetailOpen(row), Receive(row));
 //   the news detail holds its four type icons.
-// - HomeMission: its four tabs (daily, panel, event, login), each list in its page; the
+// - HomeMission: its four tabs (daily, panel, event, login: one group, each calling its ChangeTag*), each list in its page; the
 //   node and dialog templates start hidden, a node's received mark reads 受取済.
 using System.Collections.Generic;
 using System.Linq;
@@ -37,6 +37,7 @@ namespace Host
             PrefabCall.Wire(HomeObject(home, "mRaidButton"), home, "onRaidButton");
         })
         && Hold<Loading>(loading => loading.gameObject.SetActive(false))
+        && Hold<LoginBonus>(bonus => HomeObject(bonus, "loginitemdialog").SetActive(false))
         && Hold<GlobalMenu>(menu =>
         {
             var drawer = HomeObject(menu, "mOpen");
@@ -88,11 +89,16 @@ namespace Host
         })
         && Hold<HomeMission>(mission =>
         {
-            Set(mission, "mListTab", new[] { "TabDaily", "TabPanel", "TabEvent", "TabLogin" }.Select(name =>
+            var group = mission.gameObject.AddComponent<ToggleGroup>();
+            Set(mission, "mListTab", new[] { "TabDaily:ChangeTagDaily", "TabPanel:ChangeTagBeginner", "TabEvent:ChangeTagPanel", "TabLogin:ChangeTagLogin" }.Select(pair =>
             {
-                var tab = new GameObject(name);
+                var tab = new GameObject(pair.Split(':')[0]);
                 tab.transform.SetParent(mission.transform, false);
-                return tab.AddComponent<Toggle>();
+                var toggle = tab.AddComponent<Toggle>();
+                toggle.group = group;
+                MenuCalls.Join(tab, "mission." + pair, go => go.GetComponent<Toggle>().onValueChanged.AddListener(on =>
+                    typeof(HomeMission).GetMethod(pair.Split(':')[1]).Invoke(go.GetComponentInParent<HomeMission>(), null)));
+                return toggle;
             }).ToList());
             foreach (var list in new[] { "Daily", "Panel", "Event", "Login" })
                 HomeObject(mission, "mContents" + list).transform.SetParent(HomeObject(mission, "m" + list + "Mission").transform, false);

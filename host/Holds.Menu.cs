@@ -1,7 +1,8 @@
 // What the menu screens' prefabs and the title's data-link prefab held beyond the fill rule (and the server URL of
 // each environment the title's switch picks, all the server stand-in): the option
 // screen's VolumeManger with its three 0..10 sliders, the row templates of the voice, item, how-to and push
-// lists (their child objects, hidden templates, toggle groups), the debug menu's counters, and the
+// lists (their child objects, hidden templates, toggle groups), the manga dialog (a template with its two
+// zoom icons), the debug menu's counters, and the
 // data-link panels (hidden ones, the password fields' own texts). Listeners a prefab wired persistently
 // are joined again on each copy by MenuCalls.
 using System;
@@ -88,6 +89,13 @@ namespace Host
             var group = row.gameObject.AddComponent<ToggleGroup>();
             foreach (var name in new[] { "ToggleYes", "ToggleNo" }) ((Toggle)Get(row, name)).group = group;
             Set(screen, "mTogglePushNotification", row);
+        })
+        && Hold<SubMenuCartoon>(screen =>
+        {
+            var dialog = Engine.Template("cartoonDialog", typeof(CartoonDialog)).GetComponent<CartoonDialog>();
+            Engine.Fill(dialog.gameObject);
+            Set(dialog, "scaleIcons", Sprites("cartoon_scale", 2).ToArray());
+            Set(screen, "cartoonDialog", dialog.gameObject);
         })
         && Hold<SerialCodeInput>(screen =>
         {

@@ -233,11 +233,11 @@ namespace Game.Tests
                 game.Do(Owned, "tap Chara.OnCardListButton", "click okButton");
                 game.Do(LimitBreak.Split('|'));
                 Assert.Contains("maxlevel \"70\"", game.Show());
-                // At the cap the client disables the copy's button; a break sent anyway leaves the card at 4.
+                // At the cap the client disables the copy's button: a tap on it does nothing, the choice stays and the card at 4.
                 game.Do("tap LimitBreakDialog.Destory", "wait 2", "click okButton");
-                game.Do(LimitBreak.Split('|'));
+                game.Do(LimitBreak.Split('|').Take(4).ToArray());
                 Assert.Equal(new[] { 3, 4 }, copies.Select(c => (int)c["rebirth"]).OrderBy(r => r));
-                Assert.Contains("maxlevel \"70\"", game.Show());
+                Assert.Contains("limitbreakButtonA [button]", game.Show());
             }
         }
 

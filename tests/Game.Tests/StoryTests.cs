@@ -230,7 +230,7 @@ namespace Game.Tests
                 "click 5/mIconButton", "wait 2", "click mTreeOpenDialog(Clone)/mButtonTicket", "wait 5" },
             // Home, the members, the deck: the new card in the third slot; Home saves the stage select (17)
             new[] { "click noButton", "wait 8", "tap Home.onCharaButton", "wait 5", "tap Chara.OnDeckSelectButton", "wait 5",
-                "click 1/mCard3/mButton", "wait 5", "click 7/mButton", "wait 8" },
+                "click 1/mCard3/mButton", "wait 5", "click 8/mButton", "wait 8" },
             // the stage select and battle 4 with its guided menu: Home saved (18)
             new[] { "tap Home.onQuestButton", "wait 5", "click 1", "wait 3", "click 11", "wait 3", "click 路地裏の影", "wait 3",
                 "tap QuestDeckSelect.OnButtonRecommended", "click mRecommended(Clone)/yesButton", "tap QuestDeckSelect.SetSelectStartMemberWindow", "wait 5",
@@ -240,7 +240,7 @@ namespace Game.Tests
         };
 
         [Fact]
-        public void ANewUserPlaysTheWholeTutorialToHomeAndTheNextStartShowsTheLoginBonus()
+        public void ANewUserPlaysTheWholeTutorialToHomeAndTheNextStartGoesToHome()
         {
             GameServer server;
             string dataDir;
@@ -263,9 +263,8 @@ namespace Game.Tests
             {
                 using (var game = new GameSession(dataDir: dataDir, server: server))
                 {
-                    // No tutorial now: the start goes through the login bonus (its item dialog over Home) to Home.
+                    // No tutorial now: the start goes through the login bonus (none due) to Home.
                     game.Do("click fillButton", "wait 5");
-                    Assert.Contains("<LoginItemDialog>", game.Show());
                     game.ToHome();
                     Assert.Contains("<Home>", game.Show());
                     Assert.Equal(99, SavedStep(game));
