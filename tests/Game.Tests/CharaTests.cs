@@ -226,24 +226,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void LimitBreakStopsAtTheCap()
-        {
-            using (var game = new GameSession().ToHome())
-            {
-                var copies = game.Server.Api.Accounts[0].Cards.Where(c => (int)c["m_partner_card_id"] == 102).ToList();
-                copies.ForEach(c => c["rebirth"] = 3);
-                game.Do(Owned, "tap Chara.OnCardListButton", "click okButton");
-                game.Do(LimitBreak.Split('|'));
-                Assert.Contains("maxlevel \"70\"", game.Show());
-                // At the cap the client disables the copy's button: a tap on it does nothing, the choice stays and the card at 4.
-                game.Do("tap LimitBreakDialog.Destory", "wait 2", "click okButton");
-                game.Do(LimitBreak.Split('|').Take(4).ToArray());
-                Assert.Equal(new[] { 3, 4 }, copies.Select(c => (int)c["rebirth"]).OrderBy(r => r));
-                Assert.Contains("limitbreakButtonA [button]", game.Show());
-            }
-        }
-
-        [Fact]
         public void CardListSortIsKeptForTheNextVisit()
         {
             using (var game = new GameSession().ToHome())

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using Server;
-using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
@@ -15,18 +14,10 @@ namespace Game.Tests
 
         static int Cards(GameSession game, int cardId) { return Player(game).Cards.Count(c => (int)c["m_partner_card_id"] == cardId); }
 
-        /// <summary>A tap on a tab of the Gacha screen (a Toggle of its toggle group).</summary>
-        static void Tab(GameSession game, string name)
-        {
-            UnityEngine.Object.FindObjectsOfType<Toggle>().Last(t => t.name == name && t.gameObject.activeInHierarchy).isOn = true;
-            game.Do("wait 2");
-        }
-
         /// <summary>Home → Gacha, premium tab.</summary>
         static GameSession ToPremium(GameSession game)
         {
-            game.Do("tap Home.OnGachaButton", "wait 3");
-            Tab(game, "1");
+            game.Do("tap Home.OnGachaButton", "wait 3", "click 1", "wait 2");
             return game;
         }
 
@@ -141,8 +132,7 @@ namespace Game.Tests
         {
             using (var game = new GameSession().ToHome())
             {
-                game.Do("tap Home.OnGachaButton", "wait 3");
-                Tab(game, "2");
+                game.Do("tap Home.OnGachaButton", "wait 3", "click 2", "wait 2");
                 game.Do("click 0/mDefineLinenupButton", "wait 2");
                 string shown = game.Show();
                 Assert.Contains("secretfilename \"『星祭りイベントガチャ』確定ラインナップ\"", shown);

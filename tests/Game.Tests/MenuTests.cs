@@ -4,27 +4,12 @@ using System.Linq;
 using BL;
 using Server;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
 {
     public class MenuTests
     {
-        // A finger on a slider or a toggle (the host's commands press buttons and type only).
-        static void Slide(GameSession game, string name, float value)
-        {
-            UnityEngine.Object.FindObjectsOfType<Slider>().Last(s => s.gameObject.activeInHierarchy && s.name == name).value = value;
-            game.Host.RunUntilIdle();
-        }
-
-        static void Touch(GameSession game, string path)
-        {
-            var toggle = UnityEngine.Object.FindObjectsOfType<Toggle>().Last(t => t.gameObject.activeInHierarchy && (t.transform.parent.name + "/" + t.name).EndsWith(path));
-            toggle.isOn = toggle.group != null || !toggle.isOn;
-            game.Host.RunUntilIdle();
-        }
-
         /// <summary>Runs the commands and returns what the game and its stand-ins logged meanwhile.</summary>
         static string Logged(GameSession game, params string[] lines)
         {
@@ -97,9 +82,7 @@ namespace Game.Tests
             using (var game = ToMenu())
             {
                 dataDir = game.DataDir;
-                game.Do("tap SubMenu.OnSoundOption");
-                Slide(game, "bgmslider", 3);
-                Slide(game, "seslider", 8);
+                game.Do("tap SubMenu.OnSoundOption", "slide bgmslider 3", "slide seslider 8");
                 Assert.Equal(0.3f, BL.SoundManager.instance.volume.bgm, 3);
                 Assert.Equal(0.3f, Utage.SoundManager.GetInstance().BgmVolume, 3);
                 Assert.Equal(0.8f, Utage.SoundManager.GetInstance().SeVolume, 3);
@@ -107,10 +90,10 @@ namespace Game.Tests
             using (var again = new GameSession(dataDir: dataDir).ToHome())
             {
                 again.Do("click noButton", "tap Header.OnSetting", "tap SubMenu.OnSoundOption");
-                var sliders = UnityEngine.Object.FindObjectsOfType<Slider>().Where(s => s.gameObject.activeInHierarchy).ToDictionary(s => s.name, s => s.value);
-                Assert.Equal(3f, sliders["bgmslider"], 3);
-                Assert.Equal(8f, sliders["seslider"], 3);
-                Assert.Equal(5f, sliders["allvoiceslider"], 3);
+                string sliders = again.Show();
+                Assert.Contains("bgmslider [slider 3]", sliders);
+                Assert.Contains("seslider [slider 8]", sliders);
+                Assert.Contains("allvoiceslider [slider 5]", sliders);
             }
         }
 
@@ -138,7 +121,7 @@ namespace Game.Tests
                 string all = game.Show();
                 Assert.Contains("TextName \"成長の種　　×5\"", all);
                 Assert.Contains("Text \"使用する\"", all);
-                Touch(game, "mItemTab/mItemTabToggle(Clone)");
+                game.Do("click mItemTab/mItemTabToggle(Clone)");
                 string recovery = game.Show();
                 Assert.Contains("TextName \"AP回復薬　　×3\"", recovery);
                 Assert.DoesNotContain("成長の種", recovery);
@@ -270,11 +253,9 @@ namespace Game.Tests
             using (var game = new GameSession(server: server).ToHome())
             {
                 game.Do("click noButton", "tap Header.OnSetting", "tap SubMenu.OnPushNotification");
-                Touch(game, "(Clone)/ToggleNo");
+                game.Do("click ToggleNo");
                 Assert.Equal(63 & ~(8 | 16 | 32), PlayerPrefs.GetInt(Define.PLAYERPREFS_PUSH_NOTIFICATION));
-                var news = UnityEngine.Object.FindObjectsOfType<TogglePushNotification>().First(t => t.GetComponentsInChildren<Text>().Any(x => x.text == "お知らせ"));
-                news.GetComponentsInChildren<Toggle>().First(t => t.name == "ToggleNo").isOn = true;
-                game.Host.RunUntilIdle();
+                game.Do("click ToggleNo#1");
                 Assert.Equal(7 & ~1, PlayerPrefs.GetInt(Define.PLAYERPREFS_PUSH_NOTIFICATION));
                 Assert.Contains("IXVEBEX0191", log.ToString());
                 game.Do("click mButtonBack", "tap SubMenu.OnPushNotification");
@@ -284,7 +265,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void DebugMenuAddsStonesToTheUserAndOpensTheDebugScenarios()
+        public void DebugMenuAddsGoldToTheUserAndOpensTheDebugScenarios()
         {
             using (var game = ToMenu())
             {

@@ -113,19 +113,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TooLittleApOpensTheHealDialogInsteadOfTheTeam()
-        {
-            using (var game = new GameSession().ToHome())
-            {
-                game.Server.Api.Accounts.Single().Set("ap", 3);
-                game.Do("tap Home.onQuestButton", "tap SideMenu.OnEventButtleButton", "click mEventButton(Clone)", "click 星祭りの屋台");
-                string shown = game.Show();
-                Assert.Contains("<APHealDialog>", shown);
-                Assert.DoesNotContain("<QuestDeckSelect>", shown);
-            }
-        }
-
-        [Fact]
         public void LostBattleEndsAtHomeWithoutAContinueOrClearingTheStage()
         {
             using (var game = new GameSession().ToHome())

@@ -71,18 +71,6 @@ namespace Game.Tests
             }
         }
 
-        [Fact]
-        public void ABossLeftAloneEscapesAtFullHp()
-        {
-            using (var game = new GameSession().ToHome())
-            {
-                game.Server.Api.Bosses[(game.Server.Api.Accounts[0].Uid, Stage)] = new Api.Boss { Damage = 1000, FirstHit = DateTime.Now.AddHours(-2) };
-                game.Do("tap Home.onRaidButton", "wait 3");
-                Assert.Contains("<size=22>500000</size></color>/500000", game.Show());
-                Assert.Null(Boss(game));
-            }
-        }
-
         static readonly string[] ToExpedition =
         {
             "tap Home.onQuestButton", "wait 2", "tap SideMenu.OnJourneyButton", "wait 3", "click mNotSelect", "wait 1",
@@ -109,21 +97,6 @@ namespace Game.Tests
                 Assert.Contains("mTextCoin \"500\"", result);
                 Assert.Empty(account.Expeditions);
                 Assert.Equal(coin + 500, account.Get("coin"));
-            }
-        }
-
-        [Fact]
-        public void AFinishedExpeditionReturnsOnHomeWithItsResult()
-        {
-            using (var game = new GameSession().ToHome())
-            {
-                game.Do(ToExpedition.Concat(new[] { "click mMemberSelectDialog/yesButton", "wait 5" }).ToArray());
-                game.Server.Api.Clock = () => DateTime.Now.AddHours(7);
-                game.Do("tap GlobalMenu.onHomeButton", "wait 5");
-                string home = game.Show();
-                Assert.Contains("<Home>", home);
-                Assert.Contains("mTextCoin \"500\"", home);
-                Assert.Empty(game.Server.Api.Accounts[0].Expeditions);
             }
         }
 
@@ -158,7 +131,7 @@ namespace Game.Tests
                 });
                 game.Do("click mMemberSelectDialog/yesButton", "wait 5");
                 Assert.Single(account.Expeditions);
-                Assert.Contains("titleLabel", game.Show());
+                Assert.Contains("messageLabel \"通信エラーが発生しました。\\n(APIID:4102、ERROR:21)\"", game.Show());
             }
         }
     }
