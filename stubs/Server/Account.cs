@@ -25,6 +25,8 @@ namespace Server
         public Dictionary<int, int> ScenarioReads = new Dictionary<int, int>();
         public List<JsonObject> Expeditions = new List<JsonObject>();
         public string LastLoginDay;
+        /// <summary>When AP and BP last recovered a point or were last full: recovery counts on from there.</summary>
+        public DateTime ApFrom, BpFrom;
         public int NextCardSerial = 1;
         public int NextExpeditionId = 1;
 
@@ -72,14 +74,31 @@ namespace Server
             Add("buy_cash", -Math.Min(cost - free, Get("buy_cash")));
         }
 
+        /// <summary>Adds the AP and BP recovered since they were last counted: a point per recovery period, up to the maximum.</summary>
+        public void Recover(DateTime now, int apSecond, int bpSecond)
+        {
+            ApFrom = Recover("ap", ApFrom, now, apSecond);
+            BpFrom = Recover("bp", BpFrom, now, bpSecond);
+        }
+
+        DateTime Recover(string point, DateTime from, DateTime now, int second)
+        {
+            int missing = Get("max_" + point) - Get(point);
+            if (missing <= 0 || from == default(DateTime)) return now;
+            int gained = Math.Min(missing, (int)((now - from).TotalSeconds / second));
+            Add(point, gained);
+            return gained == missing ? now : from.AddSeconds(gained * second);
+        }
+
         /// <summary>player_info as SetPlayerInfo reads it; recovery times follow the AP/BP left.</summary>
         public JsonObject PlayerInfo(DateTime now, int apSecond, int bpSecond)
         {
+            Recover(now, apSecond, bpSecond);
             var info = (JsonObject)Player.DeepClone();
             info["uid"] = Uid;
             info["dmm_game_id"] = DmmId ?? "";
-            info["ap_recovery_time"] = Api.Time(now.AddSeconds(Math.Max(0, Get("max_ap") - Get("ap")) * apSecond));
-            info["bp_recovery_time"] = Api.Time(now.AddSeconds(Math.Max(0, Get("max_bp") - Get("bp")) * bpSecond));
+            info["ap_recovery_time"] = Api.Time(ApFrom.AddSeconds(Math.Max(0, Get("max_ap") - Get("ap")) * apSecond));
+            info["bp_recovery_time"] = Api.Time(BpFrom.AddSeconds(Math.Max(0, Get("max_bp") - Get("bp")) * bpSecond));
             return info;
         }
     }

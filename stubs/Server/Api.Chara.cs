@@ -80,14 +80,13 @@ namespace Server
         }) && Handles("IXVEBEX0611", (api, a, d, p, now) => api.stillViews.Add(new KeyValuePair<int, int>(a.Uid, Int(p, "m_still_id"))))
         && Handles("IXVEBEX4060", (api, a, d, p, now) =>
         {
-            // The unused card (another owned card, or a stocked one of the 4080 list) is consumed and the card's
-            // limit-break count goes up, at most Define.MAX_REBIRTH (4).
+            // The unused card (another owned card, such as a stocked copy of the 4080 list) is consumed and the
+            // card's limit-break count goes up, at most Define.MAX_REBIRTH (4).
             JsonObject card = a.Card(Int(p, "u_card_id")), spent = a.Card(Int(p, "u_card_unuse_id"));
-            bool stocked = api.List("IXVEBEX4080", "card").Any(c => (int)c["id"] == Int(p, "u_card_unuse_id"));
             if (card == null) return;
-            if ((stocked || spent != null && spent != card) && (int)card["rebirth"] < 4)
+            if (spent != null && spent != card && (int)card["rebirth"] < 4)
             {
-                if (spent != null) a.Cards.Remove(spent);
+                a.Cards.Remove(spent);
                 card["rebirth"] = (int)card["rebirth"] + 1;
             }
             d["card"] = card.DeepClone();

@@ -1,6 +1,6 @@
 // Stand-in for the game server's gacha and exchange answers: the gacha list with the account's play counts
 // (0950), the lineup of the gacha asked for (1920, data/IXVEBEX1920.id<N>.json when that gacha has its own),
-// the ticket count (0910), the draw (0900), the card detail of a lineup card (4080), medal exchange (0971)
+// the ticket count (0910), the draw (0900), the stock of a card (4080), medal exchange (0971)
 // and exchange tickets (1202, 0121). Bookkeeping only: a draw answers the data's results in order, as many
 // as the request asked for, and takes its price (stones, paid stones only, event points as Api.Raid.cs
 // keeps them, or one ticket); one the account can't pay for is refused (CONSISTENCY), as is a medal
@@ -66,10 +66,9 @@ namespace Server
                 d["count"] = tickets;
             })
             && Handles("IXVEBEX0900", (api, a, d, p, now) => api.GachaPlay(a, d, p))
+            // The stock of the card sent: the account's copies beyond the two the limit break raises.
             && Handles("IXVEBEX4080", (api, a, d, p, now) =>
-            {
-                foreach (JsonObject card in d["card"].AsArray().OfType<JsonObject>()) card["m_partner_card_id"] = Int(p, "m_card_id");
-            })
+                d["card"] = new JsonArray(a.Cards.Where(c => (int)c["m_partner_card_id"] == Int(p, "m_card_id")).Skip(2).Select(c => c.DeepClone()).ToArray()))
             && Handles("IXVEBEX0971", (api, a, d, p, now) =>
             {
                 // Medals (exchange_point) for the list entry sent, count times, when the account has enough.
@@ -127,8 +126,8 @@ namespace Server
             }
             else if (type == 3)
             {
-                if (Points(a) < cost) { refusal = GachaConsistency; return; }
-                RaidPoints[a.Uid] = Points(a) - cost;
+                if (Points(EventPoints, a) < cost) { refusal = GachaConsistency; return; }
+                EventPoints[a.Uid] = Points(EventPoints, a) - cost;
             }
             else if (type == 5)
             {

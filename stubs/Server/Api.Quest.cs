@@ -98,13 +98,18 @@ namespace Server
                 drops.Add(new JsonObject { ["m_item_id"] = (int)enemy["m_item_id"], ["item_count"] = (int)enemy["item_count"] });
             }
             d["drops"] = drops;
-            // Event points are kept where 0301 reads them (Api.Raid.cs); a raid stage's are added there.
-            if (RaidStage(battle.Stage) == null) RaidPoints[a.Uid] = Points(a) + (int)stage["reward_event_point"];
-            d["event_point"] = (int)stage["reward_event_point"];
-            d["event_accumulation_point"] = Points(a);
-
+            // Event points are kept where 0301 reads them (Api.Raid.cs), raised by the up_percent of each of the deck's
+            // bonus cards for the stage's area, as the event's bonus card dialog shows it; a raid stage's are kept there.
             int[] deck;
             a.Decks.TryGetValue(battle.Deck, out deck);
+            int tokkou = (deck ?? new int[0]).Where(x => x != 0).Distinct().Select(a.Card).Where(c => c != null)
+                .Select(c => Find("IXVEBEX1310", "partner_card", (int)c["m_partner_card_id"]))
+                .Where(m => (int)m["m_battle_area_id"] == (int)stage["m_battle_area_id"]).Sum(m => (int)m["up_percent"]);
+            int points = (int)stage["reward_event_point"] * (100 + tokkou) / 100;
+            if (RaidStage(battle.Stage) == null) EventPoints[a.Uid] = Points(EventPoints, a) + points;
+            d["event_point"] = points;
+            d["event_accumulation_point"] = Points(EventPoints, a);
+
             foreach (int serial in (deck ?? new int[0]).Where(x => x != 0).Distinct())
             {
                 JsonObject card = a.Card(serial);

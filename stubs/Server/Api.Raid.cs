@@ -1,10 +1,11 @@
 // Stand-in for the game server's raid ("大討伐") and expedition calls. Raid: the point and ranking rewards
-// (1521, 1523), the account's raid points and rank (0301, 0302), each boss's damage (0303), and the raid
-// battle: 3100 on a raid stage takes the stage's BP and answers the boss (its full HP) with the damage it
-// has already taken; 3101 of that battle adds the damage sent, answers the HP left (0: beaten, and the boss
-// starts again at full HP) and the stage's raid points. A boss left alone for BOSS_RECOVERY_SECOND after its
-// first hit escapes at full HP. Expedition: destinations (4100), the account's expeditions (4101), sending
-// two cards to a stage in a free slot (4102) and bringing them back (4103; before the return time: no reward).
+// (1521, 1523), the account's points of the area sent (0301: event and raid points kept apart), raid points
+// and rank (0302), each boss's damage (0303), and the raid battle: 3100 on a raid stage takes the stage's BP
+// and answers the boss (its full HP) with the damage it has already taken; 3101 of that battle adds the damage
+// sent, answers the HP left (0: beaten, and the boss starts again at full HP) and the stage's raid points. A
+// boss left alone for BOSS_RECOVERY_SECOND after its first hit escapes at full HP. Expedition: destinations
+// (4100), the account's expeditions (4101), sending two cards to a stage in a free slot (4102) and bringing
+// them back (4103; before the return time: no reward).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -23,16 +24,21 @@ namespace Server
         public readonly Dictionary<(int Uid, int Stage), Boss> Bosses = new Dictionary<(int, int), Boss>();
         /// <summary>Per account uid: the raid points earned.</summary>
         public readonly Dictionary<int, int> RaidPoints = new Dictionary<int, int>();
+        /// <summary>Per account uid: the event points earned on event stages, less those spent on event gachas.</summary>
+        public readonly Dictionary<int, int> EventPoints = new Dictionary<int, int>();
         /// <summary>Per battle id: the raid stage that battle was started on.</summary>
         readonly Dictionary<int, int> raidBattles = new Dictionary<int, int>();
 
         static readonly bool raidHandlers =
             Handles("IXVEBEX1523", (api, a, d, p, now) => api.ChainRaidBattle()) &&
             Handles("IXVEBEX1521", (api, a, d, p, now) => api.ChainRaidBattle()) &&
-            Handles("IXVEBEX0302", (api, a, d, p, now) => d["ranking"]["accumulation_point"] = api.Points(a)) &&
+            Handles("IXVEBEX0302", (api, a, d, p, now) => d["ranking"]["accumulation_point"] = Points(api.RaidPoints, a)) &&
             Handles("IXVEBEX0301", (api, a, d, p, now) =>
             {
-                int points = api.Points(a), area = Int(p, "event_area_id");
+                // The area sent is the event's or the raid's (the raid top asks for its own area's points).
+                int area = Int(p, "event_area_id");
+                JsonObject kind = api.Find("IXVEBEX1500", "area", area);
+                int points = Points(kind != null && (int)kind["type"] == 4 ? api.RaidPoints : api.EventPoints, a);
                 d["point"] = points;
                 d["accumulation_point"] = points;
                 d["reward"] = new JsonArray(api.List("IXVEBEX1521", "event_point_reward").OfType<JsonObject>().Where(r => (int)r["point_group"] <= points)
@@ -97,10 +103,10 @@ namespace Server
                 d["item_list"] = a.ItemList();
             });
 
-        int Points(Account a)
+        static int Points(Dictionary<int, int> book, Account a)
         {
             int points;
-            return RaidPoints.TryGetValue(a.Uid, out points) ? points : 0;
+            return book.TryGetValue(a.Uid, out points) ? points : 0;
         }
 
         /// <summary>The boss of a raid stage that has taken damage (null: none, or it escaped, which forgets it).</summary>
@@ -182,10 +188,10 @@ namespace Server
             int left = Math.Max(0, BossHp(stage) - b.Damage);
             if (left > 0) Bosses[(a.Uid, stage)] = b;
             else Bosses.Remove((a.Uid, stage));
-            RaidPoints[a.Uid] = Points(a) + (int)RaidStage(stage)["reward_event_point"];
+            RaidPoints[a.Uid] = Points(RaidPoints, a) + (int)RaidStage(stage)["reward_event_point"];
             d["boss_hp"] = left;
             d["event_point"] = (int)RaidStage(stage)["reward_event_point"];
-            d["event_accumulation_point"] = Points(a);
+            d["event_accumulation_point"] = Points(RaidPoints, a);
         }
     }
 }

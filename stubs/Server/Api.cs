@@ -86,6 +86,8 @@ namespace Server
                 DateTime now = Clock();
                 refusal = 0;
                 Account a = FindAccount(calls[0], plain);
+                int apSecond = Config("RECOVERY_AP_SECOND", 300), bpSecond = Config("RECOVERY_BP_SECOND", 1800);
+                if (a != null) a.Recover(now, apSecond, bpSecond);
                 var answer = new JsonObject();
                 var indexes = new List<JsonNode>();
                 foreach (JsonObject call in calls) indexes.Add(Answer(a, Str(call, "api_id"), call, plain, now));
@@ -110,7 +112,7 @@ namespace Server
                     ["android_url_scheme"] = "",
                     ["pc_url_scheme"] = "",
                 };
-                if (a != null) info["player_info"] = a.PlayerInfo(now, Config("RECOVERY_AP_SECOND", 300), Config("RECOVERY_BP_SECOND", 1800));
+                if (a != null) info["player_info"] = a.PlayerInfo(now, apSecond, bpSecond);
                 answer["info"] = info;
                 for (int i = 0; i < indexes.Count; i++) answer["index_" + i] = indexes[i];
                 return answer.ToJsonString(Out);
@@ -368,7 +370,8 @@ namespace Server
         }
 
         // The first login of a day counts the day and answers that day's squares of the boards
-        // (data IXVEBEX1010 category 0 = daily, 1 = event; IXVEBEX1011 = total); later logins that day answer none.
+        // (data IXVEBEX1010 category 0 = daily, 1 = event; IXVEBEX1011 = total), whose items go to the present box,
+        // as the bonus dialog says; later logins that day answer none.
         void Login(Account a, JsonObject d, DateTime now)
         {
             var daily = new JsonArray();
@@ -392,6 +395,14 @@ namespace Server
                 }
                 foreach (JsonNode sq in List("IXVEBEX1011", "total_login_bonus"))
                     if ((int)sq["days"] == count) total.Add(sq.DeepClone());
+                foreach (var board in new[] { ("ログインボーナス", daily), ("イベントログインボーナス", ev), ("累計ログインボーナス", total) })
+                    foreach (JsonNode sq in board.Item2)
+                        a.Presents.Add(new JsonObject
+                        {
+                            ["id"] = a.Presents.Count == 0 ? 1 : a.Presents.Max(x => (int)x["id"]) + 1, ["received"] = 0, ["message"] = board.Item1,
+                            ["item_type"] = (int)sq["item_type"], ["item_id"] = (int)sq["item_id"], ["item_count"] = (int)sq["item_count"],
+                            ["received_time"] = Time(now), ["limit_time"] = Time(now.AddDays(30)),
+                        });
             }
             d["bonus"] = new JsonObject { ["daily"] = daily, ["event"] = ev, ["total"] = total };
         }

@@ -11,7 +11,7 @@ namespace Game.Tests
 
         static GameSession ToGrowTree(GameSession game)
         {
-            game.Do("tap Home.onTrainingButton", "tap CharaGrowCharaSelect.SetGrowChara 2", "click 32/mButton", "tap CharaGrowChara.OnGrowTreeButton");
+            game.Do("tap Home.onTrainingButton", "tap CharaGrowCharaSelect.SetGrowChara 2", "click 33/mButton", "tap CharaGrowChara.OnGrowTreeButton");
             return game;
         }
 
@@ -51,7 +51,7 @@ namespace Game.Tests
             {
                 game.Do(Owned, "tap Chara.OnCharaListButton");
                 string list = game.Show();
-                Assert.Contains("mTextName \"水瀬 レン\"", list);
+                Assert.Contains("mTextName \"瀬川 レン\"", list);
                 Assert.Contains("18 <CharacterPhoneBook>", list);
                 game.Do("click 2/mButton");
                 string detail = game.Show();
@@ -83,8 +83,21 @@ namespace Game.Tests
                 game.Do(Owned, "tap Chara.OnCharaListButton", "click 2/mButton", "tap CharacterListDetail.OnPartnerButton");
                 string list = game.Show();
                 Assert.Contains("mTextCharaName \"朝霧 ユイのリンクリスト\"", list);
-                Assert.Contains("mTextName \"白石 ナギ\"", list);
-                Assert.Contains("mTextLv \"<color=#f80784>3</color>/10\"", list);
+                Assert.Contains("mTextName \"天野 ナギ\"", list);
+                Assert.Contains("mTextLv \"<color=#f80784>12</color>/50\"", list);
+            }
+        }
+
+        [Fact]
+        public void ATalkOfAnOpenedTierIsRead()
+        {
+            using (var game = new GameSession().ToHome())
+            {
+                game.Do(Owned, "tap Chara.OnCharaListButton", "click 2/mButton", "tap CharacterListDetail.OnPartnerButton", "tap PartnerNode.onClickTalkList");
+                Assert.Contains("mTextLevel \"<color=#f80784>11</color>/50\"", game.Show());
+                Assert.True(UnityEngine.Object.FindObjectsOfType<BL.TalkListNode>().First().GetComponentInChildren<UnityEngine.UI.Button>().interactable);
+                game.Do("tap CharaTalkList.onClickLevel 1 No.01");
+                Assert.Contains("mTalkText1 \"トウマ、合わせて！\"", game.Show());
             }
         }
 
@@ -121,12 +134,12 @@ namespace Game.Tests
             server.Start(0);
             var first = new GameSession(server: server).ToHome();
             first.Do(Owned, "tap Chara.OnDeckSelectButton", "click 1/mCard2/mButton", "click okButton", "click 2/mButton", "tap CharaDeckSelect.OnButtonOk");
-            Assert.Contains("mTextCharName \"水瀬 レン\"", first.Show());
+            Assert.Contains("mTextCharName \"瀬川 レン\"", first.Show());
             using (var game = new GameSession(dataDir: first.DataDir, server: server).ToHome())
             {
                 game.Do(Owned, "tap Chara.OnDeckSelectButton");
                 string deck = game.Show();
-                Assert.Contains("mTextCharName \"水瀬 レン\"", deck.Substring(0, deck.IndexOf("TEAM:01")));
+                Assert.Contains("mTextCharName \"瀬川 レン\"", deck.Substring(0, deck.IndexOf("TEAM:01")));
             }
         }
 
@@ -140,7 +153,7 @@ namespace Game.Tests
                 Assert.Contains("mTextAllNumber \"SUB LEADER\"", game.Show());
                 game.Do("tap CharaDeckAllEditList.onClickOk");
                 string deck = game.Show();
-                Assert.Contains("mTextCharName \"黒羽 カイ\"", deck.Substring(0, deck.IndexOf("TEAM:01")));
+                Assert.Contains("mTextCharName \"鷲尾 カイ\"", deck.Substring(0, deck.IndexOf("TEAM:01")));
                 Assert.Equal(new[] { 3, 4, 0, 0, 0 }, game.Server.Api.Accounts[0].Decks[1]);
             }
         }
@@ -185,7 +198,7 @@ namespace Game.Tests
         {
             using (var game = new GameSession().ToHome())
             {
-                game.Do("tap Home.onTrainingButton", "tap CharaGrowCharaSelect.SetGrowChara 2", "click 32/mButton", "tap CharaGrowChara.OnGouseiButton");
+                game.Do("tap Home.onTrainingButton", "tap CharaGrowCharaSelect.SetGrowChara 2", "click 33/mButton", "tap CharaGrowChara.OnGouseiButton");
                 Assert.Contains("TextBaseLv \"<size=27>1</size>/40\"", game.Show());
                 game.Do("click mContents/2", "click mContents/2", "tap CharaMix.OnViewGouseiDialog", "click mMixDialog(Clone)/yesButton", "wait 5");
                 string mix = game.Show();
@@ -199,7 +212,7 @@ namespace Game.Tests
         {
             using (var game = new GameSession().ToHome())
             {
-                game.Do("tap Home.onTrainingButton", "tap CharaGrowCharaSelect.SetGrowChara 2", "click 32/mButton", "tap CharaGrowChara.OnGouseiButton",
+                game.Do("tap Home.onTrainingButton", "tap CharaGrowCharaSelect.SetGrowChara 2", "click 33/mButton", "tap CharaGrowChara.OnGouseiButton",
                     "tap CharaMix.OnViewGouseiDialog", "click mMixDialog(Clone)/yesButton", "wait 5");
                 Assert.Contains("TextBaseLv \"<size=27>1</size>/40\"", game.Show());
                 Assert.Equal(0, (int)game.Server.Api.Accounts[0].Cards[0]["exp"]);
@@ -224,12 +237,31 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ALimitBreakOfACardHeldOnceIsRefusedForWantOfStock()
+        {
+            using (var game = new GameSession().ToHome())
+            {
+                // The present box's ★4 card (レン・夜明けの誓い) is held once.
+                game.Do("click noButton", "tap Home.OnPresentButton", "click 3", "click mButtonYes", "wait 2", "click mButtonBack", "click okButton", "wait 2", "tap GlobalMenu.onHomeButton",
+                    "tap Home.onTrainingButton", "tap CharaGrowCharaSelect.SetGrowChara 3", "click 30/mButton", "click mButtonLimitBreak", "wait 1");
+                string shown = game.Show();
+                Assert.Contains("titleLabel \"ストック不足\"", shown);
+                Assert.DoesNotContain("<LimitBreakDialog>", shown);
+            }
+        }
+
+        [Fact]
         public void LimitBreakStopsAtTheCap()
         {
             using (var game = new GameSession().ToHome())
             {
-                var copies = game.Server.Api.Accounts[0].Cards.Where(c => (int)c["m_partner_card_id"] == 102).ToList();
+                var cards = game.Server.Api.Accounts[0].Cards;
+                var copies = cards.Where(c => (int)c["m_partner_card_id"] == 102).Take(2).ToList();
                 copies.ForEach(c => c["rebirth"] = 3);
+                // A second stocked copy for the break sent at the cap.
+                var stock = (System.Text.Json.Nodes.JsonObject)cards.Last().DeepClone();
+                stock["id"] = 99;
+                cards.Add(stock);
                 game.Do(Owned, "tap Chara.OnCardListButton", "click okButton");
                 game.Do(LimitBreak.Split('|'));
                 Assert.Contains("maxlevel \"70\"", game.Show());

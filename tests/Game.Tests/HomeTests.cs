@@ -84,13 +84,13 @@ namespace Game.Tests
             using (var game = new GameSession().ToHome())
             {
                 game.Do("click noButton", "tap Home.OnPresentButton");
-                Assert.Equal(4, game.Show().Split('\n').Count(l => l.Contains("<PresentTitle> [button]")));
+                Assert.Equal(7, game.Show().Split('\n').Count(l => l.Contains("<PresentTitle> [button]")));
 
                 game.Do("click 2");
                 Assert.Contains("mTextCount \"AP回復薬・5個\"", game.Show());
                 game.Do("click mButtonYes", "wait 2");
                 string one = game.Show();
-                Assert.Equal(3, one.Split('\n').Count(l => l.Contains("<PresentTitle> [button]")));
+                Assert.Equal(6, one.Split('\n').Count(l => l.Contains("<PresentTitle> [button]")));
                 Assert.DoesNotContain("AP回復薬・5個", one);
                 Assert.Contains("stoneNumber \"3000\"", one);
                 Assert.Equal(8, game.Server.Api.Accounts.Single().Items[1]);
@@ -102,12 +102,12 @@ namespace Game.Tests
                 game.Do("click mButtonYes", "wait 2");
                 string after = game.Show();
                 Assert.Contains("mTextNo \"プレゼントがありません\"", after);
-                Assert.Contains("stoneNumber \"3500\"", after);
+                Assert.Contains("stoneNumber \"3650\"", after);
                 Assert.Contains("exchangeNumber \"180\"", after);
                 Assert.Contains(BL.UserData.instance.userCards, c => c.cardId == 202);
 
                 game.Do("tap HomePresent.onPresentHistoryButton");
-                Assert.Equal(4, game.Show().Split('\n').Count(l => l.Contains("mTextData \"受取期限 ")));
+                Assert.Equal(7, game.Show().Split('\n').Count(l => l.Contains("mTextData \"受取期限 ")));
             }
         }
 

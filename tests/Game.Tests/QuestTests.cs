@@ -76,7 +76,7 @@ namespace Game.Tests
                 Assert.DoesNotContain("星祭りの屋台", rewards);
                 game.Do("tap QuestEventBattleSelect.OnClickTokkouList");
                 Assert.Contains("mTextTitle \"「イベント 星祭りの夜」 特効レポート\"", game.Show());
-                Assert.Contains("mFullName \"黒羽 カイ\"", game.Show());
+                Assert.Contains("mFullName \"鷲尾 カイ\"", game.Show());
                 game.Do("click mDialogTokkou(Clone)/noButton", "tap QuestEventBattleSelect.Change", "click 星祭りの屋台");
 
                 PlayToResult(game);
@@ -86,7 +86,10 @@ namespace Game.Tests
                 string after = game.Show();
                 Assert.Contains("<QuestEventBattleSelect>", after);
                 Assert.Contains("mStageName \"星降る丘\"", after);
-                Assert.Contains("mTextPoint \"50\"", after);
+                // The recommended team holds a bonus card (+20%), and the raid keeps points of its own.
+                Assert.Contains("mTextPoint \"60\"", after);
+                game.Do("tap GlobalMenu.onHomeButton", "tap Home.onRaidButton", "wait 3");
+                Assert.Contains("mTextEventPoint \"0\"", game.Show());
             }
         }
 

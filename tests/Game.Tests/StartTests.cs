@@ -50,6 +50,8 @@ namespace Game.Tests
                 Assert.Contains("累計1日目のログインボーナスGET!", game.Show());
                 game.Do("click buttonclose", "wait 5");
                 Assert.Contains("<Home>", game.Show());
+                game.Do("click noButton", "tap Home.OnPresentButton");
+                Assert.Contains("mText \"累計ログインボーナス\"", game.Show());
             }
         }
 

@@ -199,7 +199,7 @@ namespace Game.Tests
             using (var game = NewUser(9))
             {
                 string choice = game.Show();
-                Assert.Contains("mTextCharName \"黒羽 カイ\"", choice);
+                Assert.Contains("mTextCharName \"鷲尾 カイ\"", choice);
                 int cards = game.Server.Api.Accounts.Last().Cards.Count;
                 game.Do("click mButton", "click mTutorialCardSelect/yesButton", "wait 5");
                 Account account = game.Server.Api.Accounts.Last();
