@@ -238,7 +238,7 @@ namespace Game.Tests
                 "click 5/mIconButton", "wait 2", "click mTreeOpenDialog(Clone)/mButtonTicket", "wait 5" },
             // Home, the members, the deck: the new card in the third slot; Home saves the stage select (17)
             new[] { "click noButton", "wait 8", "tap Home.onCharaButton", "wait 5", "tap Chara.OnDeckSelectButton", "wait 5",
-                "click 1/mCard3/mButton", "wait 5", "click 8/mButton", "wait 8" },
+                "click 1/mCard3/mButton", "wait 5", "click 9/mButton", "wait 8" },
             // the stage select and battle 4 with its guided menu: Home saved (18)
             new[] { "tap Home.onQuestButton", "wait 5", "click 1", "wait 3", "click 11", "wait 3", "click 路地裏の影", "wait 3",
                 "tap QuestDeckSelect.OnButtonRecommended", "click mRecommended(Clone)/yesButton", "tap QuestDeckSelect.SetSelectStartMemberWindow", "wait 5",
