@@ -64,11 +64,7 @@ namespace Host
            {
                foreach (var field in new[] { "gachaenvelopeopen", "gachadistribute", "mGachaDistribute_02", "gachafolder", "dialog" })
                    Set(effects, field, Engine.Template(field, typeof(GachaResultAnimation), typeof(Animator)));
-               var cardget = Engine.Template("cardget", typeof(CardGet), typeof(GachaResultAnimation), typeof(Animator));
-               Layer(cardget.transform, "Flash_02").gameObject.AddComponent<Image>();
-               Set(cardget.GetComponent<CardGet>(), "rares", Children<Image>(cardget.transform, "rare", 5));
-               Set(cardget.GetComponent<CardGet>(), "cardimgs", Sprites("cardget", 5));
-               Set(effects, "cardget", cardget);
+               Set(effects, "cardget", CardGetTemplate());
            })
            && Hold<GachaResultAnimation>(anime =>
            {
@@ -120,6 +116,16 @@ namespace Host
                }
                Set(exchange, "togglelist", new[] { "0", "1" }.Select(name => Layer(exchange.transform, name).gameObject.AddComponent<Toggle>()).ToList());
            });
+
+        /// <summary>The card reveal prefab (of a draw, and of a card received from the present box): its flash, rarity stars and card sprites.</summary>
+        static GameObject CardGetTemplate()
+        {
+            var cardget = Engine.Template("cardget", typeof(CardGet), typeof(GachaResultAnimation), typeof(Animator));
+            Layer(cardget.transform, "Flash_02").gameObject.AddComponent<Image>();
+            Set(cardget.GetComponent<CardGet>(), "rares", Children<Image>(cardget.transform, "rare", 5));
+            Set(cardget.GetComponent<CardGet>(), "cardimgs", Sprites("cardget", 5));
+            return cardget;
+        }
 
         static void ResultCardTemplate(ResultCard card)
         {

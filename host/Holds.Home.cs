@@ -7,7 +7,7 @@
 // - SideMenu: each group holds its buttons' labels and its lit marks (SideHome etc., one per entry of the group's enum).
 // - GlobalMenu: the drawer (mOpen) starts closed and holds the buttons' labels; the "menu" label stays on the bar.
 // - HomeNewslist / HomePresent: each row's button calls the screen with the row (NewsDetailOpen(row), Receive(row));
-//   the news detail holds its four type icons.
+//   the news detail holds its four type icons; a received card is revealed with the gacha's prefabs.
 // - HomeMission: its four tabs (daily, panel, event, login: one group, each calling its ChangeTag*), each list in its page; the
 //   node and dialog templates start hidden, a node's received mark reads 受取済.
 using System.Collections.Generic;
@@ -86,6 +86,11 @@ namespace Host
             PrefabCall.Wire(HomeObject(present, "mPresent"), present, "Receive");
             foreach (var name in new[] { "mPresent", "mPresentHistory", "mPresentReceiveSingle", "mPresentReceiveAll" })
                 HomeObject(present, name).SetActive(false);
+            // A received card's reveal and its result panel are the gacha's prefabs.
+            foreach (var name in new[] { "mGetCardAnime", "mGachaFolder", "cardresult" }) UnityEngine.Object.DestroyImmediate(HomeObject(present, name));
+            Set(present, "mGetCardAnime", CardGetTemplate());
+            Set(present, "mGachaFolder", Engine.Template("mGachaFolder", typeof(GachaResultAnimation), typeof(Animator)));
+            Set(present, "cardresult", Engine.Template("cardresult", typeof(GachaResult)));
         })
         && Hold<HomeMission>(mission =>
         {
