@@ -95,8 +95,8 @@ namespace Game.Tests
             {
                 game.Do(Owned, "tap Chara.OnCharaListButton", "click 2/mButton", "tap CharacterListDetail.OnPartnerButton", "tap PartnerNode.onClickTalkList");
                 Assert.Contains("mTextLevel \"<color=#f80784>11</color>/50\"", game.Show());
-                Assert.True(UnityEngine.Object.FindObjectsOfType<BL.TalkListNode>().First().GetComponentInChildren<UnityEngine.UI.Button>().interactable);
-                game.Do("tap CharaTalkList.onClickLevel 1 No.01");
+                // The first tier's button (a tap on a locked tier does nothing).
+                game.Do("click button#1");
                 Assert.Contains("mTalkText1 \"トウマ、合わせて！\"", game.Show());
             }
         }
