@@ -66,6 +66,17 @@ namespace Server
             Items[itemId] = Math.Max(0, have + count);
         }
 
+        /// <summary>Puts an item into the present box, for 30 days.</summary>
+        public void AddPresent(string message, JsonNode item, DateTime now)
+        {
+            Presents.Add(new JsonObject
+            {
+                ["id"] = Presents.Count == 0 ? 1 : Presents.Max(x => (int)x["id"]) + 1, ["received"] = 0, ["message"] = message,
+                ["item_type"] = (int)item["item_type"], ["item_id"] = (int)item["item_id"], ["item_count"] = (int)item["item_count"],
+                ["received_time"] = Api.Time(now), ["limit_time"] = Api.Time(now.AddDays(30)),
+            });
+        }
+
         /// <summary>Takes stones, free ones first.</summary>
         public void PayStones(int cost)
         {

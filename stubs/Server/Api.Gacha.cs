@@ -87,12 +87,7 @@ namespace Server
                 else
                 {
                     a.AddItem(item, -1);
-                    a.Presents.Add(new JsonObject
-                    {
-                        ["id"] = a.Presents.Count == 0 ? 1 : a.Presents.Max(x => (int)x["id"]) + 1,
-                        ["received"] = 0, ["message"] = "チケット交換", ["item_type"] = 4, ["item_id"] = Int(p, "m_partner_card_id"), ["item_count"] = 1,
-                        ["received_time"] = Time(now), ["limit_time"] = Time(now.AddDays(30)),
-                    });
+                    a.AddPresent("チケット交換", new JsonObject { ["item_type"] = 4, ["item_id"] = Int(p, "m_partner_card_id"), ["item_count"] = 1 }, now);
                 }
                 d["item_list"] = a.ItemList();
             });

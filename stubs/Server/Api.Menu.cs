@@ -32,12 +32,7 @@ namespace Server
                 if (code != good) { api.refusal = 20; d.Remove("pin_reward"); return; }
                 if (!book.Pins.Add(code)) { api.refusal = 21; d.Remove("pin_reward"); return; }
                 foreach (JsonObject r in d["pin_reward"].AsArray())
-                    a.Presents.Add(new JsonObject
-                    {
-                        ["id"] = a.Presents.Count == 0 ? 1 : a.Presents.Max(x => (int)x["id"]) + 1, ["received"] = 0, ["message"] = "シリアルコード",
-                        ["item_type"] = (int)r["item_type"], ["item_id"] = (int)r["item_id"], ["item_count"] = (int)r["item_count"],
-                        ["received_time"] = Time(now), ["limit_time"] = Time(now.AddDays(30)),
-                    });
+                    a.AddPresent("シリアルコード", r, now);
             }) &&
             Handles("IXVEBEX0191", (api, a, d, p, now) => { var b = api.MenuBook(a); b.Push = Int(p, "push"); api.menuBooks[a] = b; }) &&
             Handles("IXVEBEX6001", (api, a, d, p, now) =>

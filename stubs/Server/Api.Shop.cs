@@ -66,12 +66,7 @@ namespace Server
                 a.Add("free_cash", (int)charge["free_item_count"]);
                 api.Payments(a).Add((order, (int)charge["price"], now));
                 foreach (JsonObject bonus in charge["shop_bonus"].AsArray().OfType<JsonObject>())
-                    a.Presents.Add(new JsonObject
-                    {
-                        ["id"] = a.Presents.Count == 0 ? 1 : a.Presents.Max(x => (int)x["id"]) + 1, ["received"] = 0, ["message"] = (string)charge["item_name"],
-                        ["item_type"] = (int)bonus["item_type"], ["item_id"] = (int)bonus["item_id"], ["item_count"] = (int)bonus["item_count"],
-                        ["received_time"] = Time(now), ["limit_time"] = Time(now.AddDays(30)),
-                    });
+                    a.AddPresent((string)charge["item_name"], bonus, now);
             }) &&
             // DMM charge request: the DMM account of the stand-in holds no points, so a charge on sale is refused
             // as a shortage (the client goes on to its payment view, which the DMM stand-in answers cancelled).

@@ -397,12 +397,7 @@ namespace Server
                     if ((int)sq["days"] == count) total.Add(sq.DeepClone());
                 foreach (var board in new[] { ("ログインボーナス", daily), ("イベントログインボーナス", ev), ("累計ログインボーナス", total) })
                     foreach (JsonNode sq in board.Item2)
-                        a.Presents.Add(new JsonObject
-                        {
-                            ["id"] = a.Presents.Count == 0 ? 1 : a.Presents.Max(x => (int)x["id"]) + 1, ["received"] = 0, ["message"] = board.Item1,
-                            ["item_type"] = (int)sq["item_type"], ["item_id"] = (int)sq["item_id"], ["item_count"] = (int)sq["item_count"],
-                            ["received_time"] = Time(now), ["limit_time"] = Time(now.AddDays(30)),
-                        });
+                        a.AddPresent(board.Item1, sq, now);
             }
             d["bonus"] = new JsonObject { ["daily"] = daily, ["event"] = ev, ["total"] = total };
         }
