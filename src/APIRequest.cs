@@ -113,8 +113,9 @@ public class APIRequest : MonoBehaviour
                 // リクエストをサーバーに送ったが、時間切れ
                 Debug.Log("リクエストのタイムアウト");
 
-                // retryCount is not incremented here, so this branch only resends automatically
-                // while a connect timeout has not yet used the budget.
+                // retryCount counts this attempt too, so this branch resends automatically only
+                // while the budget shared with connect timeouts remains.
+                this.retryCount++;
                 if (this.retryCount < TIMEOUT_RETRY_MAX)
                 {
                     request.Send();
@@ -221,6 +222,7 @@ public class APIRequest : MonoBehaviour
 									// synchronously up to its first yield.
 									StopAllCoroutines();
 									UnityEngine.MonoBehaviour.Destroy(gameObject);
+									return;
 								}
 							}
 						}
@@ -606,8 +608,8 @@ public class APIRequest : MonoBehaviour
 						SingletonMonoBehaviour<IXVEBEXManager>.instance.CreateOkDialog(
 							"通信エラー",
 							string.Format("通信エラーが発生しました。\n(APIID:{0}、ERROR:{1})",
-							node["info"]["api_id"].ToString(false),
-							node["info"]["error_code"].Get<long>()),
+							node != null ? node["info"]["api_id"].ToString(false) : string.Empty,
+							node != null ? node["info"]["error_code"].Get<long>() : (long)errorCode),
 							"タイトル",
 							() =>
 							{
@@ -619,8 +621,8 @@ public class APIRequest : MonoBehaviour
 						SingletonMonoBehaviour<IXVEBEXManager>.instance.CreateYesNoDialog(
 							"通信エラー",
 							string.Format("通信エラーが発生しました。\n(APIID:{0}、ERROR:{1})",
-							node["info"]["api_id"].ToString(false),
-							node["info"]["error_code"].Get<long>()),
+							node != null ? node["info"]["api_id"].ToString(false) : string.Empty,
+							node != null ? node["info"]["error_code"].Get<long>() : (long)errorCode),
 							"タイトル",
 							() =>
 							{
