@@ -945,9 +945,16 @@ public class AssetBundleManger : SingletonMonoBehaviour<AssetBundleManger>
 				yield return null;
 			}
 
-			AssetBundle bundle = www.assetBundle;
+			AssetBundle bundle = string.IsNullOrEmpty(www.error) ? www.assetBundle : null;
 
-			assetBundlelist.Add(pair.Key, bundle);
+			if (bundle != null)
+			{
+				assetBundlelist.Add(pair.Key, bundle);
+			}
+			else
+			{
+				Debug.LogError("URL:" + url + "    " + pair.Key + ":ダウンロードエラー " + www.error);
+			}
 			www.Dispose();
 #elif UNITY_ANDROID
 			IEnumerator SC = DownloadTypeCheck(url, pair.Value);
@@ -971,9 +978,16 @@ public class AssetBundleManger : SingletonMonoBehaviour<AssetBundleManger>
 				yield return null;
 			}
 
-			AssetBundle bundle = www.assetBundle;
+			AssetBundle bundle = string.IsNullOrEmpty(www.error) ? www.assetBundle : null;
 
-			assetBundlelist.Add(pair.Key, bundle);
+			if (bundle != null)
+			{
+				assetBundlelist.Add(pair.Key, bundle);
+			}
+			else
+			{
+				Debug.LogError("URL:" + url + "    " + pair.Key + ":ダウンロードエラー " + www.error);
+			}
 			www.Dispose();
 #else
 			IEnumerator SC = DownloadTypeCheck(url, pair.Value);
@@ -997,9 +1011,16 @@ public class AssetBundleManger : SingletonMonoBehaviour<AssetBundleManger>
 				yield return null;
 			}
 
-			AssetBundle bundle = www.assetBundle;
+			AssetBundle bundle = string.IsNullOrEmpty(www.error) ? www.assetBundle : null;
 
-			assetBundlelist.Add(pair.Key, bundle);
+			if (bundle != null)
+			{
+				assetBundlelist.Add(pair.Key, bundle);
+			}
+			else
+			{
+				Debug.LogError("URL:" + url + "    " + pair.Key + ":ダウンロードエラー " + www.error);
+			}
 			www.Dispose();
 
 #endif
@@ -1058,7 +1079,8 @@ public class AssetBundleManger : SingletonMonoBehaviour<AssetBundleManger>
 			}
 			AssetBundle bundle = www.assetBundle;
 
-			assetBundlelist2.Add(pair.Key, bundle);
+			if (bundle != null)
+				assetBundlelist2.Add(pair.Key, bundle);
 			www.Dispose();
 #elif UNITY_ANDROID
 			IEnumerator SC = DownloadTypeCheck(url, pair.Value);
@@ -1088,7 +1110,8 @@ public class AssetBundleManger : SingletonMonoBehaviour<AssetBundleManger>
 			}
 			AssetBundle bundle = www.assetBundle;
 
-			assetBundlelist2.Add(pair.Key, bundle);
+			if (bundle != null)
+				assetBundlelist2.Add(pair.Key, bundle);
 			www.Dispose();
 #else
 			IEnumerator SC = DownloadTypeCheck(url, pair.Value);
@@ -1118,7 +1141,8 @@ public class AssetBundleManger : SingletonMonoBehaviour<AssetBundleManger>
 			}
 			AssetBundle bundle = www.assetBundle;
 
-			assetBundlelist2.Add(pair.Key, bundle);
+			if (bundle != null)
+				assetBundlelist2.Add(pair.Key, bundle);
 			www.Dispose();
 #endif
 				//ダウンロードの進捗を表示用に格納しておく(これがないと進捗が0%から一気に100%に跳ね上がる)
@@ -1167,7 +1191,8 @@ public class AssetBundleManger : SingletonMonoBehaviour<AssetBundleManger>
 			}
 			AssetBundle bundle = www.assetBundle;
 
-			assetBundlelist3.Add(pair.Key, bundle);
+			if (bundle != null)
+				assetBundlelist3.Add(pair.Key, bundle);
 			www.Dispose();
 #elif UNITY_ANDROID
 			IEnumerator SC = DownloadTypeCheck(url, pair.Value);
@@ -1197,7 +1222,8 @@ public class AssetBundleManger : SingletonMonoBehaviour<AssetBundleManger>
 			}
 			AssetBundle bundle = www.assetBundle;
 
-			assetBundlelist3.Add(pair.Key, bundle);
+			if (bundle != null)
+				assetBundlelist3.Add(pair.Key, bundle);
 			www.Dispose();
 #else
 			IEnumerator SC = DownloadTypeCheck(url, pair.Value);
@@ -1227,7 +1253,8 @@ public class AssetBundleManger : SingletonMonoBehaviour<AssetBundleManger>
 			}
 			AssetBundle bundle = www.assetBundle;
 
-			assetBundlelist3.Add(pair.Key, bundle);
+			if (bundle != null)
+				assetBundlelist3.Add(pair.Key, bundle);
 			www.Dispose();
 #endif
 
@@ -1277,7 +1304,8 @@ public class AssetBundleManger : SingletonMonoBehaviour<AssetBundleManger>
 			}
 			AssetBundle bundle = www.assetBundle;
 
-			assetBundlelist4.Add(pair.Key, bundle);
+			if (bundle != null)
+				assetBundlelist4.Add(pair.Key, bundle);
 			www.Dispose();
 #elif UNITY_ANDROID
 			IEnumerator SC = DownloadTypeCheck(url, pair.Value);
@@ -1307,7 +1335,8 @@ public class AssetBundleManger : SingletonMonoBehaviour<AssetBundleManger>
 			}
 			AssetBundle bundle = www.assetBundle;
 
-			assetBundlelist4.Add(pair.Key, bundle);
+			if (bundle != null)
+				assetBundlelist4.Add(pair.Key, bundle);
 			www.Dispose();
 #else
 				IEnumerator SC = DownloadTypeCheck(url, pair.Value);
@@ -1337,7 +1366,8 @@ public class AssetBundleManger : SingletonMonoBehaviour<AssetBundleManger>
 				}
 				AssetBundle bundle = www.assetBundle;
 
-				assetBundlelist4.Add(pair.Key, bundle);
+				if (bundle != null)
+					assetBundlelist4.Add(pair.Key, bundle);
 				www.Dispose();
 #endif
 				//ダウンロードの進捗を表示用に格納しておく(これがないと進捗が0%から一気に100%に跳ね上がる)
@@ -1385,7 +1415,8 @@ public class AssetBundleManger : SingletonMonoBehaviour<AssetBundleManger>
 			}
 			AssetBundle bundle = www.assetBundle;
 
-			assetBundlelist5.Add(pair.Key, bundle);
+			if (bundle != null)
+				assetBundlelist5.Add(pair.Key, bundle);
 			www.Dispose();
 #elif UNITY_ANDROID
 			IEnumerator SC = DownloadTypeCheck(url, pair.Value);
@@ -1415,7 +1446,8 @@ public class AssetBundleManger : SingletonMonoBehaviour<AssetBundleManger>
 			}
 			AssetBundle bundle = www.assetBundle;
 
-			assetBundlelist5.Add(pair.Key, bundle);
+			if (bundle != null)
+				assetBundlelist5.Add(pair.Key, bundle);
 			www.Dispose();
 #else
 			IEnumerator SC = DownloadTypeCheck(url, pair.Value);
@@ -1445,7 +1477,8 @@ public class AssetBundleManger : SingletonMonoBehaviour<AssetBundleManger>
 			}
 			AssetBundle bundle = www.assetBundle;
 
-			assetBundlelist5.Add(pair.Key, bundle);
+			if (bundle != null)
+				assetBundlelist5.Add(pair.Key, bundle);
 			www.Dispose();
 #endif
 				//ダウンロードの進捗を表示用に格納しておく(これがないと進捗が0%から一気に100%に跳ね上がる)
@@ -1494,7 +1527,8 @@ public class AssetBundleManger : SingletonMonoBehaviour<AssetBundleManger>
 			}
 			AssetBundle bundle = www.assetBundle;
 
-			assetBundlelist6.Add(pair.Key, bundle);
+			if (bundle != null)
+				assetBundlelist6.Add(pair.Key, bundle);
 			www.Dispose();
 #elif UNITY_ANDROID
 			IEnumerator SC = DownloadTypeCheck(url, pair.Value);
@@ -1524,7 +1558,8 @@ public class AssetBundleManger : SingletonMonoBehaviour<AssetBundleManger>
 			}
 			AssetBundle bundle = www.assetBundle;
 
-			assetBundlelist6.Add(pair.Key, bundle);
+			if (bundle != null)
+				assetBundlelist6.Add(pair.Key, bundle);
 			www.Dispose();
 #else
 			IEnumerator SC = DownloadTypeCheck(url, pair.Value);
@@ -1554,7 +1589,8 @@ public class AssetBundleManger : SingletonMonoBehaviour<AssetBundleManger>
 			}
 			AssetBundle bundle = www.assetBundle;
 
-			assetBundlelist6.Add(pair.Key, bundle);
+			if (bundle != null)
+				assetBundlelist6.Add(pair.Key, bundle);
 			www.Dispose();
 #endif
 				//ダウンロードの進捗を表示用に格納しておく(これがないと進捗が0%から一気に100%に跳ね上がる)
@@ -1603,7 +1639,8 @@ public class AssetBundleManger : SingletonMonoBehaviour<AssetBundleManger>
 			}
 			AssetBundle bundle = www.assetBundle;
 
-			assetBundlelist7.Add(pair.Key, bundle);
+			if (bundle != null)
+				assetBundlelist7.Add(pair.Key, bundle);
 			www.Dispose();
 #elif UNITY_ANDROID
 			IEnumerator SC = DownloadTypeCheck(url, pair.Value);
@@ -1633,7 +1670,8 @@ public class AssetBundleManger : SingletonMonoBehaviour<AssetBundleManger>
 			}
 			AssetBundle bundle = www.assetBundle;
 
-			assetBundlelist7.Add(pair.Key, bundle);
+			if (bundle != null)
+				assetBundlelist7.Add(pair.Key, bundle);
 			www.Dispose();
 #else
 			IEnumerator SC = DownloadTypeCheck(url, pair.Value);
@@ -1663,7 +1701,8 @@ public class AssetBundleManger : SingletonMonoBehaviour<AssetBundleManger>
 			}
 			AssetBundle bundle = www.assetBundle;
 
-			assetBundlelist7.Add(pair.Key, bundle);
+			if (bundle != null)
+				assetBundlelist7.Add(pair.Key, bundle);
 			www.Dispose();
 #endif
 				//ダウンロードの進捗を表示用に格納しておく(これがないと進捗が0%から一気に100%に跳ね上がる)
@@ -1732,7 +1771,7 @@ public class AssetBundleManger : SingletonMonoBehaviour<AssetBundleManger>
 
 	public IEnumerator Test_OldDataList()
 	{
-		foreach (KeyValuePair<string, int> pair in testcsv)
+		foreach (KeyValuePair<string, int> pair in new List<KeyValuePair<string, int>>(testcsv))
 		{
 			int readcnt = 0;
 
@@ -1922,7 +1961,7 @@ public class AssetBundleManger : SingletonMonoBehaviour<AssetBundleManger>
 
 		yield return StartCoroutine(Hoge());
 
-		foreach (KeyValuePair<string, int> pair in testcsv)
+		foreach (KeyValuePair<string, int> pair in new List<KeyValuePair<string, int>>(testcsv))
 		{
 			if (!assetBundlelistM.ContainsKey(pair.Key))
 			{
@@ -2172,7 +2211,7 @@ public class AssetBundleManger : SingletonMonoBehaviour<AssetBundleManger>
 		foreach (int id in listareaid)
 		{
 			BattleArea area = Singleton<MasterData>.instance.GetBattleAreaById(id);
-			if (area != null)
+			if (area != null && !testcsv.ContainsKey(area.image2))
 			{
 				testcsv.Add(area.image2, 0);
 			}
@@ -2523,7 +2562,8 @@ public class AssetBundleManger : SingletonMonoBehaviour<AssetBundleManger>
 
 				AssetBundle bundle = www.assetBundle;
 
-				mLoadingVoice.Add(pair.Key, bundle);
+				if (bundle != null)
+					mLoadingVoice.Add(pair.Key, bundle);
 
 				
 				www.Dispose();
