@@ -205,15 +205,9 @@ namespace BL
 					{
 						// The coin text keeps the count of the card's last limit-break item.
 						this.cardinfo.text = string.Format("コイン {0}", Singleton<OtherData>.instance.limitBreakItemCard[i].limitBreakItemData[j].count);
-						// Every item of every card entry is pushed into the same exchange widget,
+						// Each item of this card is pushed into the same exchange widget,
 						// so the last one set is what stays shown.
-						foreach (MD.LimitBreakItemCard limitBreakItemCard in Singleton<OtherData>.instance.limitBreakItemCard)
-						{
-							foreach (MD.LimitBreakItemData item in limitBreakItemCard.limitBreakItemData)
-							{
-								this.exchangeitem.GetComponent<LimitBreakItem>().SetInformaiton(item);
-							}
-						}
+						this.exchangeitem.GetComponent<LimitBreakItem>().SetInformaiton(Singleton<OtherData>.instance.limitBreakItemCard[i].limitBreakItemData[j]);
 					}
 					return;
 				}
