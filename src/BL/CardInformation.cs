@@ -355,12 +355,16 @@ namespace BL
 
 		private void SetActiveSpriteByTypeSprite(TypeSprite oldSprite, bool active)
 		{
-			// Every label, even when hidden, leaves the button non-interactable; SetInteractable
-			// restores it.
+			// Every label other than NONE, even when hidden, leaves the button non-interactable;
+			// SetInteractable restores it.
 			mButton.interactable = false;
 			mFreeText.SetActive(active);
 			switch(oldSprite)
 			{
+			case TypeSprite.NONE:
+				mFreeText.SetActive(false);
+				mButton.interactable = true;
+				break;
 			case TypeSprite.BASE:
 				mTextFreeText.text = "ベース";
 				break;
@@ -433,12 +437,22 @@ namespace BL
 			SpriteMutation.SetActive(view_mutation);
 			SpriteVoice.SetActive(view_voice);
 
-			// Starts an endless fade of the mutation mark after one second; each call adds another
-			// tween to the same image.
+			// Starts an endless fade of the mutation mark after one second; each call replaces the
+			// previous tween on the same image.
 			var image = SpriteMutation.GetComponent<Image>();
+			DOTween.Kill(image);
 			DOTween.ToAlpha(() => image.color, color => image.color = color, 0f, 2)
 				.SetLoops(-1, LoopType.Yoyo)
-				.SetDelay(1f);
+				.SetDelay(1f)
+				.SetTarget(image);
+		}
+
+		void OnDestroy()
+		{
+			if(SpriteMutation != null)
+			{
+				DOTween.Kill(SpriteMutation.GetComponent<Image>());
+			}
 		}
 
 		public void SetAllNumber(bool isActive, int number = 1)

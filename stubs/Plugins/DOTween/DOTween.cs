@@ -111,12 +111,12 @@ namespace DG.Tweening
             return all.Length;
         }
 
-        internal static int Kill(object target, bool complete)
+        public static int Kill(object targetOrId, bool complete = false)
         {
             int n = 0;
             foreach (Tween t in tweens.ToArray())
             {
-                if (t.target == null || !t.target.Equals(target)) continue;
+                if (t.target == null || !t.target.Equals(targetOrId)) continue;
                 t.KillNow(complete);
                 n++;
             }

@@ -1,5 +1,5 @@
 // Stand-in for the DOTween plug-in (DG.Tweening): the extension methods src calls, i.e. the tween
-// settings (SetEase, SetLoops, SetDelay, SetRelative, OnStart, OnComplete), Play/Kill, and the
+// settings (SetEase, SetLoops, SetDelay, SetTarget, SetRelative, OnStart, OnComplete), Play/Kill, and the
 // shortcut tweens (and DOKill) on Transform, RectTransform and CanvasGroup. The shortcut target is
 // the component, so a tween stops quietly when its object is destroyed.
 using System;
@@ -32,6 +32,12 @@ namespace DG.Tweening
         public static T SetDelay<T>(this T t, float delay) where T : Tween
         {
             t.delay = delay;
+            return t;
+        }
+
+        public static T SetTarget<T>(this T t, object target) where T : Tween
+        {
+            t.target = target;
             return t;
         }
 
