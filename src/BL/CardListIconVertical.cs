@@ -283,6 +283,10 @@ namespace BL
 			mFreeText.SetActive(active);
 			switch (oldSprite)
 			{
+			case TypeSprite.NONE:
+				mFreeText.SetActive(false);
+				mButton.SetInteractable(true);
+				break;
 			case TypeSprite.CHOOSING:
 				mTextFreeText.text = "選択中";
 				mOutlineFreeText.effectColor = Utility.GetRgbColor("#cd1034");
