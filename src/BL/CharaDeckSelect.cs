@@ -58,7 +58,7 @@ namespace BL
 				mDeckRotation.SetSelectimg (PlayerPrefs.GetInt (Define.PLAYERPREFS_DECK_SELECT_ID) - 1);
 				DeckNumber = PlayerPrefs.GetInt (Define.PLAYERPREFS_DECK_SELECT_ID) - 1;
 			} else {
-				PlayerPrefs.SetInt (Define.PLAYERPREFS_DECK_SELECT_ID, 0);
+				PlayerPrefs.SetInt (Define.PLAYERPREFS_DECK_SELECT_ID, 1);
 				RightArrow.SetActive (true);
 				LeftArrow.SetActive (false);
 				DeckNumber = 0;
@@ -83,6 +83,8 @@ namespace BL
 
 		public void SetButtonArrow ()
 		{
+            RightArrow.GetComponent<Button>().onClick.RemoveAllListeners();
+            LeftArrow.GetComponent<Button>().onClick.RemoveAllListeners();
             RightArrow.GetComponent<Button>().onClick.AddListener(() => 
             {
                 OnClickRight();
@@ -110,7 +112,7 @@ namespace BL
 				go.GetComponent<DeckSetNew> ().SetInformation (i, false);
 			}
 			Singleton<UserData>.instance.selectdeck = rememberingDeck;
-			// Called on every rebuild, so the arrow buttons collect another listener each time.
+			// Called on every rebuild; the arrow button listeners are replaced each time.
 			SetButtonArrow ();
 		}
 
