@@ -920,7 +920,7 @@ namespace BL
 			}
 
 			if(isEvolution){
-				itemId = Singleton<UserData>.instance.checkHaveItem(BL.MD.Item.Type.TREE_EVO_SEME);
+				itemId = Singleton<UserData>.instance.checkHaveItem(_treeData.type == TreeMapIcon.IconType.UKE ? BL.MD.Item.Type.TREE_EVO_UKE : BL.MD.Item.Type.TREE_EVO_SEME);
 			}else{
 				itemId = Singleton<UserData>.instance.checkHaveItem(BL.MD.Item.Type.TREE);
 			}
@@ -1147,7 +1147,7 @@ namespace BL
 		{
 			if(!isTutorial && Input.touchCount == 2){
 				//触った最初だけ距離を取る
-                if(Input.touches[0].phase == TouchPhase.Began && Input.touches[1].phase == TouchPhase.Began)
+                if(Input.touches[0].phase == TouchPhase.Began || Input.touches[1].phase == TouchPhase.Began)
 				{
 					defScale = TreeObject.transform.localScale.x;
 
