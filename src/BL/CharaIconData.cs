@@ -61,7 +61,7 @@ namespace BL
 
                 // This runs once for every owned card of the character that is boosted in this
                 // area; each call adds another endless fade tween and rewrites the percent text
-                // for that card's own id.
+                // with the character's total.
                 ViewTokkouIcon();
                 InputTokkouPercent(item, raid_area_id);
             }
@@ -76,7 +76,7 @@ namespace BL
         }
 
         /// <summary>
-        /// Sums the boost of every owned copy of uc's card id; each copy adds its base percent plus
+        /// Sums the boost of every owned card of uc's character; each copy adds its base percent plus
         /// the rising value times its rebirth count. Example: two copies at 10% with rising value 5
         /// and rebirths 0 and 2 give 10 + 20 = 30% UP.
         /// </summary>
@@ -88,7 +88,7 @@ namespace BL
             var card = Singleton<MasterData>.instance.GetCardById(uc.cardId);
             foreach (var item in Singleton<UserData>.instance.userCards) {
                 var media = Singleton<MasterData>.instance.GetCardById(item.cardId);
-                if (uc.cardId != item.cardId) {
+                if (card.characterId != media.characterId) {
                     continue;
                 }
                 // uniqueId is tracked so a copy listed twice in userCards is only counted once.
