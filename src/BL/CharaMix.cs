@@ -326,7 +326,7 @@ namespace BL
             if (ans < 0) ans = 0;
 
             Debug.Log(string.Format("1:{0}   2:{1}", baseUserCard.GetLevel(), ts));
-            TextGetExp.text = string.Format("{0}", nowexpa);
+            TextGetExp.text = string.Format("{0}", ex);
 
             // When the pending exp crosses a level, the bar is shown full and tinted. Otherwise
             // the base fill and the added fill are drawn on the same level's scale.
@@ -468,7 +468,7 @@ namespace BL
             mTextMixNewMaxLv.text = mTextMixOldMaxLv.text;
 
             int ex = int.Parse(TextGetExp.text);
-            if (mTextMixResultLevel.ToString() != TextNewLv.ToString())
+            if (baseUserCard.level != baseUserCard2.level)
             {
                 SoundManager.instance.PlayVoiceByAssetBundle(SoundManager.VOICETYPE.LVUP,baseUserCard2.partnerId);
             }
