@@ -346,8 +346,8 @@ namespace BL
 		/// <summary>
 		/// Posts to the DMM link URL and copies the reply into UserData and LinkUserData.
 		/// JsonDataSet is set even when info.status is nonzero, so a waiting coroutine resumes and
-		/// routes to ErrorAction. On a transport exception only a log is written and the flag is
-		/// left unchanged.
+		/// routes to ErrorAction. On a transport exception the error is logged, responce_status is
+		/// set nonzero and the flag is set, so a waiting coroutine resumes and reports a failure.
 		/// </summary>
 		private void DmmLinkMakeRequest(Dictionary<string, string> postData)
 		{
@@ -466,6 +466,8 @@ namespace BL
 					{
 						Debug.Log ("AndroidMakeRequest エラー");
 						Debug.LogException (ex);
+						UserData.instance.responce_status = -1;
+						JsonDataSet = true;
 					}
 				);
 		}
