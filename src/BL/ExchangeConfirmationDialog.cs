@@ -106,10 +106,12 @@ namespace BL
 		{
 			Debug.Log ("こうかんしました");
 			Debug.LogWarning ("こうかんしたID "+exchangecard.id);
-			// Only DB_DATA_NOTHING gets its own message; the dialog then goes on to the result
-			// view whatever the outcome.
+			// Only DB_DATA_NOTHING gets its own message; the dialog goes on to the result
+			// view only when no error was reported.
+			bool failed = false;
 			yield return StartCoroutine(SingletonMonoBehaviour<APIManager>.instance.APIExchangeCard(exchangeticketid,exchangecard.id,(error) =>
 				{
+					failed = true;
 					switch (error)
 					{
 						case APIErrorCode.DB_DATA_NOTHING:
@@ -122,6 +124,8 @@ namespace BL
 							}
 					}
 				}));
+			if (failed)
+				yield break;
 
 			float time = 0.2f;
 			var rt = mDialog.GetComponent<RectTransform>();
