@@ -164,7 +164,6 @@ namespace BL
         private void CreateResultCard()
         {
             int cardcnt = 0;
-            bool isExchange = false;
             // The stored list is reversed in place, and line 159 then reverses it again into a new
             // list. The loop therefore runs in the original order, while the shared list stays
             // reversed. For example, stored [A,B,C] becomes [C,B,A], and the local copy is
@@ -187,6 +186,7 @@ namespace BL
                 obj.transform.SetParent(contents.transform , false);
                 MD.Card card = Singleton<MasterData>.instance.GetCardById(gr.cardId);
                 obj.GetComponent<Image>().sprite = Utility.AssetBundle.GetSprite(card.id, ItemType.CARD, CardType.MIDDLE, EVOLUTION.NORMAL);
+                bool isExchange = false;
 
                 obj.GetComponent<ResultCard>().SetCardInfo(card.rarity, (int)card.attribute);
                 // Only a lone card result with no other results is enlarged and placed centrally.
@@ -211,8 +211,7 @@ namespace BL
                     }
 
                     // An empty string means there is no exchange entry for this card. Otherwise
-                    // isExchange is set, and it applies to the detail button of every card built
-                    // after this point as well.
+                    // isExchange is set for this card's detail button.
                     string limitbreakcondition = LimitBreakItem(card.id);
                     if( limitbreakcondition != string.Empty )
                     {
