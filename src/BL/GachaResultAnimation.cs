@@ -134,7 +134,7 @@ namespace BL
 					cardbacks[cardnum].sprite = cardbackimages[(int)CARDR_IMG.SLIVER];
 				}
 
-				cardnum++;
+				if (cardbacks.Count != 1) { cardnum++; }
 			}
 
 			DeleteOpenEffect();
@@ -172,8 +172,9 @@ namespace BL
 			tappanel.interactable = false;
 			while (true)
 			{
-				// animeInfo is read once before the loop, so the loop either exits on its first
-				// pass or never yields and never ends.
+				// animeInfo is re-read on each pass, and the loop waits a frame until the
+				// condition holds.
+				animeInfo = animator.GetCurrentAnimatorStateInfo(0);
 				if (animeInfo.normalizedTime < 1.0f)
 				{
 					tappanel.interactable = true;
@@ -189,6 +190,7 @@ namespace BL
 					});
 					break;
 				}
+				yield return null;
 			}
 			yield return null;
 		}
@@ -199,6 +201,7 @@ namespace BL
 			AnimatorStateInfo animeInfo = animator.GetCurrentAnimatorStateInfo(0);
 			while (true)
 			{
+				animeInfo = animator.GetCurrentAnimatorStateInfo(0);
 				if (animeInfo.normalizedTime < 1.0f)
 				{
 					if (action != null)
@@ -208,6 +211,7 @@ namespace BL
 					Destroy(this.gameObject);
 					break;
 				}
+				yield return null;
 			}
 			yield return null;
 		}
@@ -428,6 +432,8 @@ namespace BL
 			Destroy(this.gameObject);
 		}
 
+		private bool nextanimeStarted = false;
+
 		private IEnumerator CoroutineAnimation(Action action = null)
 		{
 			var animator = GetComponent<Animator>();
@@ -451,8 +457,9 @@ namespace BL
 			}
 			// Without nextanime the object is not destroyed and stays on screen after the action
 			// runs.
-			if (nextanime != null)
+			if (nextanime != null && !nextanimeStarted)
 			{
+				nextanimeStarted = true;
 				GameObject obj = Instantiate(nextanime);
 				obj.gameObject.SetActive(true);
 				// Parented with worldPositionStays false so the new prefab keeps its own layout
