@@ -837,8 +837,8 @@ namespace BL
             cardget.SetActive(false);
             var dialog = Instantiate(cardget);
             dialog.transform.SetParent(this.transform, false);
-            dialog.GetComponent<CardGet>().SetInfromaiton(uc, false);
             dialog.SetActive(true);
+            dialog.GetComponent<CardGet>().StartCoroutine(dialog.GetComponent<CardGet>().SetInfromaiton(uc, false));
             cardget.SetActive(true);
 
             //リストに追加
