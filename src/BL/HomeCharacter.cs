@@ -48,6 +48,7 @@ namespace BL
             if (sprite != null)
             {
                 image.sprite = sprite;
+                image.SetNativeSize();
             }
             image.alphaHitTestMinimumThreshold = 0.5f;
             GetComponent<Button>().onClick.RemoveAllListeners();
