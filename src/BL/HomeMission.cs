@@ -110,6 +110,7 @@ namespace BL
                 mListTab[1].isOn = true;
                 mListTab[2].isOn = false;
                 mListTab[3].isOn = false;
+                yield return StartCoroutine(InVisibleTab());
                 ChangeCategory(MissionCategory.NORMAL, true);
             }
             else if (Singleton<UserData>.instance.missionEvent > 0)
@@ -118,6 +119,7 @@ namespace BL
                 mListTab[1].isOn = false;
                 mListTab[2].isOn = true;
                 mListTab[3].isOn = false;
+                yield return StartCoroutine(InVisibleTab());
                 ChangeCategory(MissionCategory.EVENT, true);
             }
             else
@@ -128,9 +130,13 @@ namespace BL
                 mListTab[3].isOn = false;
                 ChangeCategory(MissionCategory.DAILY, true);
             }
-            // Runs after the first category has started, so the default tab appears without
-            // waiting for both mission fetches.
-            yield return StartCoroutine(InVisibleTab());
+            // For the daily tab this runs after the category has started, so the default tab
+            // appears without waiting for both mission fetches. The panel and event branches run
+            // it first, because its fetches overwrite the lists their coroutines read.
+            if (missionCategory == MissionCategory.DAILY)
+            {
+                yield return StartCoroutine(InVisibleTab());
+            }
         }
 
         public void ChangeTagDaily()
