@@ -117,9 +117,9 @@ namespace BL {
 					Singleton<UserData>.instance.selectEventScenarioAreaId = 0;
 				}
 
-				// The page stays 0 even when the stored area is not the first in the list, so page
-				// thickness and left/right stepping start from index 0.
-				page = 0;
+				// The page is the index of the shown area in the list, so page thickness and
+				// left/right stepping start from that area.
+				page = Mathf.Max(0, listAreaId.IndexOf(areaId));
 				//開く
 				ViewScenarioList();
 			} else {
