@@ -299,11 +299,12 @@ public class ItemDetail : MonoBehaviour
     /*** 交換リスト ***/
     public IEnumerator coExchangeDialogButton (int itemid)
 	{
-		// The exchange list is opened even after an API error, because the callback only shows a
-		// dialog and does not stop the coroutine.
+		// The exchange list is not opened when the callback reports an expired item.
+		bool expired = false;
 		yield return StartCoroutine (SingletonMonoBehaviour<APIManager>.instance.APIGetExchangeList ((int)itemid, (error) => {
 			switch (error) {
 			case APIErrorCode.DB_DATA_NOTHING:
+				expired = true;
 				SingletonMonoBehaviour<IXVEBEXManager>.instance.CreateOkDialog ("アイテム使用", "使用期限が切れています。", "OK", () => {
 				}, IXVEBEXManager.ModalDialogType.OS);
 				break;
@@ -311,6 +312,10 @@ public class ItemDetail : MonoBehaviour
 				break;
 			}
 		}));
+
+		if (expired) {
+			yield break;
+		}
 
 		GameObject obj = Instantiate (mExchangeList);        
 		// The worldPositionStays default is true here, so scale and position are reset right after
