@@ -35,10 +35,7 @@ namespace BL
       SoundManager.instance.playSe(SE.WINDOW_OPEN);
       for (int i = 0; i < MasterData.instance.items.Count; i++)
       {
-        if (MasterData.instance.items[i].type == Item.Type.TREE ||
-            MasterData.instance.items[i].type == Item.Type.TREE_EVO_SEME ||
-            MasterData.instance.items[i].type == Item.Type.TREE_EVO_UKE ||
-            MasterData.instance.items[i].type == Item.Type.SCENARIO)
+        if (typeList.Contains(MasterData.instance.items[i].type))
         {
           // One row per master item of the listed types, even when the player owns none of it.
           GameObject itemNode = Utility.Instantiate(mBaseItem, mContents, true);
