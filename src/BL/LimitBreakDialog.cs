@@ -116,8 +116,8 @@ namespace BL
 		private GameObject limitbreakanime;
 
 		/// <summary>
-		/// Fixed cap of four level-cap raises. LBCheck_SetListener uses the literal 4, while
-		/// coGetPoolCard2 and Level read the cap per rarity from maxribirth.
+		/// Fixed cap of four level-cap raises. LBCheck_SetListener, coGetPoolCard2 and Level
+		/// read the cap per rarity from maxribirth.
 		/// </summary>
 		private const int LimitBreakMAX = 4;
 
@@ -258,11 +258,12 @@ namespace BL
 		{
 			Debug.Log(limitbreaklist2[0].rebirthCount + ","+ limitbreaklist2[1].rebirthCount);
 			// 上限に達したなら、ボタンを押せないようにする
-			if (4 <= limitbreaklist2[0].rebirthCount)
+			int rebirthCap = Singleton<OtherData>.instance.maxribirth[limitbreaklist2[0].GetRarity() - 1].rebirth;
+			if (rebirthCap <= limitbreaklist2[0].rebirthCount)
 			{
 				limitbreakButtonA.GetComponent<Button>().interactable = false;
 			}
-			if (4 <= limitbreaklist2[1].rebirthCount)
+			if (rebirthCap <= limitbreaklist2[1].rebirthCount)
 			{
 				limitbreakButtonB.GetComponent<Button>().interactable = false;
 			}
@@ -412,21 +413,20 @@ namespace BL
 					}
 				}
 				beforelevelF.text = string.Format("Lv {0}/", basecard.GetLevel());
-				// This branch reads userCards[resultcard], an index into the whole owned list, not
-				// into limitbreaklist2.
-				int beforemax = Singleton<UserData>.instance.userCards[resultcard].GetMaxLevelByRebirthCount(Singleton<UserData>.instance.userCards[resultcard].rebirthCount) - (a * 5);
+				// This branch reads limitbreaklist2[resultcard], the copy that was raised.
+				int beforemax = limitbreaklist2[resultcard].GetMaxLevelByRebirthCount(limitbreaklist2[resultcard].rebirthCount) - (a * 5);
 
 				beforemaxlevelF.text = string.Format("{0}", beforemax);
 
-				for (int i = 0; i < Singleton<UserData>.instance.userCards[resultcard].rebirthCount - a; i++)
+				for (int i = 0; i < limitbreaklist2[resultcard].rebirthCount - a; i++)
 				{
 					beforelimitnumF[i].enabled = true;
 				}
 
 				level.text = string.Format("Lv {0}/", basecard.GetLevel());
-				maxlevel.text = string.Format("{0}", Singleton<UserData>.instance.userCards[resultcard].GetMaxLevel());
+				maxlevel.text = string.Format("{0}", limitbreaklist2[resultcard].GetMaxLevel());
 
-				for (int i = 0; i < Singleton<UserData>.instance.userCards[resultcard].rebirthCount; i++)
+				for (int i = 0; i < limitbreaklist2[resultcard].rebirthCount; i++)
 				{
 					limitnum[i].enabled = true;
 				}
@@ -545,6 +545,7 @@ namespace BL
 					// runs with no user choice.
 					yield return StartCoroutine(coGetPoolCard(limitbreaklist2[1].cardId));
 					selectIndex = 1;
+					resultcard = 1;
 
 					StartCoroutine(Gentotu0(limitbreaklist2[1].uniqueId, Singleton<OtherData>.instance.poolcards[0].serial, limitbreaklist2[1].cardId));
 
