@@ -12,7 +12,7 @@ namespace BL
         RectTransform scrollBase;
         public int interval = 410;
         /// <summary>
-        /// Overwritten to 2 in SetUp, so this default only applies before SetUp runs.
+        /// Overwritten with the banner count in SetUp, so this default only applies before SetUp runs.
         /// </summary>
         int maxPage = 21;
         bool isFisrtTime = true;
@@ -64,9 +64,9 @@ namespace BL
 
         public void SetUp()
         {
-            // Every wrap check below compares against this value and not against the number of
+            // Every wrap check below compares against this value, which matches the number of
             // banners created.
-            maxPage = 2;
+            maxPage = Singleton<MasterData>.instance.banners.Count;
             titlepanel.text = string.Format("{0}", "メンバー紹介");
             if (maxPage > 0)
             {
