@@ -74,6 +74,10 @@ namespace BL
         [SerializeField]
         private Button mButtonItem2;
 
+        private GameObject mCardNode1;
+
+        private GameObject mCardNode2;
+
         /// モーダルダイアログスクリプト
         private ModalDialog modalDialog;
         /// 戻るボタンのコールバック
@@ -117,8 +121,11 @@ namespace BL
                         mImageItem1.GetComponent<Image>().sprite = s;
                     }
 
-                    // AddListener here has no RemoveAllListeners before it. Each SetUp call on a
-                    // stage with a reward adds another detail listener to the same button.
+                    // Earlier listeners are removed first, so the button opens only this stage's
+                    // item detail.
+                    mButtonItem1.enabled = true;
+                    mImageItem1.gameObject.SetActive(true);
+                    mButtonItem1.onClick.RemoveAllListeners();
                     mButtonItem1.onClick.AddListener(() =>
                     {
                         SingletonMonoBehaviour<IXVEBEXManager>.instance.CreateItemDetail(item1.id, Utility.ItemType.ITEM, ItemDetail.DialogType.OS);
@@ -145,6 +152,9 @@ namespace BL
                         mImageItem2.GetComponent<Image>().sprite = s;
                     }
 
+                    mButtonItem2.enabled = true;
+                    mImageItem2.gameObject.SetActive(true);
+                    mButtonItem2.onClick.RemoveAllListeners();
                     mButtonItem2.onClick.AddListener(() =>
                     {
                         SingletonMonoBehaviour<IXVEBEXManager>.instance.CreateItemDetail(item2.id, Utility.ItemType.ITEM, ItemDetail.DialogType.OS);
@@ -175,9 +185,14 @@ namespace BL
 
                 UserCard userCard = Singleton<UserData>.instance.GetCardkById(Singleton<UserData>.instance.serialExpedition1);
 
-                // A new card graphic is instantiated under the slot image on every SetUp. Nothing
-                // shown here removes earlier ones.
+                // A new card graphic is instantiated under the slot image on every SetUp. The one
+                // made by the previous SetUp is destroyed first.
+                if (mCardNode1 != null)
+                {
+                    Destroy(mCardNode1);
+                }
                 GameObject imageBaseNode = Utility.Instantiate(imageBase, mImageSelect1.gameObject.transform);
+                mCardNode1 = imageBaseNode;
                 imageBaseNode.GetComponent<ImageBaseCard>().SetCardGraphic_User(userCard, mImageSelect1.gameObject);
                 imageBaseNode.GetComponent<ImageBaseCard>().SetImageBaseScale(mImageSelect1.gameObject);
             }
@@ -192,7 +207,12 @@ namespace BL
 
                 UserCard userCard = Singleton<UserData>.instance.GetCardkById(Singleton<UserData>.instance.serialExpedition2);
 
+                if (mCardNode2 != null)
+                {
+                    Destroy(mCardNode2);
+                }
                 GameObject imageBaseNode = Utility.Instantiate(imageBase, mImageSelect2.gameObject.transform);
+                mCardNode2 = imageBaseNode;
                 imageBaseNode.GetComponent<ImageBaseCard>().SetCardGraphic_User(userCard, mImageSelect2.gameObject);
                 imageBaseNode.GetComponent<ImageBaseCard>().SetImageBaseScale(mImageSelect2.gameObject);
             }
@@ -281,7 +301,8 @@ namespace BL
         {
             RectTransform baseImageTransform = baseImage.GetComponent<RectTransform>();
             // The callback and the deactivation run only after the 0.2 s shrink completes. A tap
-            // during the shrink starts another tween, which can make the action run twice.
+            // during the shrink kills the running tween before starting another, so the action runs once.
+            baseImageTransform.DOKill();
             baseImageTransform.DOScale(Vector3.zero, 0.2f)
                 .SetEase(Define.EASE_IN)
                 .OnComplete(() =>
