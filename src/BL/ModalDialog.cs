@@ -66,6 +66,8 @@ namespace BL
 
         private Action OnNegative;
 
+        private bool isClosing;
+
         public enum DialogType
         {
             YESNO = 0
@@ -338,6 +340,11 @@ namespace BL
         /// </summary>
         private void closeAction(Action action)
         {
+            if (isClosing)
+            {
+                return;
+            }
+            isClosing = true;
             if (_uniWebView != null)
             {
                 _uniWebView.Hide();
