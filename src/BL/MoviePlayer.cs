@@ -164,10 +164,10 @@ namespace BL
                 mPlayer.Play();
             }
 
-            // Ends playback once the frame reaches frameCount. frameCount is 0 and frame is -1
+            // Ends playback once the frame reaches the last frame. frameCount is 0 and frame is -1
             // until the clip is known, so those values are filtered out to avoid closing too
             // early.
-            if (mPlayer.frameCount > 0 && mPlayer.frame >= 0 && (ulong)mPlayer.frame >= mPlayer.frameCount)
+            if (mPlayer.frameCount > 0 && mPlayer.frame >= 0 && (ulong)mPlayer.frame + 1 >= mPlayer.frameCount)
             {
                 close();
             }
