@@ -65,8 +65,9 @@ namespace BL
 
             if (isReceived)SetReceivedNoAnim();
 
-            // The click listener is added on every SetUp call, so a row set up twice runs the
-            // action twice.
+            // Earlier click listeners are removed first, so a row set up twice runs only the
+            // latest action.
+            mButton.onClick.RemoveAllListeners();
             mButton.onClick.AddListener(() =>
             {
                 if (action != null)
