@@ -209,6 +209,7 @@ namespace BL
 					// stays open.
 					if (action != null)
 					{
+						purshasebtn.onClick.RemoveAllListeners();
 						StartCoroutine(CashCheck(healcost, action));
 					}
 				}
@@ -274,6 +275,7 @@ namespace BL
 			}
 			purshasebtn.onClick.AddListener(() =>
 			{
+				purshasebtn.onClick.RemoveAllListeners();
 				SoundManager.instance.playSe(SE.ENTER);
 				ExchangePointCheck(sil, num);
 			});
