@@ -2756,6 +2756,8 @@ namespace BL
 							Sequence sequence = DOTween.Sequence();
 							targetClass.skeletonAnimation.skeleton.a = 1f;
 							sequence.Append(DOTween.To(() => targetClass.skeletonAnimation.skeleton.a, alpha => targetClass.skeletonAnimation.skeleton.a = alpha, 0, 0.5f));
+							isPopup = false;
+							PlayAll();
 						}
 					});
 				}
