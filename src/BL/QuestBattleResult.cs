@@ -297,9 +297,9 @@ namespace BL
 
             Debug.Log("UserData.instance.battleResult.oldExp:" + UserData.instance.battleResult.oldExp + "     UserData.instance.battleResult.newExp:" + UserData.instance.battleResult.newExp);
 			mainCharacterExp = UserData.instance.battleResult.oldExp;
-			mainCharacterNextExp = UserData.instance.battleResult.newExp;
+			mainCharacterNextExp = MasterData.instance.GetConfigByTypeInt(MD.Config.TYPE.MAX_RANK) <= UserData.instance.level ? 0 : Mathf.Max(0, MasterData.instance.GetRequirePlayerExpByLevel(UserData.instance.level) - (UserData.instance.exp - MasterData.instance.GetPlayerExpByLevel(UserData.instance.level)));
 
-            mainCharacter.transform.Find("NextExpGauge/NextExp").gameObject.GetComponent<Text>().text = mainCharacterNextExp.ToString();
+            mainCharacter.transform.Find("NextExpGauge/NextExp").gameObject.GetComponent<Text>().text = string.Format("{0:#,0}", mainCharacterNextExp);
 
             //アイテム
             yield return StartCoroutine (coItem ());
