@@ -68,7 +68,7 @@ namespace BL
 			else
 			{
 				// Entering fresh resets to deck 0 and drops any unsaved working copy.
-				PlayerPrefs.SetInt(Define.PLAYERPREFS_DECK_SELECT_ID, 0);
+				PlayerPrefs.SetInt(Define.PLAYERPREFS_DECK_SELECT_ID, 1);
 				RightArrow.SetActive(true);
 				LeftArrow.SetActive(false);
 				DeckNumber = 0;
