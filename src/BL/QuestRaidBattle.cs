@@ -325,7 +325,9 @@ namespace BL
 			// 発生エリア取得
 			var entityStage =
 				//バトルするエリアを設定する
-				Singleton<MasterData>.instance.GetBattleStageById(Singleton<UserData>.instance.battleWave.stageId);
+				Singleton<UserData>.instance.battleWave != null
+				? Singleton<MasterData>.instance.GetBattleStageById(Singleton<UserData>.instance.battleWave.stageId)
+				: null;
 
 			if (entityStage != null)
 			{
@@ -340,7 +342,7 @@ namespace BL
 		{
 			EnemyDamageEffect();
 
-			for (int i = 0; i < FIRST_MEMBER_COUNT; i++)
+			for (int i = 0; i < FIRST_MEMBER_COUNT && i < raidCharacterData.Count; i++)
 			{
 				int id = i;
 				DG.Tweening.DOVirtual.DelayedCall(0.1f * (float)(id), () => {
@@ -384,7 +386,7 @@ namespace BL
 		/// </summary>
 		private void SetFirstCharacter()
 		{
-			for (int i = 0; i < FIRST_MEMBER_COUNT; i++)
+			for (int i = 0; i < FIRST_MEMBER_COUNT && i < raidCharacterData.Count; i++)
 			{
 				mPlayer[i].SetSpine(
 					raidCharacterData[i].character.resourceId,
