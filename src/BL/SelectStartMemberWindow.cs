@@ -225,6 +225,11 @@ namespace BL
                     {
                         return;
                     }
+                    else if (num == 0 || characterIdList[selectId] == 0)
+                    {
+                        // Slots with no character cannot be made leads.
+                        return;
+                    }
                     else if (id == main1Id)
                     {
                         // Both taps hit leads, so the two leads swap slots and the markers are
