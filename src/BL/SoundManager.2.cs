@@ -1364,11 +1364,19 @@ namespace BL
 
             Debug.Log("characterId:" + characterId);
 
-            // The parsed prefix is a voice file prefix and not a character id; adding one maps it
-            // back to the id that isVoiceOn uses, for example "00" to 1 and "17" to 18. This only
-            // holds while each prefix is one less than its character's id, so a prefix added out
-            // of that order picks the wrong character's voice setting.
-            if (!Singleton<UserData>.instance.GetCharacterByCharacterId(characterId + 1).voice)
+            // The parsed prefix is a voice file prefix and not a character id; the short id is
+            // found by matching the prefix against IDConversion, for example "00" to 1 and "17"
+            // to 10.
+            int mappedId = 0;
+            for (int i = 1; i <= 21; i++)
+            {
+                if (IDConversion(i) == strCharacterId)
+                {
+                    mappedId = i;
+                    break;
+                }
+            }
+            if (!Singleton<UserData>.instance.GetCharacterByCharacterId(mappedId).voice)
                 return string.Empty;
 
             return "voice/" + fileName;
