@@ -176,6 +176,7 @@ namespace BL
 			go.transform.Find("SearchButton/Text").GetComponent<Text>().text = string.Format("{0}", "使用する");
 
 			//addButton
+			go.transform.Find ("SearchButton").GetComponent<Button>().onClick.RemoveAllListeners();
 			go.transform.Find ("SearchButton").GetComponent<Button>().onClick.AddListener(() =>
 				{
 				StartCoroutine(CreateExchangeDialog(item.id));
