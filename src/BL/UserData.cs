@@ -623,7 +623,7 @@ namespace BL
 				// 上記で得られたリストを１枚ずつ取り出し
 				for (int i = 0; i < ret.Count; i++) {
 					// カード枚数を超えないこと
-					if (i < ret.Count) {
+					if (tempList.Count < Define.MAX_DECK_CARD) {
 						// 取り出した値がリストに保持されていたカードIDに一致しないこと
 						// かつ同じキャラクターのカードでないこと
 						if (!tempList.Contains (ret [i].cardId)
