@@ -44,9 +44,9 @@ public class FileIO
 					serializer.Serialize(writer, obj);
 				}
 
-				// FileMode.Create truncates the old file before encryption runs, so a failed
-				// encrypt leaves the previous save gone.
-				using (System.IO.FileStream fs = new System.IO.FileStream(filePath, System.IO.FileMode.Create, System.IO.FileAccess.Write))
+				// The data is written to a temporary file first, so a failed encrypt leaves the
+				// previous save in place.
+				using (System.IO.FileStream fs = new System.IO.FileStream(filePath + ".tmp", System.IO.FileMode.Create, System.IO.FileAccess.Write))
 				{
 					using (System.IO.MemoryStream gzms = new System.IO.MemoryStream())
 					{
@@ -73,6 +73,9 @@ public class FileIO
 					}
 				}
 			}
+
+			System.IO.File.Copy(filePath + ".tmp", filePath, true);
+			System.IO.File.Delete(filePath + ".tmp");
 
 			// The dirty flag is cleared only after a full successful write, so a failed save is
 			// retried on the next call.
