@@ -31,6 +31,8 @@ namespace BL
 
         int maxPage = 1;
 
+        Coroutine autoCoroutine;
+
         void limiter()
         {
             // A negative page resets to 0; the upper check looks at selectimg rather than page.
@@ -103,7 +105,7 @@ namespace BL
             }
 
             StartCoroutine(RhombusnowUpdate());
-            StartCoroutine(Auto());
+            autoCoroutine = StartCoroutine(Auto());
         }
 
         IEnumerator RhombusnowUpdate()
@@ -188,9 +190,13 @@ namespace BL
 
         public override void OnBeginDrag(PointerEventData eventData)
         {
-            // Stopping all coroutines also halts the auto-rotation. It restarts only after a swipe
+            // Dragging halts the auto-rotation. It restarts only after a swipe
             // longer than minSwipeDistX, so a short drag leaves the carousel still.
-            StopAllCoroutines();
+            if (autoCoroutine != null)
+            {
+                StopCoroutine(autoCoroutine);
+                autoCoroutine = null;
+            }
             startPos = Input.mousePosition;
         }
 
@@ -216,7 +222,11 @@ namespace BL
                     time = 5.0f;
 
                 }
-                StartCoroutine(Auto(time));
+                if (autoCoroutine != null)
+                {
+                    StopCoroutine(autoCoroutine);
+                }
+                autoCoroutine = StartCoroutine(Auto(time));
             }
         }
     }
