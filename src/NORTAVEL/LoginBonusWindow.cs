@@ -78,7 +78,7 @@ namespace BL
                 // Both branches make the same Setup calls; the branch choice only depends on the
                 // normal sheet's i-th item_id, so it also indexes LoginNormal with i even for an
                 // event sheet.
-                if((0 < Singleton<OtherData>.instance.LoginNormal.listsuare.Count)&&(Singleton<OtherData>.instance.LoginNormal.listsuare[i].item_id!=0))
+                if((i < Singleton<OtherData>.instance.LoginNormal.listsuare.Count)&&(Singleton<OtherData>.instance.LoginNormal.listsuare[i].item_id!=0))
                 {
                     //通常
                     item.GetComponent<LoginBonusItem>().Setup(false, loginsheet.listsuare[i].item_id,loginsheet.listsuare[i].type, i + 1);
@@ -230,13 +230,13 @@ namespace BL
                 max = Singleton<OtherData>.instance.LoginEvent.listsuare.Count;
             }
             // A count past the sheet size restarts at 0. Otherwise it drops by one only when the
-            // result stays above 0: 5 gives 4, 2 gives 1, but 1 stays 1 and 0 stays 0.
+            // count is above 0: 5 gives 4, 2 gives 1, 1 gives 0 and 0 stays 0.
             if (max < logincount)
             {
                 logincount = 0;
             }
 
-            if (0 < logincount - 1)
+            if (0 < logincount)
                 logincount -= 1;
 
             return logincount;
