@@ -16,8 +16,8 @@ public class ScreenRoot : SingletonMonoBehaviour<ScreenRoot>
     public Type Create<Type>(Type prefabModel, Transform parentTransform = null) where Type : MonoBehaviour
     {
         var buf = Instantiate<Type>(prefabModel);
-        // Without an explicit parent, the screen goes under baseTransform at local origin with
-        // unit scale. With a parent given, only SetParent is applied.
+        // Without an explicit parent, the screen goes under baseTransform at local origin.
+        // In both cases the screen then takes the prefab's local scale.
         if (parentTransform == null)
         {
             buf.transform.SetParent(baseTransform);
@@ -28,7 +28,7 @@ public class ScreenRoot : SingletonMonoBehaviour<ScreenRoot>
         {
             buf.transform.SetParent(parentTransform);
         }
-        base.gameObject.transform.transform.localScale = prefabModel.transform.localScale;
+        buf.transform.localScale = prefabModel.transform.localScale;
         return buf;
     }
 }
