@@ -59,12 +59,12 @@ public class SwipeDetector : MonoBehaviour
 
         dontTouch = true;
         selectimg += 1;
-        // When wrapping past the end, the strip jumps to position Max and then tweens one more
+        // When wrapping past the end, the strip jumps back to position 0 and then tweens one more
         // interval. This assumes the strip's layout supports that extra step.
-        if (selectimg >= Max)
+        if (selectimg > Max)
         {
-            selectimg = Max;
-            scrollBase.localPosition = Vector3.left * interval * selectimg;
+            selectimg = 1;
+            scrollBase.localPosition = Vector3.left * interval * (selectimg - 1);
         }
         scrollBase.DOLocalMoveX(scrollBase.localPosition.x - interval, 0.5f).SetEase(Ease.InOutSine).SetDelay(0).OnComplete(() =>
         {
@@ -90,8 +90,8 @@ public class SwipeDetector : MonoBehaviour
         // snapping.
         if (selectimg < -1)
         {
-            selectimg = Max;
-            scrollBase.localPosition = Vector3.left * interval * selectimg;
+            selectimg = Max - 2;
+            scrollBase.localPosition = Vector3.left * interval * (selectimg + 1);
         }
 
         scrollBase.DOLocalMoveX(scrollBase.localPosition.x + interval, 0.5f).SetEase(Ease.InOutSine).SetDelay(0).OnComplete(() =>
