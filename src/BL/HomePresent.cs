@@ -199,7 +199,7 @@ namespace BL
                 result.SetActive(true);
                 result.GetComponent<GachaResult>().CreatePresentResultCard();
                 obj.GetComponent<CardGet>().GetBranchDestination(cd.id);
-                obj.GetComponent<CardGet>().SetInfromaiton22(cd.id);
+                StartCoroutine(obj.GetComponent<CardGet>().SetInfromaiton22(cd.id));
                 GameObject background = Instantiate(mGachaFolder, ScreenManager.instance.GetFront().transform);
                 background.GetComponent<GachaResultAnimation>().ViewAnimationEnd();
                 //背景の上から階層してよこせ
