@@ -301,7 +301,10 @@ namespace BL
         public void UseWp(PointType type)
         {
             if (UserData.instance.stone >= requireWP)
+            {
+                mButtonWpUse.onClick.RemoveAllListeners();
                 StartCoroutine(coUseWp(type));
+            }
             else
                 ViewWpConfirmation();
         }
