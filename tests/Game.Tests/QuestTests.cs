@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using Server;
 using Xunit;
@@ -129,6 +130,24 @@ namespace Game.Tests
                 game.Do("tap Home.onQuestButton", "click 1", "click 11");
                 Assert.DoesNotContain("大通りの騒ぎ", game.Show());
             }
+        }
+
+        [Fact]
+        public void AMainThatDiesWithNoBenchAfterTheHalfHpViewStillEndsTheBattleAtHome()
+        {
+            var server = new GameServer { Log = TextWriter.Null };
+            server.Start(0);
+            var first = new GameSession(server: server).ToHome();
+            // Tougher cards: a main first falls below half HP (the danger view), then dies with no card left to change in.
+            foreach (var card in server.Api.Accounts[0].Cards) card["hp"] = (int)card["hp"] * 6;
+            using (var game = new GameSession(dataDir: first.DataDir, server: server).ToHome())
+            {
+                game.Do("tap Home.onQuestButton", "click 1", "click 11", "click 袋小路");
+                game.Do(Sortie.Skip(2).ToArray());
+                for (int i = 0; i < 20 && !game.Show().Contains("<Home>"); i++) game.Do("wait 10");
+                Assert.Contains("<Home>", game.Show());
+            }
+            server.Stop();
         }
 
         [Fact]
