@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using Server;
 using Xunit;
@@ -69,6 +70,23 @@ namespace Game.Tests
                 Assert.Contains("mTextAreaName \"大討伐 黒竜襲来\"", result);
                 Assert.Null(Boss(game));
             }
+        }
+
+        [Fact]
+        public void RaidBattleWithFewerThanFivePartnersOwnedEndsOnTheRaidTop()
+        {
+            var server = new GameServer { Log = TextWriter.Null };
+            server.Start(0);
+            var first = new GameSession(server: server).ToHome();
+            // Only the cards of the first two partners stay (the default deck's), so two characters attack instead of five.
+            server.Api.Accounts[0].Cards.RemoveAll(c => (int)c["m_partner_id"] > 3);
+            using (var game = new GameSession(dataDir: first.DataDir, server: server).ToHome())
+            {
+                ToRaidBattle(game);
+                Assert.Contains("<QuestRaidBattleSelect>", game.Show());
+                Assert.True(Boss(game).Damage > 0);
+            }
+            server.Stop();
         }
 
         static readonly string[] ToExpedition =
