@@ -1,4 +1,4 @@
-// Stand-in for the game server's answers on cards and characters (issue 10): mixing materials into a card
+// Stand-in for the game server's answers on cards and characters: mixing materials into a card
 // (4030), growth trees (4040 open a node, 4041 the card's opened nodes), limit break (4060) and memories
 // (0610 a character's stills, 0611 a still viewed). Bookkeeping
 // only: materials and costs are taken, exp is added and the level read back from the card_exp table
