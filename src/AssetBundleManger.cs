@@ -945,16 +945,10 @@ public class AssetBundleManger : SingletonMonoBehaviour<AssetBundleManger>
 				yield return null;
 			}
 
-			AssetBundle bundle = string.IsNullOrEmpty(www.error) ? www.assetBundle : null;
+			AssetBundle bundle = www.assetBundle;
 
 			if (bundle != null)
-			{
 				assetBundlelist.Add(pair.Key, bundle);
-			}
-			else
-			{
-				Debug.LogError("URL:" + url + "    " + pair.Key + ":ダウンロードエラー " + www.error);
-			}
 			www.Dispose();
 #elif UNITY_ANDROID
 			IEnumerator SC = DownloadTypeCheck(url, pair.Value);
@@ -978,16 +972,10 @@ public class AssetBundleManger : SingletonMonoBehaviour<AssetBundleManger>
 				yield return null;
 			}
 
-			AssetBundle bundle = string.IsNullOrEmpty(www.error) ? www.assetBundle : null;
+			AssetBundle bundle = www.assetBundle;
 
 			if (bundle != null)
-			{
 				assetBundlelist.Add(pair.Key, bundle);
-			}
-			else
-			{
-				Debug.LogError("URL:" + url + "    " + pair.Key + ":ダウンロードエラー " + www.error);
-			}
 			www.Dispose();
 #else
 			IEnumerator SC = DownloadTypeCheck(url, pair.Value);
@@ -1011,16 +999,10 @@ public class AssetBundleManger : SingletonMonoBehaviour<AssetBundleManger>
 				yield return null;
 			}
 
-			AssetBundle bundle = string.IsNullOrEmpty(www.error) ? www.assetBundle : null;
+			AssetBundle bundle = www.assetBundle;
 
 			if (bundle != null)
-			{
 				assetBundlelist.Add(pair.Key, bundle);
-			}
-			else
-			{
-				Debug.LogError("URL:" + url + "    " + pair.Key + ":ダウンロードエラー " + www.error);
-			}
 			www.Dispose();
 
 #endif

@@ -117,7 +117,7 @@ namespace BL
 
 		/// <summary>
 		/// Fixed cap of four level-cap raises. LBCheck_SetListener, coGetPoolCard2 and Level
-		/// read the cap per rarity from maxribirth.
+		/// shadow it with the cap per rarity from maxribirth.
 		/// </summary>
 		private const int LimitBreakMAX = 4;
 
@@ -258,12 +258,12 @@ namespace BL
 		{
 			Debug.Log(limitbreaklist2[0].rebirthCount + ","+ limitbreaklist2[1].rebirthCount);
 			// 上限に達したなら、ボタンを押せないようにする
-			int rebirthCap = Singleton<OtherData>.instance.maxribirth[limitbreaklist2[0].GetRarity() - 1].rebirth;
-			if (rebirthCap <= limitbreaklist2[0].rebirthCount)
+			int LimitBreakMAX = Singleton<OtherData>.instance.maxribirth[limitbreaklist2[0].GetRarity() - 1].rebirth;
+			if (LimitBreakMAX <= limitbreaklist2[0].rebirthCount)
 			{
 				limitbreakButtonA.GetComponent<Button>().interactable = false;
 			}
-			if (rebirthCap <= limitbreaklist2[1].rebirthCount)
+			if (LimitBreakMAX <= limitbreaklist2[1].rebirthCount)
 			{
 				limitbreakButtonB.GetComponent<Button>().interactable = false;
 			}
