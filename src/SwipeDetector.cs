@@ -107,14 +107,14 @@ public class SwipeDetector : MonoBehaviour
 
         selectimg = _selectimg;
 
-        // Without looping, edge indexes are stored but the strip is not moved. SetSelectimgNoCheck
-        // skips this check.
+        // Without looping, an index outside 0..Max-1 is stored but the strip is not moved.
+        // SetSelectimgNoCheck skips this check.
         if (!isLoop)
         {
-            if (selectimg >= Max - 1)
+            if (selectimg > Max - 1)
                 return;
 
-            if (selectimg <= 0)
+            if (selectimg < 0)
                 return;
         }
 

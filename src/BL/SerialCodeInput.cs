@@ -42,17 +42,16 @@ namespace BL
 		}
 		IEnumerator coPinCode()
 		{
-			Debug.Log("input:" + inputfield.textComponent.text);
+			Debug.Log("input:" + inputfield.text);
 
 			// The result dialog is built only after this request finishes, so it shows
 			// serialCodeItems as they stand at that point; a refused code leaves them unset.
 			Singleton<OtherData>.instance.serialCodeItems = null;
-			yield return APIManager.instance.APIPinCode(inputfield.textComponent.text);
+			yield return APIManager.instance.APIPinCode(inputfield.text);
 			if (Singleton<OtherData>.instance.serialCodeItems == null)
 				yield break;
 
-			// The clone goes under the front layer and reads the user's input from the displayed
-			// text component.
+			// The clone goes under the front layer.
 			var go = Utility.Instantiate(DialogTemplate,ScreenManager.instance.GetFront().transform, true);
 			var diaologTemplate = go.GetComponent<ResultDialog>();
 			diaologTemplate.SetBonus("成功", Singleton<OtherData>.instance.serialCodeItems);
